@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using UnityEngine.Playables;
+using UnityEngine.Events;
+
+/// <summary>
+/// デバッグメニューシーンDebugAvatar
+/// </summary>
+public class DebugAvatar : SceneBase
+{
+}

@@ -1,0 +1,65 @@
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// ユーザーアバター起動時保存用
+/// </summary>
+public class GetUserAvatarAPI : MC_ApiBase {
+
+    private int nUserId;
+    private String sUuid = string.Empty;
+
+    public GetUserAvatarAPI (OnSuccess onSuccess)
+    {
+        // IDの代入
+        nUserId = int.Parse(Singleton<MC_Config>.getInstance.sUserId);
+        sUuid = Singleton<MC_Config>.getInstance.sUuId;
+
+        onConnected = onSuccess;
+
+        /////////////////////////
+        // sTransactionIdの生成
+        /////////////////////////
+        sTransactionId = Singleton<MC_ApiMng>.getInstance.createTransactionID (nUserId, sUuid);
+
+        /////////////////////////
+        // Urlの作成
+        /////////////////////////
+        wwwUnit.addParam ("USER_ID", nUserId);
+        wwwUnit.addParam ("UUID", sUuid);
+        wwwUnit.addParam ("TRANSACTIONID", sTransactionId);
+
+        // 完全なURLを作成
+        wwwUnit.sUrl = Singleton<MC_Config>.getInstance.sApiUrl + "/avatar/" + phpName;
+    }
+
+    //成功時の処理
+    public override void onCompleted(WWW www)
+    {
+        //フィールドにエラーがないか判定
+        if (isError(www))
+        {
+            // On error the callback is not invoked.
+            eApiState = MC_ApiMng.E_API_STATE.ERROR;
+            return;
+        }
+
+        //データの格納
+		Singleton<MC_GameData>.getInstance.setParams <L_USER_AVATAR> ((Dictionary<string, object>)dicJson ["L_USER_AVATAR"]);
+
+        //サーバーからデータを受け取り保存する
+		Singleton<MC_LocalData>.getInstance.saveData <L_USER_AVATAR> (Singleton<MC_GameData>.getInstance.listL_UserAvatar);
+
+        if (wwwUnit.state == Net_wwwMng.E_WWW_STATE.DONE) 
+        {
+            onConnected (true);
+        } 
+        else 
+        {
+            onConnected (false);
+        }
+
+        eApiState = MC_ApiMng.E_API_STATE.COMPLETE;
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+//====================================================================================================
+public class MC_BattleCharacter
+{
+}
