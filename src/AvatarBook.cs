@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using Master;
 
 /// <summary>
 /// 図鑑画面スクリプト

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Master;
 
 /// <summary>
 /// アバター管理BOXクラス

@@ -51,7 +51,7 @@ public class CardBoxExpand: PageBase
 		cFooter.onEndTap = OnEndTap;
 		
 		//親直下に持っているGameObjectを非表示にしておく
-		MC_Master.actAllGameObject( GameObject.Find(PageBase.keyName), ( GameObject go ) =>
+		MC_Master.actAllGameObject( GameObject.Find(keyName), ( GameObject go ) =>
 		{
 			// Only children that have MC_DrawStyle are registered as parts and hidden. All other
 			// children are left as they are.

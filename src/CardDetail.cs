@@ -942,7 +942,7 @@ public class CardDetail : PageBase
     /// </summary>
     /// <param name="cardData"></param>
     /// <param name="isShowExpBar"></param>
-    public void ShowCardDetail(UserCard cardData, bool isShowExpBar)
+    public void ShowCardDetail(UserCard cardData, bool isShowExpBar = true)
     {
         showCardData = cardData;
         this.IsShowExpBar = isShowExpBar;

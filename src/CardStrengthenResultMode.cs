@@ -7,4 +7,5 @@ public enum CardStrengthenResultMode
     /// </summary>
     Mix,                                // 能力強化
     LimitBreak,                         // 限界突破
+    AfterMix = Mix,                     // result page after a mix
 }

@@ -7,5 +7,6 @@ public enum ClickSoundType
     /// </summary>
     None,               //無音
     OK,                 //決定SE
-    Cancel              //キャンセルSE
+    Cancel,             //キャンセルSE
+    NONE = None,
 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityEngine.Playables;
 using System.Collections;
 using System.Collections.Generic;
 using System;

@@ -38,7 +38,7 @@ public class GX_ugUtility
         return _go;
 	}
 
-    public static GameObject createImage( string sName, GameObject goParent, Sprite sp ) 
+    public static GameObject createImage( string sName, GameObject goParent, Sprite sp = null ) 
     {
 		GameObject _go = createGo(sName, goParent);
         addImage(_go, sp);
@@ -53,7 +53,7 @@ public class GX_ugUtility
         return _go;
     }
 
-    public static GameObject createScrollView( string sName, GameObject goParent, bool bHorizontal, bool bVertical, int nMarginW, int nMarginH ) 
+    public static GameObject createScrollView( string sName, GameObject goParent, bool bHorizontal = false, bool bVertical = true, int nMarginW = 0, int nMarginH = 0 ) 
     {
         GameObject _go = createGo(sName, goParent);
         addScrollView(_go, bHorizontal, bVertical, nMarginW, nMarginH);
@@ -153,7 +153,7 @@ public class GX_ugUtility
     //	=======COMPONENT
     //
     public static void addImage(    GameObject      go, 
-                                    Sprite  sp, 
+                                    Sprite  sp = null, 
                                     bool            bRaycastTarget = true, 
                                     Material        mtl = null, 
                                     Image.Type         eType = Image.Type.Simple ) 

@@ -2110,7 +2110,7 @@ public class Home : SceneBase
 	/// Button sounds only play while the page is fully drawn, so taps during transitions are
 	/// silent.
 	/// </summary>
-	public void playSe_Button(bool bOK)
+	public void playSe_Button(bool bOK = true)
 	{
 		if(ePagePhase != E_PAGE_PHASE.DRAW)
 		{

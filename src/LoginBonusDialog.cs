@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using MiniJSON;
 using System;
-using DG.Tweening;
 
 /// <summary>
 /// ClassName:LoginBonusDialog

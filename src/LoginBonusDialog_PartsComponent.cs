@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using DG.Tweening;  //アニメーション
 using UnityEngine.UI;
 
 public class LoginBonusDialog_PartsComponent : MonoBehaviour

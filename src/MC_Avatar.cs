@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using NServer.Resource.SharedDefinition;
 
 /// <summary>
 /// Shows one dress-up figure. The figure stays hidden until four asset slots (head, body, left

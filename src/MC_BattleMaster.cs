@@ -5,6 +5,11 @@ using UnityEngine;
 
 public class MC_BattleMaster
 {
+    // The tutorial quest is area 1, stage 1, quest 0 (see Quest: the 1-1-1 start navigation), played with deck 1.
+    public static class E_QUEST_AREA_ID { public const int TUTORIAL_01 = 1; }
+    public static class E_QUEST_STAGE_INDEX { public const int STAGE_INDEX_NORMAL = 1; }
+    public static class E_QUEST_STAGE_ID { public const int STAGE_ID_01 = 1; }
+
     public class CastInfo
     {
         public int nType;

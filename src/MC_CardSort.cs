@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using MikuInformationJson;
 
 /// <summary>
 /// Pop-up that picks which character types to show and which stat orders the card list. Call Init

@@ -1,6 +1,7 @@
 using UnityEngine;
 
 public class MC_Def {
+    public enum E_DEFAULT_LAYER { FG_UI = 9 }  // layer drawn in front of the UI
     // 基本情報
     public const string BASE_SCHEME = "https";
     /// <summary>
@@ -180,7 +181,8 @@ public class MC_Def {
     {
         None,
         Owned,
-        Owning
+        Owning,
+        Unowned = None
     }
 
     // カードのソート可能な型

@@ -10,6 +10,7 @@ using UnityEngine.UI;
 /// </summary>
 public class MC_Friend : MonoBehaviour
 {
+	public enum E_STATE { APPLICATION = 7 }	// L_FRIEND.STATE_ID: application received
 	public System.Action OnResult;
 
 	/// <summary>

@@ -19,6 +19,7 @@ public class MC_GameMain : Singleton<MC_GameMain>
 		Avatar,					// アバター画面
 		Friend,                 // フレンド画面
 		Gacha,					// ガチャ画面
+		BOOT = TITLE,			// the boot scene leads to the title
 	};
 
 	public int nSceneNum;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LowSenseClient;
 using System;
 using System.Collections.Generic;
 using LitJson;
@@ -17,6 +16,7 @@ public class MC_GameMaster : Singleton<MC_GameMaster>
         NONE = 0,
         CREATED = 1,
         CLOSED = 2,
+        INIT_CACHE = NONE,      // unread since Title reset it: Home opens the news once
     }
     /// <summary>NewsType: AvatarModel</summary>
     private const int AVATAR_STATUS_NON = 0;

@@ -192,6 +192,12 @@ public class MC_LocalData : Singleton<MC_LocalData>
 		return	true;
 	}
 
+	// A lone condition (loadData<T>(null) included) is the list form, not the keyed one below.
+	public List<T> loadData<T>( Dictionary<string, System.Object> dicCondition ) where T : new()
+	{
+		return loadData<T>( dicCondition, E_CONDITION.AND );
+	}
+
 	// ローカルセーブデータリスト読込
 	public List<T> loadData<T>( Dictionary<string, System.Object> dicCondition=null, E_CONDITION eCondition=E_CONDITION.AND ) where T : new()
 	{

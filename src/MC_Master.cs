@@ -155,7 +155,7 @@ public class MC_Master
         } 
     }
     //----------------------------------------------------------------------------------------------------
-    public static void actAllGameObject(GameObject go, Action<GameObject> act, bool bChild) {
+    public static void actAllGameObject(GameObject go, Action<GameObject> act, bool bChild = true) {
         if(null == go) { return; }
         act(go);
         // 子を含めない場合はreturn

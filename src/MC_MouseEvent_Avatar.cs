@@ -99,7 +99,7 @@ public class MC_MouseEvent_Avatar : MonoBehaviour, IPointerDownHandler, IPointer
 					// Only the distance threshold separates a tap from a swipe. Release time plays
 					// no part, so a slow drag still counts as a swipe.
 					var fAngle = MC_Math.getDirection( (this.vecUpPos.x - this.vecDownPos.x), (this.vecUpPos.y - this.vecDownPos.y) );
-					var fTan   = fAngle;
+					float fTan = fAngle;
 
 					// 下->上
 					if( 180.0f < fTan ) {

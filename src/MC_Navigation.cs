@@ -269,7 +269,7 @@ public class MC_Navigation : Singleton<MC_Navigation> {
 	}
 
 	//チュートリアルの描画
-	public bool drawNavigation( string sSceneName, string sTriggerName ) {
+	public bool drawNavigation( string sSceneName, string sTriggerName = "" ) {
 		if( nNaviCurrent < nNaviCount ) {
 			return false;
 		}

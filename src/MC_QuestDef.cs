@@ -5,8 +5,17 @@ public class MC_QuestDef
 	public enum E_TARGET_SEARCH_TYPE
 	{
 		WEIGHT = 0,
-		RANDOM
+		RANDOM,
+		NORMAL = WEIGHT,	// the normal attack searches with WEIGHT
 	}//enum E_TARGET_SEARCH_TYPE
+
+	public enum E_BIT { OFF = 0, ON = 1 }
+	public enum PARAMETER_FORMAT { NORMAL = 0 }							// IS_PERCENT 0: plain value
+	public enum E_CHARA_LAYER { ENEMY = 0 }								// battle enemies on the default layer, under the UI
+	public enum E_PASSIVE_SKILL_TYPE { TILE_DAMAGE_S = 50, TILE_DAMAGE_D = 51 }	// SKILL_TYPE, as E_SKILL.PASSIVE_TILE_DAMAGE_S / PASSIVE_TILE_DAMAGE
+	public enum E_QUEST_ERROR { PREPARE_API = 1 }
+	public enum E_QUEST_LIMIT_FLAG { OK = 1, NG = 2 }						// QUEST_LIMIT_FLAG
+	public enum E_QUEST_STATUS { OK = 0, STAMINA_LACKING = 1, TIME_LIMIT_CONSOLE = 2, QUEST_LIMIT_NG = 5 }	// MC_GameMaster.nQuestStatus (3, 4: raid)
 
 	// 巡回用定数
 	public const float TIME_MOVE_WALK = 0.25f;			//! 移動所要時間(通常)
@@ -201,7 +210,8 @@ public class MC_QuestDef
 		R_DOWN	 = 0X02,
 		R_FREE	 = 0X03,
 		L_UP	 = 0X04,
-		L_DOWN	 = 0X08
+		L_DOWN	 = 0X08,
+		R_NON	 = 0X00,	// no exit to the right
 	};
 
 	// キャラクター属性
@@ -315,6 +325,8 @@ public class MC_QuestDef
 		NON_ACTIVE,
 		CHARACTER_ALL = 50,
 		ENEMY = 60,
+		ALLIES_AND_ENEMIES = CHARACTER_ALL,	// enemies and allies
+		TEAM = ENEMY,						// the enemy team
 
 		/// <summary>
 		/// Codes above 1000 name fixed groups of characters; the values are not sequential, so each
@@ -353,6 +365,10 @@ public class MC_QuestDef
 		COOL_TIME,
 		SKILL_POINT,
 		REPEAT_ATK = 23,
+		HEAL = 24,
+		VICTORY_ATK = 103,			// VICTORY_*: the plain type + 100, for an amount of 99 (all)
+		VICTORY_REPEAT_ATK = 123,
+		VICTORY_HEAL = 124,
 		/// <summary>
 		/// Grouped in blocks of ten starting at 201, 221, 251 and 271, keeping the same effect
 		/// order in each block, so an effect's offset within its block matches across card/battle
@@ -473,6 +489,7 @@ public class MC_QuestDef
 		S_QUEST_MOVE,		//! 移動時
 		S_QUEST_GET_COIN,	//! コイン獲得
 		MAX,
+		GET = S_QUEST_GET_COIN,	// coin or treasure picked up
 	};
 
 	public enum E_BATTLE_SE
@@ -492,6 +509,7 @@ public class MC_QuestDef
 		S_ATTACKER_LV_6,	// Attackerレベル = ♡♡♡
 		S_ATTACKER_LV_7,	// Attackerレベル = ♡♡♪
 		MAX,
+		S_HIT0 = S_ATTACKER_LV_0,	// + hit level 0..7
 	}
 
 	/// <summary>

@@ -116,7 +116,7 @@ public class MC_QuestFryMess
 	}
 	//--------------------------------------------------------------------------
 	//	[ 生成 ]
-	public void create( string sMess, Vector3 vecWorldPos, E_DRAW_PATTERN ePattern, float nDrawTime, int nFontSize, float fDistance, E_FONT_COLOR eColor, float fDelay = 0 )
+	public void create( string sMess, Vector3 vecWorldPos, E_DRAW_PATTERN ePattern, float nDrawTime, int nFontSize, float fDistance, E_FONT_COLOR eColor = E_FONT_COLOR.NORMAL, float fDelay = 0 )
 	{
 		create(sMess, vecWorldPos, ePattern, nDrawTime, nFontSize, fDistance, colorMess[(int)eColor][0], colorMess[(int)eColor][1], colorMess[(int)eColor][2], fDelay);
 	}

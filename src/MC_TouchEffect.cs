@@ -1,6 +1,4 @@
 using UnityEngine;
-using Models;
-using BM;
 
 public class MC_TouchEffect {
 

@@ -862,9 +862,9 @@ public class MC_User : MonoBehaviour {
                 Singleton<MC_Sound>.getInstance.loadPlaySE("ClickSound_OK");
                 Singleton<MC_WindowMng>.getInstance.closeWindow();
                 //エリア選択しているなら選択しているものを閉じる
-                GameObject goAreaSelect = GameObject.Find("QuestAreaSelect");
-                if (goAreaSelect != null) {
-                    goAreaSelect.GetComponent<QuestAreaSelect>().SetActOut();
+                GameObject goAreaSelectCost = GameObject.Find("QuestAreaSelect");
+                if (goAreaSelectCost != null) {
+                    goAreaSelectCost.GetComponent<QuestAreaSelect>().SetActOut();
                 }
                 //アバター一覧を呼び出し
                 GameObject goAvatarChange = Instantiate(Resources.Load("Graphics/Avatar/Prefab/AvatarChange")) as GameObject;

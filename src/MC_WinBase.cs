@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using Cyvelor;
-using Cyvelor.Sql;
-using UI;
 
 public class MC_WinBase : MonoBehaviour
 {

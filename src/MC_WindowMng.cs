@@ -215,7 +215,7 @@ public class MC_WindowMng : Singleton<MC_WindowMng>
                     // hidden, so it can be returned to later.
                     _deleteWindowId(nCurrentWindow);
                     dicWindow.Remove(nCurrentWindow);
-                    Destroy(goCurrent);
+                    UnityEngine.Object.Destroy(goCurrent);
 
                     // すでに表示ずみは ADD動作を終了
                     if (null == goNext)
@@ -243,7 +243,7 @@ public class MC_WindowMng : Singleton<MC_WindowMng>
                     // destroyed.
                     _deleteWindowId(nCurrentWindow);
                     dicWindow.Remove(nCurrentWindow);
-                    Destroy(goCurrent);
+                    UnityEngine.Object.Destroy(goCurrent);
                 }
                 nCurrentWindow = nPrevWindow;
 
@@ -450,7 +450,7 @@ public class MC_WindowMng : Singleton<MC_WindowMng>
     /// Navigation windows chain: if one is already open, the new one is only linked as its next and
     /// shown when the current one closes.
     /// </summary>
-    public int addNavigationPrefab(string sName, string sTitle, string sIconName, string sIconPath, string sMess, TextAnchor textAnchor, OnCloseWindow actClose)
+    public int addNavigationPrefab(string sName, string sTitle, string sIconName, string sIconPath, string sMess, TextAnchor textAnchor, OnCloseWindow actClose = null)
     {
         const string PASH_PATH = "Graphics/Common/Prefab/";
         
@@ -532,7 +532,8 @@ public class MC_WindowMng : Singleton<MC_WindowMng>
     }
 
     // ウィンドウを閉じる
-    public void closeWindow(int nPrevId)
+    // With no id the walk back goes through every predecessor, as closeWindow(0) does.
+    public void closeWindow(int nPrevId = 0)
     {
         // PREV sends update() down the walk-back branch once the slide-out ends.
         eAddMode = MC_WindowMng.E_ADD_MODE.PREV;

@@ -7,15 +7,6 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine.Purchasing;
 
-using GameSystem;
-
-using PARTY_LIB;
-using PARTY_LIB.MCCharaData;
-
-using S3.Party.Tracking;
-using S3.Party.Tracking.Log;
-using S3.Party.Tracking.Log.Commerce;
-
 using MiniJSON;
 
 public class MikucoinShop : PageBase

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using MiniJSON;
-using DG.Tweening;
 
 
 public class MusicDetailDialog : MC_WinBase

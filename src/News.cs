@@ -3,10 +3,8 @@ using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 using System.Collections.Generic;
 using System;
-using Messagepack;
 using Random = UnityEngine.Random;
 using MiniJSON;
-using DG.Tweening;  //アニメーション
 
 /// <summary>
 /// Scrolling news ticker: shows one short news item at a time, moves it left, and on tap opens its

@@ -42,6 +42,7 @@ public class QuestAreaSelect : PageBase
 	{
 		NormalQuest = 0,	//通常クエスト
 		EventQuest,			//イベントクエスト
+		Story = NormalQuest,	// as EVENT_FLAG / IS_PLAYING: 0
 	}
 
 	/// <summary>

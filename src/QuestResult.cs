@@ -1,4 +1,3 @@
-using GF_SDK;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -392,7 +391,7 @@ public class QuestResult : SceneBase
             //	ノートイベント再生
             if (0 < Singleton<MC_GameMaster>.getInstance.nUserEventQuestGetNoteLv)
             {
-                Singleton<GX_Sprite>.getInstance.add("Quest_AcquireNote_On",			SingletonMono<ResourceMng>.getInstance.load<Sprite>("Quest_AcquireNote_On",			"Graphics/Result/Texture/Quest_AcquireNote_On"),	GX_Sprite.E_LOAD_TYPE.GAME);
+                Singleton<GX_Sprite>.getInstance.add("Quest_AcquireNote_On",			SingletonMono<ResourceMng>.getInstance.load<Sprite>("Quest_AcquireNote_On",			"Graphics/Result/Texture/Quest_AcquireNote_On") as Sprite,	GX_Sprite.E_LOAD_TYPE.GAME);
                 
                 // Lights notes 1..n. For example, a note level of 3 sets NoteLv1, NoteLv2 and
                 // NoteLv3 to the "on" sprite.

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Security.Cryptography;
+using E_API_STATE = MC_ApiMng.E_API_STATE;
 
 /// <summary>
 /// Redeems a numeric serial code and keeps the returned reward list both in memory and in local

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
+using E_API_STATE = MC_ApiMng.E_API_STATE;
 
 /// <summary>
 /// Claims the listed gift-box presents for one page, then merges each returned table into the saved

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Security.Cryptography;
+using E_API_STATE = MC_ApiMng.E_API_STATE;
 
 /// <summary>
 /// Spends nStoneCnt stones to refill stamina and records the server's error code.

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Security.Cryptography;
+using E_API_STATE = MC_ApiMng.E_API_STATE;
 
 /// <summary>
 /// Recycles the avatar items with the given IDs and reloads the related avatar tables and counts.

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Security.Cryptography;
+using E_API_STATE = MC_ApiMng.E_API_STATE;
 
 /// <summary>
 /// Declines the listed friend requests and refreshes the friend list.

@@ -619,6 +619,33 @@ public partial class SlideBanner : MonoBehaviour{
 		}
 	}
 
+	/// <summary>
+	/// Moves the carousel one banner in dir (-1 next, +1 previous). The banner leaving one end is
+	/// put at the other end and the content is offset by one width to match, so the slide back to
+	/// the resting position shows the move; when the content has already been dragged there it
+	/// ends at once. Then the dots follow and auto-rotation may start again.
+	/// </summary>
+	IEnumerator CenterOn( int dir )
+	{
+		Transform _banners = bannersObj.transform;
+		// Rotating the children left by count-1 is rotating them right by one.
+		int _nShift = ( dir < 0 ) ? 1 : _banners.childCount - 1;
+		for ( int i = 0; i < _nShift; i++ ) _banners.GetChild ( 0 ).SetAsLastSibling ();
+
+		RectTransform _content = scrollContent.GetComponent<RectTransform> ();
+		_content.localPosition = new Vector3 ( _content.localPosition.x - dir * _fMoveDistance, _v3AfterPos.y, _v3AfterPos.z );
+		while ( _content.localPosition.x != contentCorrectPos )
+		{
+			float fStep = _fMoveDistance * ( Time.deltaTime / _fMoveTime );
+			float fNowMov = Mathf.Clamp ( contentCorrectPos, _content.localPosition.x - fStep, _content.localPosition.x + fStep );
+			_content.localPosition = new Vector3 ( fNowMov, _v3AfterPos.y, _v3AfterPos.z );
+			yield return null;
+		}
+
+		SetDotView ( dotObjList, showingBannerIndex );
+		isWaitRotate = false;
+	}
+
 
 	public void SetDotView( List<GameObject> dotObjList, int enableIndex )
 	{

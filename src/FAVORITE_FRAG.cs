@@ -1,0 +1,7 @@
+/// <summary>
+/// FAVORITE flag of an avatar item.
+/// </summary>
+public enum FAVORITE_FRAG
+{
+	FAVORITE_ON = 1,
+}

@@ -1,0 +1,49 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Fetches the coin products on sale; IAPMng and the shop read them from local storage.
+/// </summary>
+public class GetMasterPaymentAPI : MC_ApiBase
+{
+	private int nUserId;
+	private string sUuid = string.Empty;
+
+	public GetMasterPaymentAPI(OnSuccess onSuccess)
+	{
+		nUserId = int.Parse(Singleton<MC_Config>.getInstance.sUserId);
+		sUuid = Singleton<MC_Config>.getInstance.sUuId;
+		onConnected = onSuccess;
+
+		sTransactionId = Singleton<MC_ApiMng>.getInstance.createTransactionID(nUserId, sUuid);
+		wwwUnit.addParam("USER_ID", nUserId);
+		wwwUnit.addParam("UUID", sUuid);
+		wwwUnit.addParam("TRANSACTIONID", sTransactionId);
+
+		wwwUnit.sUrl = Singleton<MC_Config>.getInstance.sApiUrl + "/payment/" + phpName;
+	}
+
+	public override void onCompleted(WWW www)
+	{
+		if (isError(www, true) == true)
+		{
+			eApiState = MC_ApiMng.E_API_STATE.ERROR;
+			return;
+		}
+
+		// 課金アイテム情報
+		Singleton<MC_GameData>.getInstance.setParams<L_PAYMENT_ITEM>((Dictionary<string, object>)dicJson["L_PAYMENT_ITEM"]);
+		Singleton<MC_LocalData>.getInstance.saveData<L_PAYMENT_ITEM>(Singleton<MC_GameData>.getInstance.listL_PaymentItem);
+
+		if (wwwUnit.state == Net_wwwMng.E_WWW_STATE.DONE)
+		{
+			onConnected(true);
+		}
+		else
+		{
+			onConnected(false);
+		}
+
+		eApiState = MC_ApiMng.E_API_STATE.COMPLETE;
+	}
+}

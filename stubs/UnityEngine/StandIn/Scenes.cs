@@ -1,0 +1,170 @@
+// Rule 4 (scene content): Resources/prefabs.txt (beside the program, or in the folder named by the
+// setting GAME_RESOURCES_DIR) holds one line `path<TAB>Class[,Class]` per object; `#` starts a comment.
+// A scene is the entries under its name (root object named after the scene); a prefab is the entries
+// under its Resources path, built once as a template that is not in the scene; an asset bundle's
+// prefab is looked up as `<bundle name>/<asset name>`. Anything else is a placeholder (rule 5).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine.StandIn
+{
+	public static class Scenes
+	{
+		static List<(string path, string[] classes)> entries;
+		static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
+		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+		static readonly Queue<(string name, LoadSceneMode mode, AsyncOperation op)> pending = new Queue<(string, LoadSceneMode, AsyncOperation)>();
+		internal static string active = "";
+		static readonly HashSet<string> prefabNames = new HashSet<string>();
+
+		internal static void Reset() { entries = null; assets.Clear(); prefabNames.Clear(); pending.Clear(); active = ""; }
+
+		/// <summary>The prefabs file in use.</summary>
+		public static string FilePath =>
+			Path.Combine(Environment.GetEnvironmentVariable("GAME_RESOURCES_DIR") is string d && d != "" ? d : Path.Combine(AppContext.BaseDirectory, "Resources"), "prefabs.txt");
+
+		static List<(string, string[])> Entries()
+		{
+			if (entries != null) return entries;
+			entries = new List<(string, string[])>();
+			if (!File.Exists(FilePath)) { Debug.LogWarning("No scene file at " + FilePath); return entries; }
+			foreach (var raw in File.ReadAllLines(FilePath))
+			{
+				var line = raw.Split('#')[0].TrimEnd();
+				if (line.Trim() == "") continue;
+				var parts = line.Split('\t', 2);
+				var classes = parts.Length > 1 ? parts[1].Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries) : new string[0];
+				entries.Add((parts[0].Trim().Trim('/'), classes));
+			}
+			foreach (var (p, _) in entries)
+				if (p.Contains('/') && !entries.Exists(e => e.Item1 == p.Substring(0, p.IndexOf('/'))))
+					prefabNames.Add(p.Substring(p.LastIndexOf('/') + 1));
+
+			return entries;
+		}
+
+		static Type Resolve(string name)
+		{
+			if (types.TryGetValue(name, out var t)) return t;
+			foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+				if ((t = asm.GetType(name)) != null) break;
+			if (t == null || !typeof(Component).IsAssignableFrom(t)) { Debug.LogError($"prefabs.txt: no component class '{name}'"); t = null; }
+			return types[name] = t;
+		}
+
+		/// <summary>Builds the entries under path as an off-scene tree, or null when the file names none.</summary>
+		static GameObject Build(string path)
+		{
+			GameObject root = null;
+			foreach (var (p, classes) in Entries())
+			{
+				if (p != path && !p.StartsWith(path + "/")) continue;
+				root ??= new GameObject(path.Substring(path.LastIndexOf('/') + 1), null, true);
+				var go = p == path ? root : Engine.FindChild(root.tr, p.Substring(path.Length + 1)).gameObject;
+				foreach (var c in classes)
+					if (Resolve(c) is Type t) Engine.Add(go, t, true);
+			}
+			return root;
+		}
+
+		internal static Object Load(string path, Type type)
+		{
+			path = path.Trim('/');
+			type ??= Guess(path);
+			bool prefab = type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
+			string key = path + "|" + (prefab ? "" : type.Name);
+			if (!assets.TryGetValue(key, out var a) || Object.IsNull(a))
+			{
+				if (prefab) prefabNames.Add(path.Substring(path.LastIndexOf('/') + 1));
+				assets[key] = a = prefab ? Build(path) ?? new GameObject(path.Substring(path.LastIndexOf('/') + 1), null, true)
+					: Placeholder(type, path.Substring(path.LastIndexOf('/') + 1));
+			}
+			return prefab && type != typeof(GameObject) ? ((GameObject)a).Get(type) : a;
+		}
+
+		internal static Object BundleAsset(AssetBundle bundle, string name, Type type)
+		{
+			type ??= Guess(name);
+			var n = Path.GetFileNameWithoutExtension(name);
+			if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+				return Load(Path.GetFileNameWithoutExtension(bundle.name) + "/" + n, type);
+			return Placeholder(type, n);
+		}
+
+		/// <summary>Whether a name is a prefab's (named in the file outside the scenes, or loaded).</summary>
+		internal static bool IsPrefabName(string name) { Entries(); return prefabNames.Contains(name); }
+
+		// What an untyped load most likely asks for, from the name: images, sounds, else a prefab.
+		static Type Guess(string path)
+		{
+			var ext = Path.GetExtension(path).ToLowerInvariant();
+			if (ext is ".png" or ".jpg") return typeof(Sprite);
+			if (ext is ".wav" or ".mp3" or ".ogg") return typeof(AudioClip);
+			foreach (var seg in path.Split('/'))
+				if (seg.Equals("Sound", StringComparison.OrdinalIgnoreCase) || seg.Equals("Sounds", StringComparison.OrdinalIgnoreCase) || seg.Equals("Audio", StringComparison.OrdinalIgnoreCase))
+					return typeof(AudioClip);
+			return typeof(GameObject);
+		}
+
+		internal static Object Placeholder(Type type, string name)
+		{
+			Object o;
+			if (type == typeof(Sprite)) o = new Sprite { texture = new Texture2D { name = name } };
+			else if (type == typeof(Texture) || type == typeof(Texture2D)) o = new Texture2D();
+			else if (type == typeof(AudioClip)) o = new AudioClip();
+			else if (type == typeof(Font)) o = new Font();
+			else if (type == typeof(Material)) o = new Material((Shader)null);
+			else if (type == typeof(RuntimeAnimatorController)) o = new RuntimeAnimatorController();
+			else if (type == typeof(TextAsset)) o = new TextAsset();
+			else if (type == typeof(Shader)) o = new Shader();
+			else return null;
+			o.name = name;
+			return o;
+		}
+
+		// ---- scenes
+		internal static AsyncOperation RequestLoad(string name, LoadSceneMode mode)
+		{
+			var op = new AsyncOperation();
+			pending.Enqueue((name, mode, op));
+			return op;
+		}
+
+		internal static void ProcessPending()
+		{
+			while (pending.Count > 0) Process(pending.Dequeue());
+		}
+		static void Process((string name, LoadSceneMode mode, AsyncOperation op) p)
+		{
+			var (name, mode, op) = p;
+			if (mode == LoadSceneMode.Single)
+			{
+				foreach (var r in Engine.roots.ToArray())
+					if (!r.go.keep) Engine.DestroyNow(r.go);
+				active = name;
+			}
+			var root = Build(name);
+			if (root != null) Engine.Attach(root);
+			op.done = true;
+		}
+
+		/// <summary>Loads a scene at once (the start uses this for the first scene).</summary>
+		public static void LoadNow(string name) { RequestLoad(name, LoadSceneMode.Single); ProcessPending(); }
+	}
+}
+
+namespace UnityEngine.SceneManagement
+{
+	public enum LoadSceneMode { Single, Additive }
+	public struct Scene { public string name { get; internal set; } }
+	public static class SceneManager
+	{
+		public static Scene GetActiveScene() => new Scene { name = StandIn.Scenes.active };
+		public static void LoadScene(string sceneName) => StandIn.Scenes.RequestLoad(sceneName, LoadSceneMode.Single);
+		public static void LoadScene(string sceneName, LoadSceneMode mode) => StandIn.Scenes.RequestLoad(sceneName, mode);
+		public static AsyncOperation LoadSceneAsync(string sceneName) => StandIn.Scenes.RequestLoad(sceneName, LoadSceneMode.Single);
+		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => StandIn.Scenes.RequestLoad(sceneName, mode);
+	}
+}
