@@ -108,22 +108,24 @@ namespace Boot
 			return true;
 		}
 
-		static PointerEventData Pointer(Vector2 pos) => new PointerEventData(null) { position = pos, pressPosition = pos };
+		static PointerEventData Pointer(Vector2 pos) => new PointerEventData(null) { position = pos };
+		// A handler's exception is printed and the game goes on, as in Unity.
+		static void Safe(Action a) { try { a(); } catch (Exception e) { Debug.LogException(e); } }
 
 		void Down(GameObject go, Vector2 pos)
 		{
 			InputFeed.MoveTo(pos);
 			InputFeed.Press(KeyCode.Mouse0);
-			foreach (var h in Handlers<IPointerEnterHandler>(go)) h.OnPointerEnter(Pointer(pos));
-			foreach (var h in Handlers<IPointerDownHandler>(go)) h.OnPointerDown(Pointer(pos));
+			foreach (var h in Handlers<IPointerEnterHandler>(go)) Safe(() => h.OnPointerEnter(Pointer(pos)));
+			foreach (var h in Handlers<IPointerDownHandler>(go)) Safe(() => h.OnPointerDown(Pointer(pos)));
 		}
 		void Up(GameObject go, Vector2 pos, bool click)
 		{
 			InputFeed.MoveTo(pos);
 			InputFeed.Release(KeyCode.Mouse0);
-			foreach (var h in Handlers<IPointerUpHandler>(go)) h.OnPointerUp(Pointer(pos));
+			foreach (var h in Handlers<IPointerUpHandler>(go)) Safe(() => h.OnPointerUp(Pointer(pos)));
 			if (click) Click(go, pos);
-			foreach (var h in Handlers<IPointerExitHandler>(go)) h.OnPointerExit(Pointer(pos));
+			foreach (var h in Handlers<IPointerExitHandler>(go)) Safe(() => h.OnPointerExit(Pointer(pos)));
 		}
 		void Click(GameObject go, Vector2 pos)
 		{
@@ -133,7 +135,7 @@ namespace Boot
 				var clicks = comps.OfType<IPointerClickHandler>().ToArray();
 				var sel = comps.OfType<Selectable>().FirstOrDefault(s => s is Button || s is Toggle);
 				if (clicks.Length == 0 && sel == null) continue;
-				foreach (var h in clicks) h.OnPointerClick(Pointer(pos));
+				foreach (var h in clicks) Safe(() => h.OnPointerClick(Pointer(pos)));
 				if (sel != null && sel.isActiveAndEnabled && Interactable(sel))
 				{
 					if (sel is Button b) b.onClick.Invoke();
@@ -210,7 +212,8 @@ namespace Boot
 			if (dot <= 0) throw new CommandException("use call CLASS.METHOD [ARGS]");
 			string cls = w[0].Substring(0, dot), name = w[0].Substring(dot + 1);
 			var args = w.Skip(1).ToArray();
-			var type = typeof(Main).Assembly.GetType(cls) ?? throw new CommandException($"no class '{cls}'");
+			var type = typeof(Main).Assembly.GetType(cls) ?? System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(typeof(Main).Assembly).Assemblies.Select(a => a.GetType(cls)).FirstOrDefault(t => t != null)
+				?? throw new CommandException($"no class '{cls}'");
 			var target = UnityEngine.Object.FindObjectOfType(type) as MonoBehaviour ?? throw new CommandException($"no live {cls}");
 			var method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
 				.FirstOrDefault(m => m.Name == name && m.GetParameters().Length == args.Length)

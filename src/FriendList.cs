@@ -109,9 +109,9 @@ public class FriendList : PageBase
 			row.transform.SetParent(content);
 			row.transform.localScale = Vector3.one;
 			row.GetComponent<FriendListComponent>().SetFriendData(lFriend);
-			mFriend.SetLabelText(row, "Name", lFriend.FRIEND_NAME);
-			mFriend.SetLabelText(row, "Level", "Lv." + lFriend.LV);
-			mFriend.SetLabelText(row, "LastAccess", mFriend.CalDate(lFriend.LAST_ACCESS_DATE));
+			row.transform.FindChild("Name").GetComponent<Text>().text = lFriend.FRIEND_NAME;
+			row.transform.FindChild("Level").GetComponent<Text>().text = "Lv." + lFriend.LV;
+			row.transform.FindChild("LastAccess").GetComponent<Text>().text = mFriend.CalDate(lFriend.LAST_ACCESS_DATE);
 			row.transform.FindChild("Card").gameObject.AddComponent<MC_Card>().setup(MC_Def.E_CARD_TYPE.CARD_S, lFriend.LEADER_CARD_ID);
 			L_FRIEND target = lFriend;
 			row.GetComponent<Button>().onClick.AddListener(() => onRowClick(row, target));

@@ -1,5 +1,6 @@
 // Server stand-in: one API request as the handlers see it, and the helpers that shape replies
 // the way the client's MC_GameData reads them.
+using System.Globalization;
 using System.Reflection;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -57,9 +58,11 @@ public class Call
 	public static int Num(JsonNode n, int def = 0)
 	{
 		if (n is not JsonValue v) return def;
-		if (v.GetValueKind() == JsonValueKind.Number) return (int)v.GetValue<double>();
+		if (v.GetValueKind() == JsonValueKind.Number) return (int)Dbl(v);
 		return int.TryParse(v.ToString(), out int i) ? i : def;
 	}
+
+	public static double Dbl(JsonNode n) => n is JsonValue v && double.TryParse(v.GetValueKind() == JsonValueKind.String ? v.GetValue<string>() : v.ToJsonString(), NumberStyles.Float, CultureInfo.InvariantCulture, out double d) ? d : 0;
 
 	public static string Text(JsonNode n) => n is JsonValue v && v.GetValueKind() == JsonValueKind.String ? v.GetValue<string>() : n?.ToJsonString() ?? string.Empty;
 

@@ -5,6 +5,7 @@
 // package's versionName is Application.version, the internal storage path persistentDataPath.
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine.StandIn;
 
 namespace UnityEngine
@@ -39,17 +40,15 @@ namespace UnityEngine
 		static double t, real;
 		public static float time => (float)t;
 		public static float deltaTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
 		public static float realtimeSinceStartup => (float)real;
 		public static float timeScale { get; set; } = 1f;
-		public static int frameCount => Engine.Frame;
-		internal static void Reset() { t = real = 0; deltaTime = unscaledDeltaTime = 0; timeScale = 1f; }
+		internal static void Reset() { t = real = 0; deltaTime = 0; timeScale = 1f; }
 		internal static void Advance()
 		{
-			unscaledDeltaTime = 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 30);
-			deltaTime = unscaledDeltaTime * timeScale;
+			float step = 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 30);
+			deltaTime = step * timeScale;
 			t += deltaTime;
-			real += unscaledDeltaTime;
+			real += step;
 		}
 	}
 
@@ -80,7 +79,9 @@ namespace UnityEngine
 		public static void LogWarning(object message, Object context) => LogWarning(message);
 		public static void LogError(object message) => Write(LogType.Error, message?.ToString() ?? "Null", "");
 		public static void LogError(object message, Object context) => LogError(message);
-		public static void LogException(Exception exception) => Write(LogType.Exception, $"{exception.GetType().FullName}: {exception.Message}", exception.StackTrace ?? "");
+		// The stack as Unity shows it: the script's frames, without the stand-in's reflection calls.
+		public static void LogException(Exception exception) => Write(LogType.Exception, $"{exception.GetType().FullName}: {exception.Message}",
+			string.Join("\n", (exception.StackTrace ?? "").Split('\n').Where(l => !l.Contains(" System.Reflection.") && !l.Contains(" InvokeStub_") && !l.Contains(" UnityEngine.StandIn."))).TrimEnd());
 		public static void LogException(Exception exception, Object context) => LogException(exception);
 		public static void Break() => Engine.Log("Debug.Break");
 	}

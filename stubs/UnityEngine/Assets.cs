@@ -7,27 +7,18 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-	public class Texture : Object { public virtual int width => 100; public virtual int height => 100; }
-	public class Texture2D : Texture
-	{
-		readonly int w = 100, h = 100;
-		public Texture2D(int width, int height) { w = width; h = height; }
-		internal Texture2D() { }
-		public override int width => w;
-		public override int height => h;
-	}
+	public class Texture : Object { }
+	public sealed class Texture2D : Texture { }
 	public sealed class Sprite : Object
 	{
 		public Rect rect { get; internal set; } = new Rect(0, 0, 100, 100);
-		public Texture2D texture { get; internal set; }
 	}
 	public sealed class AudioClip : Object
 	{
 		public int frequency => 44100;
-		public float length => 0f;
 	}
 	public sealed class Font : Object { }
-	public sealed class TextAsset : Object { public string text => ""; public byte[] bytes => new byte[0]; }
+	public sealed class TextAsset : Object { public string text => ""; }
 	public class RuntimeAnimatorController : Object { }
 	public sealed class Shader : Object
 	{
@@ -36,10 +27,8 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Material(Shader shader) { this.shader = shader; name = shader?.name ?? ""; }
-		public Material(Material source) { shader = source.shader; mainTexture = source.mainTexture; color = source.color; name = source.name; }
 		public Shader shader { get; set; }
 		public Texture mainTexture { get; set; }
-		public Color color { get; set; } = Color.white;
 	}
 
 	public sealed class AssetBundle : Object

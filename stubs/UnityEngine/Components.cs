@@ -18,7 +18,6 @@ namespace UnityEngine
 		internal string state;
 		public bool IsName(string name) => state != null && (state == name || name.EndsWith("." + state));
 		public float normalizedTime => 1f;
-		public float length => 0f;
 	}
 
 	public sealed class Animator : Behaviour
@@ -41,11 +40,8 @@ namespace UnityEngine
 		public void SetBool(string name, bool value) => vars[name] = (AnimatorControllerParameterType.Bool, value);
 		public bool GetBool(string name) => Get<bool>(name);
 		public void SetInteger(string name, int value) => vars[name] = (AnimatorControllerParameterType.Int, value);
-		public int GetInteger(string name) => Get<int>(name);
 		public void SetFloat(string name, float value) => vars[name] = (AnimatorControllerParameterType.Float, value);
-		public float GetFloat(string name) => Get<float>(name);
 		public void SetTrigger(string name) => vars[name] = (AnimatorControllerParameterType.Trigger, true);
-		public void ResetTrigger(string name) => vars[name] = (AnimatorControllerParameterType.Trigger, false);
 		public void Play(string stateName) => state = stateName;
 		public void Play(string stateName, int layer) => state = stateName;
 		public void Play(string stateName, int layer, float normalizedTime) => state = stateName;
@@ -109,13 +105,13 @@ namespace UnityEngine
 	{
 		public float alpha { get; set; } = 1f;
 		public bool interactable { get; set; } = true;
-		public bool blocksRaycasts { get; set; } = true;
 	}
 
 	public class Renderer : Component
 	{
-		public bool enabled { get; set; } = true;
-		public Material material { get; set; }
+		Material mat;
+		// As in Unity, a renderer always has a material.
+		public Material material { get => mat ??= new Material((Shader)null) { name = "Default-Material" }; set => mat = value; }
 		public Material sharedMaterial { get => material; set => material = value; }
 		public string sortingLayerName { get; set; } = "Default";
 		public int sortingOrder { get; set; }

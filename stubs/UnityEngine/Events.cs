@@ -13,7 +13,6 @@ namespace UnityEngine.Events
 	{
 		internal readonly List<Delegate> calls = new List<Delegate>();
 		public void RemoveAllListeners() => calls.Clear();
-		public int GetListenerCount() => calls.Count;
 		protected void Run(Action<Delegate> invoke)
 		{
 			foreach (var d in calls.ToArray())
@@ -23,13 +22,11 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) => calls.Add(call);
-		public void RemoveListener(UnityAction call) => calls.Remove(call);
 		public void Invoke() => Run(d => ((UnityAction)d)());
 	}
 	public abstract class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) => calls.Add(call);
-		public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
 		public void Invoke(T0 arg0) => Run(d => ((UnityAction<T0>)d)(arg0));
 	}
 }

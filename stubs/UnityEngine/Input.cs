@@ -5,13 +5,12 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-	public enum KeyCode { None = 0, Escape = 27, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325 }
+	public enum KeyCode { None = 0, Escape = 27, Mouse0 = 323 }
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 	public struct Touch
 	{
 		public Vector2 position { get; set; }
 		public TouchPhase phase { get; set; }
-		public int fingerId { get; set; }
 	}
 
 	public sealed class Input
@@ -23,8 +22,6 @@ namespace UnityEngine
 
 		public static Vector3 mousePosition => mouse;
 		public static bool GetMouseButtonDown(int button) => down.Contains(KeyCode.Mouse0 + button);
-		public static bool GetMouseButton(int button) => held.Contains(KeyCode.Mouse0 + button);
-		public static bool GetMouseButtonUp(int button) => up.Contains(KeyCode.Mouse0 + button);
 		public static bool GetKeyDown(KeyCode key) => down.Contains(key);
 		public static bool GetKey(KeyCode key) => held.Contains(key);
 		public static bool GetKeyUp(KeyCode key) => up.Contains(key);
@@ -58,7 +55,5 @@ namespace UnityEngine.EventSystems
 	{
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 		public Vector2 position { get; set; }
-		public Vector2 pressPosition { get; set; }
-		public GameObject pointerPress { get; set; }
 	}
 }

@@ -12,11 +12,14 @@ namespace UnityEngine
 	{
 		[NonSerialized] internal bool started, enabledSent;
 
-		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine, null);
+		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 		public Coroutine StartCoroutine(string methodName)
 		{
 			var m = Engine.FindMethod(GetType(), methodName);
-			return m == null ? null : Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, null), methodName);
+			if (m == null) { Debug.LogError($"Coroutine '{methodName}' couldn't be started!"); return null; }
+			var c = Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, null));
+			if (c != null) c.method = methodName;
+			return c;
 		}
 		public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, c => c.Root == routine);
 		public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(this, c => c == routine);
@@ -27,9 +30,6 @@ namespace UnityEngine
 		public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.time + time, repeat = repeatRate });
 		public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.owner == this);
 		public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-		public bool IsInvoking(string methodName) => Engine.invokes.Exists(i => i.owner == this && i.method == methodName);
-
-		public static void print(object message) => Debug.Log(message);
 	}
 
 	public class YieldInstruction { }
@@ -59,6 +59,5 @@ namespace UnityEngine
 		internal bool done;
 		public bool isDone => done;
 		public float progress => done ? 1f : 0f;
-		public bool allowSceneActivation { get; set; } = true;
 	}
 }

@@ -173,7 +173,6 @@ namespace UnityEngine
 		public Transform root { get { var t = this; while (t.parentT != null) t = t.parentT; return t; } }
 		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
-		public int GetSiblingIndex() => parentT != null ? parentT.children.IndexOf(this) : Engine.roots.IndexOf(this);
 		public void SetAsLastSibling() { if (parentT != null) { parentT.children.Remove(this); parentT.children.Add(this); } }
 		public IEnumerator GetEnumerator() { for (int i = 0; i < children.Count; i++) yield return children[i]; }
 

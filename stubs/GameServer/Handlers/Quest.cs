@@ -39,7 +39,7 @@ public static partial class Api
 			["SKILL_TYPE"] = I(d["SKILL_TYPE"]), ["TARGET_SET_ID"] = I(d["TARGET_SET_ID"]), ["TARGET_AMOUNT_TYPE"] = I(d["TARGET_AMOUNT_TYPE"]),
 			["TARGET_PARAMATER"] = I(d["TARGET_PARAMATER"]), ["IS_CONTINUOUS"] = I(d["IS_CONTINUOUS"]), ["BASE_PARAMATER"] = I(d["BASE_PARAMATER"]),
 			["IS_IGNORE_DEFENCE"] = I(d["IS_IGNORE_DEFENCE"]), ["IS_FIXED_VALUE"] = I(d["IS_FIXED_VALUE"]), ["IS_PERCENTAGE"] = I(d["IS_PERCENTAGE"]),
-			["SKILL_ORDER"] = I(d["SKILL_ORDER"]), ["VALUE_RANGE_MIN"] = g["VALUE_RANGE_MIN"]?.GetValue<double>() ?? 0, ["VALUE_RANGE_MAX"] = g["VALUE_RANGE_MAX"]?.GetValue<double>() ?? 0,
+			["SKILL_ORDER"] = I(d["SKILL_ORDER"]), ["VALUE_RANGE_MIN"] = Call.Dbl(g["VALUE_RANGE_MIN"]), ["VALUE_RANGE_MAX"] = Call.Dbl(g["VALUE_RANGE_MAX"]),
 			["DURATION"] = I(g["DURATION"]).ToString(), ["FREQUENCY"] = I(g["FREQUENCY"]).ToString(), ["NORMALIZE_PROBABILITY"] = I(g["NORMALIZE_PROBABILITY"]).ToString(),
 			["UPPER_VALUE"] = 0,
 		};
@@ -52,7 +52,7 @@ public static partial class Api
 		return new JsonObject
 		{
 			["DECK_ORDER"] = order, ["CARD_ID"] = I(card["CARD_ID"]), ["CARD_NAME"] = Call.Text(card["CARD_NAME"]), ["TYPE"] = I(card["TYPE"]), ["RARE"] = I(card["RARE"]),
-			["HP"] = I(card["HP"]), ["ATT"] = I(card["ATT"]), ["DEF"] = I(card["DEF"]), ["CRITICAL_RATE"] = double.Parse(m.Setting("CRITICAL_RATE") is { Length: > 0 } s ? s : "0"),
+			["HP"] = I(card["HP"]), ["ATT"] = I(card["ATT"]), ["DEF"] = I(card["DEF"]), ["CRITICAL_RATE"] = Call.Dbl(m.Obj("S_SETTING")["CRITICAL_RATE"]),
 			["COOL_TIME"] = I(mc["COOL_TIME"]), ["TEMP_COOL_TIME"] = I(mc["COOL_TIME"]), ["EX_COOL_TIME"] = 0, ["SKILL_ID"] = I(card["SKILL_ID"]), ["SKILL_LV"] = I(card["SKILL_LV"]),
 			["SKILL_TRIGGER"] = I(mc["SKILL_TRIGGER"]), ["SKILL_POINT"] = 0, ["SKILL_SE"] = Call.Text(mc["SKILL_SE"]), ["IS_LEADER"] = leader ? 1 : 0, ["IS_FRIEND"] = friend ? 1 : 0,
 		};
@@ -176,7 +176,7 @@ public static partial class Api
 		JsonObject stage0 = new JsonObject
 		{
 			["AREA_ID"] = area, ["STAGE_ID"] = stage, ["QUEST_ID"] = quest, ["NAME"] = Call.Text(mq["NAME"]), ["EVENT_FLAG"] = 0, ["TARGET_SET_ID"] = I(sq["TARGET_SET_ID"]),
-			["SMALL_DAMAGE_RATE"] = sq["SMALL_DAMAGE_RATE"]?.DeepClone() ?? 0, ["BIG_DAMAGE_RATE"] = sq["BIG_DAMAGE_RATE"]?.DeepClone() ?? 0, ["NOTE_LV"] = I(sq["NOTE_LV"]),
+			["SMALL_DAMAGE_RATE"] = Call.Dbl(sq["SMALL_DAMAGE_RATE"]), ["BIG_DAMAGE_RATE"] = Call.Dbl(sq["BIG_DAMAGE_RATE"]), ["NOTE_LV"] = I(sq["NOTE_LV"]),
 			["RESOURCES_PATH"] = Call.Text(sq["RESOURCES_PATH"]), ["RESOURCES_BGM_FILE_NAME"] = Call.Text(sq["RESOURCES_BGM_FILE_NAME"]), ["MAP_DATA"] = map,
 			["DENY_CONTINUE"] = I(sq["DENY_CONTINUE"]), ["FIRST_USER_ID"] = 0, ["USER_RAID_BOSS_ID"] = 0,
 		};

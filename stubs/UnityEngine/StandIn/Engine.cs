@@ -28,14 +28,12 @@ namespace UnityEngine.StandIn
 		public static TextWriter Out = Console.Out;
 		public static int Frame { get; private set; }
 		public static bool QuitRequested { get; internal set; }
-		/// <summary>Runs before the scripts of each frame (the start feeds input here).</summary>
-		public static event Action BeforeFrame;
 
 		/// <summary>Drops every object and all engine state (the game's own statics are not touched).</summary>
 		public static void Reset()
 		{
 			roots.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroyQ.Clear();
-			Frame = 0; QuitRequested = false; BeforeFrame = null;
+			Frame = 0; QuitRequested = false; Application.targetFrameRate = -1;
 			Time.Reset(); Input.Reset(); Random.Reset(); Net.Reset(); Scenes.Reset(); PlayerPrefs.Reset();
 		}
 
@@ -45,7 +43,6 @@ namespace UnityEngine.StandIn
 			Time.Advance();
 			Net.CompletePending();
 			Scenes.ProcessPending();
-			BeforeFrame?.Invoke();
 			behaviours.RemoveAll(b => b.destroyed);
 			var snap = behaviours.ToArray();
 			foreach (var m in snap)
@@ -106,7 +103,7 @@ namespace UnityEngine.StandIn
 			try
 			{
 				var r = mi.Invoke(m, BindingFlags.DoNotWrapExceptions, null, null, null);
-				if (r is IEnumerator e && !m.destroyed) StartCoroutine(m, e, null);
+				if (r is IEnumerator e && !m.destroyed) StartCoroutine(m, e);
 			}
 			catch (Exception ex) { Debug.LogException(ex); }
 		}
@@ -211,7 +208,7 @@ namespace UnityEngine.StandIn
 			return null;
 		}
 		// Creates what is missing of the path, unless an inactive object is there (Find gives null, as in
-		// Unity) or the missing object is a prefab's (made by code when it is open). Roots created before
+		// Unity) or a scene or prefab makes the missing object (Scenes.IsNamed). Roots created before
 		// the first scene loads belong to the boot scene and are kept like it.
 		internal static GameObject FindOrCreate(string path)
 		{
@@ -223,7 +220,7 @@ namespace UnityEngine.StandIn
 			Transform t = null;
 			for (; k > 0 && t == null; k--) t = Lookup(segs, abs, true, k)?.tr;
 			k = t == null ? 0 : k + 1;
-			if (Scenes.IsPrefabName(segs[k])) return null;
+			if (Scenes.IsNamed(segs[k])) return null;
 			if (t == null) { t = new GameObject(segs[0]).tr; t.go.keep = Scenes.active == ""; k = 1; }
 			for (; k < segs.Length; k++) t = new GameObject(segs[k], t, false).tr;
 			return t.go;
@@ -284,7 +281,7 @@ namespace UnityEngine.StandIn
 		}
 
 		// ---- coroutines and invokes
-		internal static Coroutine StartCoroutine(MonoBehaviour m, IEnumerator e, string method)
+		internal static Coroutine StartCoroutine(MonoBehaviour m, IEnumerator e)
 		{
 			if (e == null) return null;
 			if (m.go == null || !m.go.live)
@@ -292,7 +289,7 @@ namespace UnityEngine.StandIn
 				Debug.LogError($"Coroutine couldn't be started because the game object '{m.name}' is inactive!");
 				return null;
 			}
-			var c = new Coroutine { owner = m, Root = e, method = method };
+			var c = new Coroutine { owner = m, Root = e };
 			c.stack.Push(e);
 			coroutines.Add(c);
 			Step(c);
@@ -314,7 +311,12 @@ namespace UnityEngine.StandIn
 				if (!more)
 				{
 					c.stack.Pop();
-					if (c.stack.Count == 0) { c.done = true; return; }
+					if (c.stack.Count == 0)
+					{
+						c.done = true;
+						foreach (var k in coroutines.ToArray()) if (!k.done && k.wait == c && k.frame <= Frame) Step(k);
+						return;
+					}
 					continue;
 				}
 				var y = top.Current;

@@ -3,6 +3,8 @@
 // A scene is the entries under its name (root object named after the scene); a prefab is the entries
 // under its Resources path, built once as a template that is not in the scene; an asset bundle's
 // prefab is looked up as `<bundle name>/<asset name>`. Anything else is a placeholder (rule 5).
+// GameObject.Find creates a missing object only when its name is nowhere in the file and was never
+// loaded: a named object is made by its scene or prefab (so Find gives null while that is not there).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,9 +19,9 @@ namespace UnityEngine.StandIn
 		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
 		static readonly Queue<(string name, LoadSceneMode mode, AsyncOperation op)> pending = new Queue<(string, LoadSceneMode, AsyncOperation)>();
 		internal static string active = "";
-		static readonly HashSet<string> prefabNames = new HashSet<string>();
+		static readonly HashSet<string> named = new HashSet<string>();
 
-		internal static void Reset() { entries = null; assets.Clear(); prefabNames.Clear(); pending.Clear(); active = ""; }
+		internal static void Reset() { entries = null; assets.Clear(); named.Clear(); pending.Clear(); active = ""; }
 
 		/// <summary>The prefabs file in use.</summary>
 		public static string FilePath =>
@@ -38,17 +40,14 @@ namespace UnityEngine.StandIn
 				var classes = parts.Length > 1 ? parts[1].Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries) : new string[0];
 				entries.Add((parts[0].Trim().Trim('/'), classes));
 			}
-			foreach (var (p, _) in entries)
-				if (p.Contains('/') && !entries.Exists(e => e.Item1 == p.Substring(0, p.IndexOf('/'))))
-					prefabNames.Add(p.Substring(p.LastIndexOf('/') + 1));
-
+			foreach (var (p, _) in entries) named.UnionWith(p.Split('/'));
 			return entries;
 		}
 
 		static Type Resolve(string name)
 		{
 			if (types.TryGetValue(name, out var t)) return t;
-			foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+			foreach (var asm in System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(typeof(Scenes).Assembly).Assemblies)
 				if ((t = asm.GetType(name)) != null) break;
 			if (t == null || !typeof(Component).IsAssignableFrom(t)) { Debug.LogError($"prefabs.txt: no component class '{name}'"); t = null; }
 			return types[name] = t;
@@ -58,14 +57,17 @@ namespace UnityEngine.StandIn
 		static GameObject Build(string path)
 		{
 			GameObject root = null;
+			var added = new List<Component>();
 			foreach (var (p, classes) in Entries())
 			{
 				if (p != path && !p.StartsWith(path + "/")) continue;
 				root ??= new GameObject(path.Substring(path.LastIndexOf('/') + 1), null, true);
 				var go = p == path ? root : Engine.FindChild(root.tr, p.Substring(path.Length + 1)).gameObject;
 				foreach (var c in classes)
-					if (Resolve(c) is Type t) Engine.Add(go, t, true);
+					if (Resolve(c) is Type t) added.Add(Engine.Add(go, t, false));
 			}
+			// Fields are bound once every object and script of the tree is there.
+			foreach (var c in added) if (c is MonoBehaviour m) Binder.Bind(m);
 			return root;
 		}
 
@@ -77,7 +79,7 @@ namespace UnityEngine.StandIn
 			string key = path + "|" + (prefab ? "" : type.Name);
 			if (!assets.TryGetValue(key, out var a) || Object.IsNull(a))
 			{
-				if (prefab) prefabNames.Add(path.Substring(path.LastIndexOf('/') + 1));
+				if (prefab) named.Add(path.Substring(path.LastIndexOf('/') + 1));
 				assets[key] = a = prefab ? Build(path) ?? new GameObject(path.Substring(path.LastIndexOf('/') + 1), null, true)
 					: Placeholder(type, path.Substring(path.LastIndexOf('/') + 1));
 			}
@@ -93,8 +95,8 @@ namespace UnityEngine.StandIn
 			return Placeholder(type, n);
 		}
 
-		/// <summary>Whether a name is a prefab's (named in the file outside the scenes, or loaded).</summary>
-		internal static bool IsPrefabName(string name) { Entries(); return prefabNames.Contains(name); }
+		/// <summary>Whether the file or a load names this object: then a scene or prefab makes it, not a lookup.</summary>
+		internal static bool IsNamed(string name) { Entries(); return named.Contains(name); }
 
 		// What an untyped load most likely asks for, from the name: images, sounds, else a prefab.
 		static Type Guess(string path)
@@ -111,7 +113,7 @@ namespace UnityEngine.StandIn
 		internal static Object Placeholder(Type type, string name)
 		{
 			Object o;
-			if (type == typeof(Sprite)) o = new Sprite { texture = new Texture2D { name = name } };
+			if (type == typeof(Sprite)) o = new Sprite();
 			else if (type == typeof(Texture) || type == typeof(Texture2D)) o = new Texture2D();
 			else if (type == typeof(AudioClip)) o = new AudioClip();
 			else if (type == typeof(Font)) o = new Font();

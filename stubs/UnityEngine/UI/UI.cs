@@ -15,7 +15,8 @@ namespace UnityEngine.UI
 	{
 		public Color color { get; set; } = Color.white;
 		public bool raycastTarget { get; set; } = true;
-		public virtual Material material { get; set; }
+		Material mat;
+		public virtual Material material { get => mat ??= new Material((Shader)null) { name = "Default UI Material" }; set => mat = value; }
 		public virtual void SetNativeSize() { }
 	}
 	public class MaskableGraphic : Graphic { }
@@ -25,7 +26,6 @@ namespace UnityEngine.UI
 		public enum Type { Simple, Sliced, Tiled, Filled }
 		public Sprite sprite { get; set; }
 		public Type type { get; set; }
-		public float fillAmount { get; set; } = 1f;
 		public override void SetNativeSize() { if (sprite != null) ((RectTransform)transform).sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height); }
 	}
 
@@ -53,7 +53,6 @@ namespace UnityEngine.UI
 		public bool interactable { get; set; } = true;
 		public Navigation navigation { get; set; }
 		public Transition transition { get; set; } = Transition.ColorTint;
-		public Graphic targetGraphic { get; set; }
 	}
 
 	public class Button : Selectable
