@@ -1,6 +1,7 @@
 // The start's command reader (rule 9: the player's input comes from here). One command a line:
 // wait SECONDS | tap PATH | hold PATH SECONDS | swipe PATH DX DY | type PATH TEXT | key escape |
 // call CLASS.METHOD [ARGS] | show [PATH] | quit. Frames run between commands; each line is echoed.
+// A call argument is converted to the parameter's type; for a GameObject/Object/Component it is an object path.
 using System;
 using System.Collections;
 using System.Globalization;
@@ -234,7 +235,7 @@ namespace Boot
 			{
 				if (t == typeof(string)) return s;
 				if (t.IsEnum) return Enum.Parse(t, s, true);
-				if (t == typeof(GameObject)) return Target(s);
+				if (t != typeof(object) && t.IsAssignableFrom(typeof(GameObject))) return Target(s);
 				if (typeof(Component).IsAssignableFrom(t)) return Target(s).GetComponent(t);
 				return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
 			}

@@ -1,5 +1,6 @@
 // What Unity's boot scene held: the kept root "Common" with Main and the managers that SingletonMono<T>
-// finds with FindObjectOfType (Net_wwwMng, ResourceMng), and "Common/Common_Canvas/Log/Text".
+// finds with FindObjectOfType (Net_wwwMng, ResourceMng), "Common/Common_Canvas/Log/Text", and the
+// loading screen "Common/Common_Canvas/Loading" with the MC_DrawStyle that MC_Loading draws it with.
 // One game per process: the game's own statics (singletons) cannot be reset.
 using System;
 using UnityEngine;
@@ -31,6 +32,9 @@ namespace Boot
 			var text = new GameObject("Text");
 			text.transform.SetParent(log.transform);
 			text.AddComponent<Text>();
+			var loading = new GameObject("Loading");
+			loading.transform.SetParent(canvas.transform);
+			loading.AddComponent<MC_DrawStyle>();
 			common.SetActive(true);
 		}
 	}

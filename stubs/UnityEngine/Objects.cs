@@ -1,7 +1,9 @@
 // Stand-in for Unity's object model (rule 1): Object with Unity's null semantics for destroyed objects,
 // GameObject/Transform tree in memory, Component lookups. Rule 4: a lookup (GameObject.Find,
-// Transform.Find/FindChild) of an object nobody made creates it, empty and active, at that path;
-// GetComponent<T>() of a concrete component type the object lacks adds it.
+// Transform.Find/FindChild) of an object nobody made creates it, empty and active, at that path,
+// except a further number of slots the prefabs file lists (Scenes.IsUnlistedSlot); GetComponent<T>()
+// of a concrete engine component (UnityEngine's own: Text, Image, Animator, ...) the object lacks adds
+// it. The game's and plug-ins' scripts come only from prefabs.txt, AddComponent or a bound field.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -48,7 +50,7 @@ namespace UnityEngine
 	{
 		[NonSerialized] internal readonly RectTransform tr;
 		[NonSerialized] internal readonly List<Component> comps = new List<Component>();
-		[NonSerialized] internal bool self = true, keep, asset;
+		[NonSerialized] internal bool self = true, keep, asset, listed;
 		public int layer { get; set; }
 		public string tag { get; set; } = "Untagged";
 
@@ -91,11 +93,11 @@ namespace UnityEngine
 		public T GetComponent<T>()
 		{
 			var c = Get(typeof(T));
-			if (c == null && Engine.CanAutoAdd(typeof(T))) c = Engine.Add(this, typeof(T), true);
+			if (c == null && Engine.CanAddOnDemand(typeof(T))) c = Engine.Add(this, typeof(T), true);
 			return c is T t ? t : default;
 		}
 		public T[] GetComponents<T>() => tr.GetComponents<T>();
-		public Component GetComponent(Type type) => Get(type) ?? (Engine.CanAutoAdd(type) ? Engine.Add(this, type, true) : null);
+		public Component GetComponent(Type type) => Get(type) ?? (Engine.CanAddOnDemand(type) ? Engine.Add(this, type, true) : null);
 		public T GetComponentInChildren<T>() => tr.GetComponentInChildren<T>();
 		public T GetComponentInChildren<T>(bool includeInactive) => tr.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>() => tr.GetComponentsInChildren<T>();
@@ -128,10 +130,14 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
+		// The object's own components count even while it is inactive (the game walks hidden objects
+		// with GetComponentInChildren<Transform>()); children only when active, unless includeInactive.
 		public T GetComponentInChildren<T>(bool includeInactive)
 		{
-			foreach (var g in Engine.Walk(go, includeInactive))
-				foreach (var c in g.comps) if (c is T t && !c.destroyed) return t;
+			foreach (var c in go.comps) if (c is T t && !c.destroyed) return t;
+			foreach (var g in Engine.Walk(go, true))
+				if (g != go && (includeInactive || g.activeInHierarchy))
+					foreach (var c in g.comps) if (c is T t && !c.destroyed) return t;
 			return default;
 		}
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
@@ -214,8 +220,8 @@ namespace UnityEngine
 			if (was != go.live) Engine.ActiveChanged(go, !was);
 		}
 
-		public Transform Find(string path) => Engine.FindChild(this, path);
-		public Transform FindChild(string path) => Engine.FindChild(this, path);
+		public Transform Find(string path) => Engine.FindChild(this, path, true);
+		public Transform FindChild(string path) => Engine.FindChild(this, path, true);
 	}
 
 	public class RectTransform : Transform

@@ -31,7 +31,7 @@ namespace UnityEngine.StandIn
 
 		static GameObject Node(GameObject src, Transform parent, Dictionary<object, object> map)
 		{
-			var dst = new GameObject(src.name, parent, true) { self = src.self, layer = src.layer, tag = src.tag };
+			var dst = new GameObject(src.name, parent, true) { self = src.self, layer = src.layer, tag = src.tag, listed = src.listed };
 			map[src] = dst;
 			map[src.tr] = dst.tr;
 			foreach (var c in src.comps)

@@ -124,6 +124,7 @@ namespace UnityEngine.StandIn
 		internal static bool CanAutoAdd(Type t) =>
 			typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface && !t.ContainsGenericParameters
 			&& t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && !typeof(Transform).IsAssignableFrom(t);
+		internal static bool CanAddOnDemand(Type t) => t.Assembly == typeof(Object).Assembly && CanAutoAdd(t);
 
 		static void Sync(Component c)
 		{
@@ -182,10 +183,14 @@ namespace UnityEngine.StandIn
 			foreach (var c in t.children) if (c.go.name == name && (!activeOnly || c.go.self)) return c;
 			return null;
 		}
-		internal static Transform FindChild(Transform t, string path)
+		internal static Transform FindChild(Transform t, string path, bool lookup = false)
 		{
 			foreach (var seg in path.Split('/', StringSplitOptions.RemoveEmptyEntries))
-				t = Child(t, seg, false) ?? new GameObject(seg, t, t.go.asset).tr;
+			{
+				var c = Child(t, seg, false);
+				if (c == null && lookup && Scenes.IsUnlistedSlot(t, seg)) return null;
+				t = c ?? new GameObject(seg, t, t.go.asset).tr;
+			}
 			return t;
 		}
 		static Transform Descend(Transform t, string[] segs, int from, int to, bool activeOnly)
@@ -208,8 +213,9 @@ namespace UnityEngine.StandIn
 			return null;
 		}
 		// Creates what is missing of the path, unless an inactive object is there (Find gives null, as in
-		// Unity) or a scene or prefab makes the missing object (Scenes.IsNamed). Roots created before
-		// the first scene loads belong to the boot scene and are kept like it.
+		// Unity), a scene or prefab makes the missing object (Scenes.IsNamed) or it is a further numbered
+		// slot (Scenes.IsUnlistedSlot). Roots created before the first scene loads belong to the boot
+		// scene and are kept like it.
 		internal static GameObject FindOrCreate(string path)
 		{
 			var segs = path.Split('/', StringSplitOptions.RemoveEmptyEntries);
@@ -220,7 +226,7 @@ namespace UnityEngine.StandIn
 			Transform t = null;
 			for (; k > 0 && t == null; k--) t = Lookup(segs, abs, true, k)?.tr;
 			k = t == null ? 0 : k + 1;
-			if (Scenes.IsNamed(segs[k])) return null;
+			if (Scenes.IsNamed(t, segs[k]) || t != null && Scenes.IsUnlistedSlot(t, segs[k])) return null;
 			if (t == null) { t = new GameObject(segs[0]).tr; t.go.keep = Scenes.active == ""; k = 1; }
 			for (; k < segs.Length; k++) t = new GameObject(segs[k], t, false).tr;
 			return t.go;

@@ -2,9 +2,16 @@
 // setting GAME_RESOURCES_DIR) holds one line `path<TAB>Class[,Class]` per object; `#` starts a comment.
 // A scene is the entries under its name (root object named after the scene); a prefab is the entries
 // under its Resources path, built once as a template that is not in the scene; an asset bundle's
-// prefab is looked up as `<bundle name>/<asset name>`. Anything else is a placeholder (rule 5).
-// GameObject.Find creates a missing object only when its name is nowhere in the file and was never
-// loaded: a named object is made by its scene or prefab (so Find gives null while that is not there).
+// prefab is looked up as `<bundle name>/<asset name>`. Anything else is a placeholder (rule 5). A class
+// name is looked up in the engine's load context: its assemblies and those they reference, loaded into it.
+// GameObject.Find creates a missing object only when the file never names it under that parent (a
+// first path segment: anywhere in the file or a load): a named object is made by its scene or prefab
+// (so Find gives null while that is not there).
+// Numbered slots: the children the file lists under one parent as one name and a number (CardSprite1,
+// CardSprite2, ...) are all of them; a lookup of another number there finds nothing and makes nothing.
+// An untyped load (Resources.Load(path), LoadAsset(name)) asks for the kind of asset that its extension
+// names (.png/.jpg sprite, .wav/.mp3/.ogg sound), else the folder nearest the name (Sound/Audio,
+// Animation/Animator, Texture, Sprite, Font, Material, Prefab; case and a plural s ignored), else a prefab.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -40,15 +47,31 @@ namespace UnityEngine.StandIn
 				var classes = parts.Length > 1 ? parts[1].Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries) : new string[0];
 				entries.Add((parts[0].Trim().Trim('/'), classes));
 			}
-			foreach (var (p, _) in entries) named.UnionWith(p.Split('/'));
+			foreach (var (p, _) in entries)
+			{
+				var segs = p.Split('/');
+				named.UnionWith(segs);
+				for (int i = 1; i < segs.Length; i++) named.Add(segs[i - 1] + "/" + segs[i]);
+			}
 			return entries;
 		}
 
 		static Type Resolve(string name)
 		{
 			if (types.TryGetValue(name, out var t)) return t;
-			foreach (var asm in System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(typeof(Scenes).Assembly).Assemblies)
-				if ((t = asm.GetType(name)) != null) break;
+			// The assemblies of the engine's load context and, loaded into it, those they reference.
+			var alc = System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(typeof(Scenes).Assembly);
+			var queue = new Queue<System.Reflection.Assembly>(alc.Assemblies);
+			var seen = new HashSet<string>();
+			while (t == null && queue.Count > 0)
+			{
+				var asm = queue.Dequeue();
+				if (!seen.Add(asm.GetName().Name)) continue;
+				t = asm.GetType(name);
+				foreach (var r in asm.GetReferencedAssemblies())
+					if (!seen.Contains(r.Name) && !r.Name.StartsWith("System") && !r.Name.StartsWith("Microsoft"))
+						try { queue.Enqueue(alc.LoadFromAssemblyName(r)); } catch (Exception) { }
+			}
 			if (t == null || !typeof(Component).IsAssignableFrom(t)) { Debug.LogError($"prefabs.txt: no component class '{name}'"); t = null; }
 			return types[name] = t;
 		}
@@ -63,6 +86,7 @@ namespace UnityEngine.StandIn
 				if (p != path && !p.StartsWith(path + "/")) continue;
 				root ??= new GameObject(path.Substring(path.LastIndexOf('/') + 1), null, true);
 				var go = p == path ? root : Engine.FindChild(root.tr, p.Substring(path.Length + 1)).gameObject;
+				for (Transform t = go.tr; t != null; t = t.parentT) t.go.listed = true;
 				foreach (var c in classes)
 					if (Resolve(c) is Type t) added.Add(Engine.Add(go, t, false));
 			}
@@ -95,18 +119,33 @@ namespace UnityEngine.StandIn
 			return Placeholder(type, n);
 		}
 
-		/// <summary>Whether the file or a load names this object: then a scene or prefab makes it, not a lookup.</summary>
-		internal static bool IsNamed(string name) { Entries(); return named.Contains(name); }
+		internal static bool IsUnlistedSlot(Transform parent, string name)
+		{
+			var stem = name.TrimEnd("0123456789".ToCharArray());
+			if (stem.Length == name.Length) return false;
+			foreach (var c in parent.children)
+				if (c.go.listed && c.go.name.Length > stem.Length && c.go.name.StartsWith(stem, StringComparison.Ordinal)
+					&& c.go.name.TrimEnd("0123456789".ToCharArray()).Length == stem.Length) return true;
+			return false;
+		}
 
-		// What an untyped load most likely asks for, from the name: images, sounds, else a prefab.
+		/// <summary>Whether the file or a load names this object: then a scene or prefab makes it, not a lookup.</summary>
+		internal static bool IsNamed(Transform parent, string name) { Entries(); return named.Contains(parent == null ? name : parent.name + "/" + name); }
+
+		// The asset kinds that a folder or an extension names (see the top).
+		static readonly Dictionary<string, Type> kinds = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase)
+		{
+			["sound"] = typeof(AudioClip), ["audio"] = typeof(AudioClip), ["animation"] = typeof(RuntimeAnimatorController),
+			["animator"] = typeof(RuntimeAnimatorController), ["texture"] = typeof(Texture2D), ["sprite"] = typeof(Sprite),
+			["font"] = typeof(Font), ["material"] = typeof(Material), ["prefab"] = typeof(GameObject),
+			[".png"] = typeof(Sprite), [".jpg"] = typeof(Sprite), [".wav"] = typeof(AudioClip), [".mp3"] = typeof(AudioClip), [".ogg"] = typeof(AudioClip),
+		};
 		static Type Guess(string path)
 		{
-			var ext = Path.GetExtension(path).ToLowerInvariant();
-			if (ext is ".png" or ".jpg") return typeof(Sprite);
-			if (ext is ".wav" or ".mp3" or ".ogg") return typeof(AudioClip);
-			foreach (var seg in path.Split('/'))
-				if (seg.Equals("Sound", StringComparison.OrdinalIgnoreCase) || seg.Equals("Sounds", StringComparison.OrdinalIgnoreCase) || seg.Equals("Audio", StringComparison.OrdinalIgnoreCase))
-					return typeof(AudioClip);
+			if (kinds.TryGetValue(Path.GetExtension(path), out var t)) return t;
+			var segs = path.Split('/');
+			for (int i = segs.Length - 2; i >= 0; i--)
+				if (kinds.TryGetValue(segs[i].TrimEnd('s', 'S'), out t)) return t;
 			return typeof(GameObject);
 		}
 
