@@ -1,0 +1,47 @@
+extern alias StandInServer;
+using System.Linq;
+using System.Text.Json.Nodes;
+using StandInServer::GameServer;
+
+// Shared steps of the job tests.
+public static class Journey
+{
+	/// <summary>The newest user of the server stand-in (the one the last fresh run created).</summary>
+	public static UserState NewestUser => Server.Host.State.Users.Values.OrderBy( u => u.UserId ).Last();
+
+	/// <summary>
+	/// A new player made by the server with the tutorial done, at Home's My Page: the first Home
+	/// visit asks for a data refresh and goes back to the title, the second opens Home and its
+	/// dialogs, which are closed.
+	/// </summary>
+	public static GameRun AtHome()
+	{
+		JsonObject status = (JsonObject)Server.Host.State.Master.Obj( "S_NEW_USER" )["U_STATUS"];
+		status["IS_TUTORIAL_DONE"] = 1;
+		GameRun run;
+		try {
+			run = new GameRun( Server.Host );
+			run.Run( "wait 3" );
+		} finally {
+			status["IS_TUTORIAL_DONE"] = 0;
+		}
+		run.Run( "call Title.cbTouchStart", "wait 30", "call MC_WinCommon.onCenterButtonClick", "wait 5", "call Title.cbTouchStart", "wait 30" );
+		CloseDialogs( run );
+		return run;
+	}
+
+	/// <summary>Closes the login bonus, beginner bonus and news windows that Home opens.</summary>
+	public static void CloseDialogs( GameRun run )
+	{
+		for( int i = 0; i < 6; i++ ) {
+			string window = run.Run( "show Common/Common_Canvas/Window" );
+			if( window.Contains( "Win_LoginBonus" ) || window.Contains( "Win_RookieBonus" ) ) {
+				run.Run( "call LoginBonusDialog.CloseDialog", "wait 3" );
+			} else if( window.Contains( "Win_WebView" ) ) {
+				run.Run( "call WebViewDialog.CloseDialog", "wait 3" );
+			} else {
+				return;
+			}
+		}
+	}
+}
