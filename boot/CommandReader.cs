@@ -1,5 +1,5 @@
 // The start's command reader (rule 9: the player's input comes from here). One command a line:
-// wait SECONDS | tap PATH | hold PATH SECONDS | swipe PATH DX DY | type PATH TEXT | key escape |
+// wait SECONDS | tap PATH | hold PATH SECONDS | swipe PATH DX DY | type PATH TEXT|VALUE | key escape |
 // call CLASS.METHOD [ARGS] | show [PATH] | quit. Frames run between commands; each line is echoed.
 // A call argument is converted to the parameter's type; for a GameObject/Object/Component it is an object path.
 using System;
@@ -82,8 +82,20 @@ namespace Boot
 			Output.WriteLine(Engine.QuitRequested ? "(the game quit)" : "(end)");
 		}
 
-		static GameObject Target(string path) =>
-			path != "" && Engine.Lookup(path) is GameObject go ? go : throw new CommandException($"no active object at '{path}'");
+		// "PARENT/NAME#n" is the n-th active child named NAME (clones in a list share one name).
+		static GameObject Target(string path)
+		{
+			int hash = path.LastIndexOf('#'), slash = path.LastIndexOf('/');
+			GameObject go = null;
+			if (hash > slash && slash > 0 && int.TryParse(path.Substring(hash + 1), out int n))
+			{
+				string name = path.Substring(slash + 1, hash - slash - 1);
+				go = (Engine.Lookup(path.Substring(0, slash))?.transform.Cast<Transform>() ?? Enumerable.Empty<Transform>())
+					.Where(c => c.name == name && c.gameObject.activeSelf).ElementAtOrDefault(n - 1)?.gameObject;
+			}
+			else if (path != "") go = Engine.Lookup(path);
+			return go != null ? go : throw new CommandException($"no active object at '{path}'");
+		}
 
 		static Vector2 ScreenPos(GameObject go)
 		{
@@ -111,7 +123,7 @@ namespace Boot
 
 		static PointerEventData Pointer(Vector2 pos) => new PointerEventData(null) { position = pos };
 		// A handler's exception is printed and the game goes on, as in Unity.
-		static void Safe(Action a) { try { a(); } catch (Exception e) { Debug.LogException(e); } }
+		static void Safe(Action a) { try { a(); } catch (Exception e) { UnityEngine.Debug.LogException(e); } }
 
 		void Down(GameObject go, Vector2 pos)
 		{
@@ -184,17 +196,19 @@ namespace Boot
 
 		void Type(string rest)
 		{
-			// The path is the longest prefix that names an active object with an InputField.
+			// The path is the longest prefix that names an active object with an InputField, or a
+			// Slider, which the value moves to (standing in for a drag of its handle).
 			var w = rest.Split(' ');
 			for (int n = w.Length; n >= 1; n--)
 			{
 				var go = Engine.Lookup(string.Join(" ", w.Take(n)));
-				if (go == null || go.GetComponents<InputField>().Length == 0) continue;
-				go.GetComponents<InputField>()[0].text = string.Join(" ", w.Skip(n));
+				if (go != null && go.GetComponents<Slider>().Length > 0 && n == w.Length - 1) go.GetComponents<Slider>()[0].value = Num(w[n]);
+				else if (go == null || go.GetComponents<InputField>().Length == 0) continue;
+				else go.GetComponents<InputField>()[0].text = string.Join(" ", w.Skip(n));
 				Engine.RunFrame();
 				return;
 			}
-			throw new CommandException($"no active InputField in '{rest}'");
+			throw new CommandException($"no active InputField or Slider in '{rest}'");
 		}
 
 		void Key(string name)
@@ -224,7 +238,7 @@ namespace Boot
 			for (int i = 0; i < args.Length; i++) values[i] = Convert(args[i], ps[i].ParameterType);
 			object r;
 			try { r = method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, values, null); }
-			catch (Exception e) { Debug.LogException(e); r = null; }
+			catch (Exception e) { UnityEngine.Debug.LogException(e); r = null; }
 			if (r is IEnumerator e2) target.StartCoroutine(e2);
 			Engine.RunFrame();
 		}

@@ -3,7 +3,9 @@
 // loading screen "Common/Common_Canvas/Loading" with the MC_DrawStyle that MC_Loading draws it with.
 // One game per process: the game's own statics (singletons) cannot be reset.
 using System;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.StandIn;
 using UnityEngine.UI;
 
 namespace Boot
@@ -17,7 +19,12 @@ namespace Boot
 		{
 			if (Started) throw new InvalidOperationException("One game per process: the game is already started.");
 			if (!Enum.TryParse(scene, true, out MC_GameMain.E_SCENE eScene) || !Enum.IsDefined(eScene))
-				throw new ArgumentException($"Unknown scene '{scene}'; one of: {string.Join(", ", Enum.GetNames<MC_GameMain.E_SCENE>())}");
+			{
+				// A scene of the prefabs file that is no E_SCENE (ResetData) is a first scene of its own, in place of the boot scene.
+				Scenes.LoadNow(scene);
+				if (Engine.Roots.Any(r => r.name == scene)) { Started = true; return; }
+				throw new ArgumentException($"Unknown scene '{scene}'; one of: {string.Join(", ", Enum.GetNames<MC_GameMain.E_SCENE>())} or a scene of prefabs.txt");
+			}
 			Started = true;
 			var common = new GameObject("Common");
 			common.SetActive(false);

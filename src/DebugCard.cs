@@ -186,7 +186,7 @@ public class DebugCard : SceneBase
 		go.GetComponent<RectTransform>().localPosition = new Vector3( -300,500, 0 );
 		GX_ugUtility.addContentSizeFitter(go, ContentSizeFitter.FitMode.PreferredSize, ContentSizeFitter.FitMode.PreferredSize);
 		GX_ugUtility.addButton_None( go, _onClick );
-		// nCardIdx indexes _cardInfo, which must be filled before SETUP runs or this line throws.
+		// _cardInfo is filled from the downloaded M_CARD rows before SETUP runs.
 		go.GetComponent<Text>().text = _cardInfo[this.nCardIdx].sName;
 
 		// 再生
@@ -246,6 +246,25 @@ public class DebugCard : SceneBase
         {
             return;
         }
+		switch( go.name )
+		{
+		// Next card, wrapping to the first after the last.
+		case "anim_name":
+			this.nCardIdx = (this.nCardIdx + 1) % this._cardInfo.Length;
+			go.GetComponent<Text>().text = this._cardInfo[this.nCardIdx].sName;
+			break;
+		// Loads the card's cut-in, M and S bundles.
+		case "anim_play":
+			for( int i = 0; i < 3; i++ )
+			{
+				StartCoroutine( this.LoadAssetBundleCard( this._cardInfo[this.nCardIdx].sName, i ) );
+			}
+			break;
+		case "exit":
+			Singleton<MC_Loading>.getInstance.startFadeOut();
+			this.ePhase = E_PHASE.FADE_OUT;
+			break;
+		}
 	}
 
 	public IEnumerator LoadAssetBundleList()
@@ -407,6 +426,9 @@ public class DebugCard : SceneBase
 		}
 
 		Debug.Log( "_onGetAssetBundleList2 Success" + Singleton<MC_GameData>.getInstance.cResult.CODE );
+		this.dicM_AssetBundleList2 = Singleton<MC_GameData>.getInstance.dicM_AssetBundleList2;
+		this.listM_AssetBundleList2 = new List<M_ASSET_BUNDLE_LIST_2>( this.dicM_AssetBundleList2.Values );
+		StartCoroutine( this.LoadAssetBundleList() );
 		GetCard();
 	}
 
@@ -439,6 +461,9 @@ public class DebugCard : SceneBase
 		}
 
 		Debug.Log( "_onGetMasterTable Success" + Singleton<MC_GameData>.getInstance.cResult.CODE );
+		this.dicM_Card = Singleton<MC_GameData>.getInstance.dicM_Card;
+		this.listM_Card = new List<M_CARD>( this.dicM_Card.Values );
+		this._cardInfo = this.listM_Card.ConvertAll( c => new CardInfo( c.CARD_ID.ToString(), c.ASSET_PATH ) ).ToArray();
 		// Only after the card table arrives does the scene build its UI and start the fade-in.
 		this.ePhase = E_PHASE.SETUP;
 		Singleton<MC_Loading>.getInstance.startFadeIn();

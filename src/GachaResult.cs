@@ -78,6 +78,9 @@ public class GachaResult : PageBase
 
 		this.cHome = this.GetComponentInParent<Home>();
 		this.cFooter = GameObject.Find("Footer").GetComponent<Footer>();
+
+		// Like the other pages, enters its draw phase; onClick acts only in DRAW.
+		this.ePhase = E_PHASE.ACT_IN;
 	}
 
 	void OnDestroy()

@@ -12,6 +12,7 @@ public class L_USER_AVATAR_MATERIAL : DB_TableBase
 	public L_USER_AVATAR_MATERIAL()
 	{
 		ID = -1;
+		USER_ID = -1;
 		MATERIAL_ID = -1;
 		MATERIAL_CNT = -1;
 		MATERIAL_NAME = string.Empty;
@@ -23,6 +24,7 @@ public class L_USER_AVATAR_MATERIAL : DB_TableBase
 	}
 
 	public int ID { get; set; }
+	public int USER_ID { get; set; }
 	public int MATERIAL_ID { get; set; }
 	public int MATERIAL_CNT { get; set; }
 	public string MATERIAL_NAME { get; set; }
@@ -37,6 +39,7 @@ public class L_USER_AVATAR_MATERIAL : DB_TableBase
 		L_USER_AVATAR_MATERIAL obj = (L_USER_AVATAR_MATERIAL)objParam;
 
 		ID = obj.ID;
+		USER_ID = obj.USER_ID;
 		MATERIAL_ID = obj.MATERIAL_ID;
 		MATERIAL_CNT = obj.MATERIAL_CNT;
 		MATERIAL_NAME = obj.MATERIAL_NAME;

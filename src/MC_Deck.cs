@@ -259,9 +259,9 @@ public class MC_Deck : MonoBehaviour {
 
     void OnEndSnap(int screen)
     {
-        // The snapped screen index is stored as is. ChangeDeck converts the other way with deckId
+        // The snapped screen index is 0-based; ChangeDeck converts the other way with deckId
         // - DeckIdStartNum.
-        SelectDeckId = screen;
+        SelectDeckId = screen + DeckIdStartNum;
         // 合計値の更新
         UpdateDeckTotalParameter();
         // デッキ編成Rightの見た目をｱｸﾃｨﾌﾞに

@@ -177,7 +177,7 @@ public class Maintenance : MonoBehaviour {
 		List<M_SETTING> lsM_SETTING = Singleton<MC_LocalData>.getInstance.loadData<M_SETTING>(arrCondition, MC_LocalData.E_CONDITION.AND );
 		// Uses the master setting only if it contains "http"; otherwise it falls back to the fixed
 		// address.
-		if(lsM_SETTING.Count > 0 && lsM_SETTING[0].SETTING_VALUE.Contains("http")){
+		if(lsM_SETTING != null && lsM_SETTING.Count > 0 && lsM_SETTING[0].SETTING_VALUE.Contains("http")){
 			Application.OpenURL("" + lsM_SETTING[0].SETTING_VALUE);
 		}else{
 			Application.OpenURL("https://twitter.com/example_official");

@@ -110,7 +110,7 @@ public class MyPage : PageBase {
 			dataWk.Add("WebViewURL", url);
 			MC_WindowMng.getInstance.addLoadPrefab(MC_WindowMng.E_ADD_MODE.CHANGE,"Win_WebView","Graphics/Common/Prefab/",dataWk);
 			// Hides the avatar so it does not draw over the web view window just opened.
-			goHome.GetComponent<Home>().SetAvatarStatus(Home.E_SUB_PHASE_AVATAR.HIDDEN);
+			StartCoroutine(goHome.GetComponent<Home>().SetAvatarStatus(Home.E_SUB_PHASE_AVATAR.HIDDEN));
 		}
 			break;
 		case"PresentBtn(DS)":

@@ -159,7 +159,7 @@ public static class Build
 		JsonObject row = u.T("L_USER_AVATAR_MATERIAL").FirstOrDefault(r => I(r["MATERIAL_ID"]) == materialId);
 		if (row == null)
 		{
-			row = Merge(s.Master.Row("M_MATERIAL", "MATERIAL_ID", materialId), new JsonObject { ["ID"] = s.NextId(), ["MATERIAL_CNT"] = 0, ["IS_NEW"] = 1, ["ENABLE"] = 1 });
+			row = Merge(s.Master.Row("M_MATERIAL", "MATERIAL_ID", materialId), new JsonObject { ["ID"] = s.NextId(), ["USER_ID"] = u.UserId, ["MATERIAL_CNT"] = 0, ["IS_NEW"] = 1, ["ENABLE"] = 1 });
 			u.T("L_USER_AVATAR_MATERIAL").Add(row);
 		}
 		row["MATERIAL_CNT"] = I(row["MATERIAL_CNT"]) + count;

@@ -30,7 +30,7 @@ public class Call
 	public UserState User { get; }
 	public GameState State => Host.State;
 	public Master M => Host.State.Master;
-	public bool NeedsUser => !Open.Contains(Api) && !(Api == "StartAppAPI" && Int("USER_ID") == 0);
+	public bool NeedsUser => !Open.Contains(Api) && !(Api == "StartAppAPI" && Int("USER_ID") == 0) && !GameServer.Api.ForAnyone(this);
 
 	public Call(ServerHost host, string api, JsonObject req, string origin)
 	{

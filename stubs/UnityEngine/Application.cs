@@ -2,7 +2,8 @@
 // Rule 3: each frame advances Time.time by 1/Application.targetFrameRate (30 when <= 0), scaled by
 // Time.timeScale. Rule 10: Debug.Log and friends print to standard output (StandIn.Engine.Out).
 // Rule 11: AndroidJavaClass/AndroidJavaObject return further stand-ins so call chains run; the
-// package's versionName is Application.version, the internal storage path persistentDataPath.
+// package's versionName is Application.version, the internal storage path persistentDataPath; no
+// other app is installed (getLaunchIntentForPackage gives null).
 using System;
 using System.IO;
 using System.Linq;
@@ -92,6 +93,7 @@ namespace UnityEngine
 		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
 		static T Answer<T>(string name)
 		{
+			if (name == "getLaunchIntentForPackage") return default;	// no other app is installed on the device
 			if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject(name);
 			if (typeof(T) == typeof(string) && name == "versionName") return (T)(object)Application.version;
 			if (typeof(T) == typeof(string) && name.Contains("InternalStoragePath")) return (T)(object)Application.persistentDataPath;

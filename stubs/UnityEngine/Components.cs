@@ -1,6 +1,7 @@
 // Stand-in for Unity's built-in components. Rule 6: Animator/Animation keep the state that was set;
-// no clip defines a length, so a played state reads as finished (normalizedTime 1). AudioSource plays
-// nothing (isPlaying stays false). Camera/Physics2D use plain geometry.
+// no clip defines a length, so a played state reads as finished (normalizedTime 1). AudioSource is the
+// device's speaker: a play prints the clip and the source's volume; a clip has no length, so a looping
+// source plays until Stop and any other play ends at once. Camera/Physics2D use plain geometry.
 using System;
 using System.Collections.Generic;
 using UnityEngine.StandIn;
@@ -65,11 +66,13 @@ namespace UnityEngine
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool isPlaying => false;
-		public void Play() { }
-		public void Stop() { }
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
+		bool playing;
+		public bool isPlaying => playing;
+		public void Play() { playing = loop && clip != null; Speak(clip, volume); }
+		public void Stop() => playing = false;
+		public void PlayOneShot(AudioClip clip) => Speak(clip, volume);
+		public void PlayOneShot(AudioClip clip, float volumeScale) => Speak(clip, volume * volumeScale);
+		static void Speak(AudioClip c, float v) { if (c != null) Engine.Log("[Sound] " + c.name + " at volume " + v.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture)); }
 	}
 
 	public sealed class ParticleSystem : Component

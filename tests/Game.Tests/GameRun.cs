@@ -1,6 +1,7 @@
 extern alias StandInServer;
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Loader;
 using StandInServer::GameServer;
@@ -19,6 +20,7 @@ public sealed class GameRun
 		}
 	}
 
+	readonly AssemblyLoadContext context = new Context();
 	readonly object reader;
 	readonly MethodInfo execute;
 	readonly StringWriter output = new StringWriter();
@@ -31,18 +33,27 @@ public sealed class GameRun
 		Environment.SetEnvironmentVariable( "GAME_DATA_DIR", DataDir );
 		Environment.SetEnvironmentVariable( "GAME_BASE_URL", server.BaseUrl );
 		Environment.SetEnvironmentVariable( "GAME_RESOURCES_DIR", Path.Combine( AppContext.BaseDirectory, "Resources" ) );
-		Assembly boot = new Context().LoadFromAssemblyPath( Path.Combine( AppContext.BaseDirectory, "Boot.dll" ) );
+		Assembly boot = context.LoadFromAssemblyPath( Path.Combine( AppContext.BaseDirectory, "Boot.dll" ) );
 		Type readerType = boot.GetType( "Boot.CommandReader" );
 		reader = Activator.CreateInstance( readerType, output );
 		execute = readerType.GetMethod( "Execute" );
-		boot.GetType( "Boot.Game" ).GetMethod( "Start" ).Invoke( null, new object[] { scene } );
+		// The game's own reflection loads (BinaryFormatter's types) resolve in its context.
+		using( context.EnterContextualReflection() ) {
+			boot.GetType( "Boot.Game" ).GetMethod( "Start" ).Invoke( null, new object[] { scene } );
+		}
 	}
+
+	/// <summary>A type as this run's load context holds it (the start, the game, the engine, the plug-ins).</summary>
+	public Type Type( string name ) =>
+		context.Assemblies.Select( a => a.GetType( name ) ).FirstOrDefault( t => t != null );
 
 	/// <summary>Runs the commands and returns what the game printed meanwhile.</summary>
 	public string Run( params string[] lines )
 	{
 		foreach( string line in lines ) {
-			execute.Invoke( reader, new object[] { line } );
+			using( context.EnterContextualReflection() ) {
+				execute.Invoke( reader, new object[] { line } );
+			}
 		}
 		string all = output.ToString();
 		string part = all.Substring( read );

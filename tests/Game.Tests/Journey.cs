@@ -1,4 +1,5 @@
 extern alias StandInServer;
+using System;
 using System.Linq;
 using System.Text.Json.Nodes;
 using StandInServer::GameServer;
@@ -12,22 +13,30 @@ public static class Journey
 	/// <summary>
 	/// A new player made by the server with the tutorial done, at Home's My Page: the first Home
 	/// visit asks for a data refresh and goes back to the title, the second opens Home and its
-	/// dialogs, which are closed.
+	/// dialogs, which are closed. <paramref name="give"/> may add to the new user's server state
+	/// before Home downloads it.
 	/// </summary>
-	public static GameRun AtHome()
+	public static GameRun AtHome( Action<UserState> give = null )
 	{
-		JsonObject status = (JsonObject)Server.Host.State.Master.Obj( "S_NEW_USER" )["U_STATUS"];
-		status["IS_TUTORIAL_DONE"] = 1;
-		GameRun run;
-		try {
-			run = new GameRun( Server.Host );
-			run.Run( "wait 3" );
-		} finally {
-			status["IS_TUTORIAL_DONE"] = 0;
-		}
+		GameRun run = AtTitleTutorialDone();
+		give?.Invoke( NewestUser );
 		run.Run( "call Title.cbTouchStart", "wait 30", "call MC_WinCommon.onCenterButtonClick", "wait 5", "call Title.cbTouchStart", "wait 30" );
 		CloseDialogs( run );
 		return run;
+	}
+
+	/// <summary>A new player made by the server with the tutorial done, at the title screen.</summary>
+	public static GameRun AtTitleTutorialDone()
+	{
+		JsonObject status = (JsonObject)Server.Host.State.Master.Obj( "S_NEW_USER" )["U_STATUS"];
+		status["IS_TUTORIAL_DONE"] = 1;
+		try {
+			GameRun run = new GameRun( Server.Host );
+			run.Run( "wait 3" );
+			return run;
+		} finally {
+			status["IS_TUTORIAL_DONE"] = 0;
+		}
 	}
 
 	/// <summary>Closes the login bonus, beginner bonus and news windows that Home opens.</summary>

@@ -26,11 +26,13 @@ public static partial class Api
 	};
 
 	/// <summary>M_MASTER_MANAGEMENT: each client table in master.json, its row count and a version
-	/// taken from its content (so an edited table is downloaded again).</summary>
+	/// taken from its content (so an edited table is downloaded again), unless the master file's own
+	/// M_MASTER_MANAGEMENT rows give the table's VERSION.</summary>
 	static List<JsonObject> Management(Call c) => ClientTables.Where(c.M.Has).Select(t =>
 	{
 		List<JsonObject> rows = c.M.T(t);
-		int version = BitConverter.ToInt32(SHA256.HashData(Encoding.UTF8.GetBytes(c.M.Root[t].ToJsonString())), 0) & 0xFFFFF;
+		JsonNode version = c.M.T("M_MASTER_MANAGEMENT").FirstOrDefault(r => Call.Text(r["TABLE_ID"]) == t)?["VERSION"]?.DeepClone()
+			?? BitConverter.ToInt32(SHA256.HashData(Encoding.UTF8.GetBytes(c.M.Root[t].ToJsonString())), 0) & 0xFFFFF;
 		return new JsonObject { ["TABLE_ID"] = t, ["VERSION"] = version, ["CNT"] = rows.Count };
 	}).ToList();
 

@@ -9,6 +9,10 @@
 // (so Find gives null while that is not there).
 // Numbered slots: the children the file lists under one parent as one name and a number (CardSprite1,
 // CardSprite2, ...) are all of them; a lookup of another number there finds nothing and makes nothing.
+// `Class(field=value;...)` gives a script's inspector values (enum, number, text or bool fields);
+// `tag=NAME` the object's tag.
+// The entry `inactive` among the classes makes the object start inactive: a template that the code copies
+// or shows itself (a prefab that a field refers to, a hidden row).
 // An untyped load (Resources.Load(path), LoadAsset(name)) asks for the kind of asset that its extension
 // names (.png/.jpg sprite, .wav/.mp3/.ogg sound), else the folder nearest the name (Sound/Audio,
 // Animation/Animator, Texture, Sprite, Font, Material, Prefab; case and a plural s ignored), else a prefab.
@@ -88,11 +92,30 @@ namespace UnityEngine.StandIn
 				var go = p == path ? root : Engine.FindChild(root.tr, p.Substring(path.Length + 1)).gameObject;
 				for (Transform t = go.tr; t != null; t = t.parentT) t.go.listed = true;
 				foreach (var c in classes)
-					if (Resolve(c) is Type t) added.Add(Engine.Add(go, t, false));
+					if (c == "inactive") go.self = false;
+					else if (c.StartsWith("tag=")) go.tag = c.Substring(4);
+					else if (Resolve(c.Split('(')[0].Trim()) is Type t)
+					{
+						added.Add(Engine.Add(go, t, false));
+						if (c.Contains('(')) SetFields(added[^1], c.Substring(c.IndexOf('(') + 1).TrimEnd(')'));
+					}
 			}
 			// Fields are bound once every object and script of the tree is there.
 			foreach (var c in added) if (c is MonoBehaviour m) Binder.Bind(m);
 			return root;
+		}
+
+		// "Class(field=value;...)": the inspector values of the script's fields (enum, number, text, bool).
+		static void SetFields(Component comp, string spec)
+		{
+			foreach (var kv in spec.Split(';', StringSplitOptions.RemoveEmptyEntries))
+			{
+				var parts = kv.Split('=', 2);
+				var f = comp?.GetType().GetField(parts[0].Trim(), System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+				if (f == null || parts.Length < 2) { Debug.LogError($"prefabs.txt: no field '{kv}' on {comp?.GetType().Name}"); continue; }
+				string v = parts[1].Trim();
+				f.SetValue(comp, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, v) : Convert.ChangeType(v, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+			}
 		}
 
 		internal static Object Load(string path, Type type)

@@ -103,7 +103,10 @@ namespace UnityEngine.UI
 
 	public class InputField : Selectable
 	{
-		public string text { get; set; } = "";
+		string value = "";
+		// Shows its text in textComponent, which a scene wires; unwired, the Text of its child "Text".
+		public Text textComponent { get; set; }
+		public string text { get => value; set { this.value = value ?? ""; (textComponent ??= transform.Find("Text").GetComponent<Text>()).text = this.value; } }
 	}
 
 	public class ScrollRect : UIBehaviour
