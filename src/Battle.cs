@@ -464,7 +464,8 @@ public class Battle {
 	public void continueGame() {
 		// Restarts from BACK_WAIT so the win/lose check runs again after continuing.
 		this.ePhase = E_PHASE.BACK_WAIT;
-		GameObject.Find("Quest/UI_Canvas/Battle_UI/Enemy").SetActive( true );
+		// Find gives nothing for the enemies hidden at LOSE_TELOP; the battle UI still holds them.
+		cQuest.cQuestUI.goBattleUI.transform.FindChild("Enemy").gameObject.SetActive( true );
 		cQuest.saveLocalData_battle();
 	}
 

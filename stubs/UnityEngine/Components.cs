@@ -1,4 +1,5 @@
-// Stand-in for Unity's built-in components. Rule 6: Animator/Animation keep the state that was set;
+// Stand-in for Unity's built-in components. Rule 6: Animator/Animation keep the state that was set (an
+// Animator given its controller's entry state goes back to it after a state's frame, see Animator);
 // no clip defines a length, so a played state reads as finished (normalizedTime 1). AudioSource is the
 // device's speaker: a play prints the clip and the source's volume; a clip has no length, so a looping
 // source plays until Stop and any other play ends at once. Camera/Physics2D use plain geometry.
@@ -25,6 +26,11 @@ namespace UnityEngine
 	{
 		[NonSerialized] readonly Dictionary<string, (AnimatorControllerParameterType type, object value)> vars = new Dictionary<string, (AnimatorControllerParameterType, object)>();
 		[NonSerialized] string state;
+		[NonSerialized] float entered;
+		// The controller's entry state, which no asset gives: prefabs.txt names it (UnityEngine.Animator(entryState=NAME)).
+		// With one, a bool set true leads to the state of its name, and a state, having no length, gives way
+		// to the entry state after the frame it was entered in.
+		string entryState;
 		public float speed { get; set; } = 1f;
 		public bool applyRootMotion { get; set; }
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
@@ -38,18 +44,20 @@ namespace UnityEngine
 			}
 		}
 		T Get<T>(string name) => vars.TryGetValue(name, out var v) && v.value is T t ? t : default;
-		public void SetBool(string name, bool value) => vars[name] = (AnimatorControllerParameterType.Bool, value);
+		public void SetBool(string name, bool value) { vars[name] = (AnimatorControllerParameterType.Bool, value); if (value && entryState != null) Enter(name); }
+		void Enter(string name) { state = name; entered = Time.realtimeSinceStartup; }
+		string Current => entryState != null && (state == null || Time.realtimeSinceStartup > entered) ? entryState : state;
 		public bool GetBool(string name) => Get<bool>(name);
 		public void SetInteger(string name, int value) => vars[name] = (AnimatorControllerParameterType.Int, value);
 		public void SetFloat(string name, float value) => vars[name] = (AnimatorControllerParameterType.Float, value);
 		public void SetTrigger(string name) => vars[name] = (AnimatorControllerParameterType.Trigger, true);
-		public void Play(string stateName) => state = stateName;
-		public void Play(string stateName, int layer) => state = stateName;
-		public void Play(string stateName, int layer, float normalizedTime) => state = stateName;
+		public void Play(string stateName) => Enter(stateName);
+		public void Play(string stateName, int layer) => Enter(stateName);
+		public void Play(string stateName, int layer, float normalizedTime) => Enter(stateName);
 		public void Play(int stateNameHash) { }
-		public void CrossFade(string stateName, float transitionDuration) => state = stateName;
-		public void CrossFadeInFixedTime(string stateName, float transitionDuration) => state = stateName;
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { state = state };
+		public void CrossFade(string stateName, float transitionDuration) => Enter(stateName);
+		public void CrossFadeInFixedTime(string stateName, float transitionDuration) => Enter(stateName);
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { state = Current };
 		public void Update(float deltaTime) { }
 	}
 

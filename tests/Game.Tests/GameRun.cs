@@ -16,7 +16,9 @@ public sealed class GameRun
 		protected override Assembly Load( AssemblyName name )
 		{
 			string path = Path.Combine( AppContext.BaseDirectory, name.Name + ".dll" );
-			return File.Exists( path ) && !name.Name.StartsWith( "System." ) && !name.Name.StartsWith( "Microsoft." ) ? LoadFromAssemblyPath( path ) : null;
+			// The game's BinaryFormatter package too: its type caches then hold this game's types.
+			bool game = !name.Name.StartsWith( "System." ) && !name.Name.StartsWith( "Microsoft." ) || name.Name == "System.Runtime.Serialization.Formatters";
+			return File.Exists( path ) && game ? LoadFromAssemblyPath( path ) : null;
 		}
 	}
 
@@ -37,10 +39,7 @@ public sealed class GameRun
 		Type readerType = boot.GetType( "Boot.CommandReader" );
 		reader = Activator.CreateInstance( readerType, output );
 		execute = readerType.GetMethod( "Execute" );
-		// The game's own reflection loads (BinaryFormatter's types) resolve in its context.
-		using( context.EnterContextualReflection() ) {
-			boot.GetType( "Boot.Game" ).GetMethod( "Start" ).Invoke( null, new object[] { scene } );
-		}
+		boot.GetType( "Boot.Game" ).GetMethod( "Start" ).Invoke( null, new object[] { scene } );
 	}
 
 	/// <summary>A type as this run's load context holds it (the start, the game, the engine, the plug-ins).</summary>
@@ -51,9 +50,7 @@ public sealed class GameRun
 	public string Run( params string[] lines )
 	{
 		foreach( string line in lines ) {
-			using( context.EnterContextualReflection() ) {
-				execute.Invoke( reader, new object[] { line } );
-			}
+			execute.Invoke( reader, new object[] { line } );
 		}
 		string all = output.ToString();
 		string part = all.Substring( read );

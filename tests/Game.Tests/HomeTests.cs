@@ -39,6 +39,7 @@ public class HomeTests
 			"tap Home/UI_Canvas/FriendList/ScrollView/ScrollContent/Friend_" + Server.Host.State.Friend.UserId, "wait 4", "call DeckSelect.OnClickQuestStart", "wait 10" );
 		Assert.Contains( "Quest {Quest}", run.Run( "show Quest" ) );
 		string temp = Path.Combine( run.DataDir, "LocalData", Convert.ToBase64String( System.Text.Encoding.UTF8.GetBytes( "L_TEMP_STATUS" ) ) );
+		Assert.True( File.Exists( temp ) );
 
 		GameRun again = new GameRun( Server.Host, run.DataDir );
 		again.Run( "wait 6", "call Title.cbTouchStart", "wait 30" );
@@ -200,12 +201,12 @@ public class HomeTests
 		Assert.Contains( "[Sound] Ghost_Rule_Master1 at volume 0.4", title );
 	}
 
-	// P3: the performance level chosen for Home is saved and shown again.
+	// P3: the performance level chosen for Home (high at first) is saved and shown again.
 	[Fact]
 	public void PerformanceLevelIsSaved()
 	{
 		GameRun run = Journey.AtHome();
-		Menu( run, "PerformanceSettingBtn" );
+		Assert.Contains( "slider=2", Menu( run, "PerformanceSettingBtn" ) + run.Run( "show Home/UI_Canvas/PerformanceSetting(Clone)/HomePanel" ) );
 		run.Run( "type Home/UI_Canvas/PerformanceSetting(Clone)/HomePanel/Slider 0", "tap Home/UI_Canvas/PerformanceSetting(Clone)/NavigationBar/BackButton", "wait 4" );
 		Assert.Matches( "\"HomePerformanceValue\": 0\\b", Prefs( run ) );
 		Menu( run, "PerformanceSettingBtn" );

@@ -9,7 +9,8 @@
 // (so Find gives null while that is not there).
 // Numbered slots: the children the file lists under one parent as one name and a number (CardSprite1,
 // CardSprite2, ...) are all of them; a lookup of another number there finds nothing and makes nothing.
-// `Class(field=value;...)` gives a script's inspector values (enum, number, text or bool fields);
+// `Class(field=value;...)` gives a script's inspector values (enum, number, text or bool fields; a
+// built-in component's properties);
 // `tag=NAME` the object's tag.
 // The entry `inactive` among the classes makes the object start inactive: a template that the code copies
 // or shows itself (a prefab that a field refers to, a hidden row).
@@ -105,16 +106,21 @@ namespace UnityEngine.StandIn
 			return root;
 		}
 
-		// "Class(field=value;...)": the inspector values of the script's fields (enum, number, text, bool).
+		// "Class(field=value;...)": the inspector values of the script's fields (enum, number, text, bool),
+		// or of a built-in component's properties.
 		static void SetFields(Component comp, string spec)
 		{
 			foreach (var kv in spec.Split(';', StringSplitOptions.RemoveEmptyEntries))
 			{
 				var parts = kv.Split('=', 2);
 				var f = comp?.GetType().GetField(parts[0].Trim(), System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-				if (f == null || parts.Length < 2) { Debug.LogError($"prefabs.txt: no field '{kv}' on {comp?.GetType().Name}"); continue; }
+				// A built-in component's inspector values are its properties (a Slider's maxValue).
+				var p = f == null ? comp?.GetType().GetProperty(parts[0].Trim()) : null;
+				var t = f?.FieldType ?? (p?.CanWrite == true ? p.PropertyType : null);
+				if (t == null || parts.Length < 2) { Debug.LogError($"prefabs.txt: no field '{kv}' on {comp?.GetType().Name}"); continue; }
 				string v = parts[1].Trim();
-				f.SetValue(comp, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, v) : Convert.ChangeType(v, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+				object value = t.IsEnum ? Enum.Parse(t, v) : Convert.ChangeType(v, t, System.Globalization.CultureInfo.InvariantCulture);
+				if (f != null) f.SetValue(comp, value); else p.SetValue(comp, value);
 			}
 		}
 
