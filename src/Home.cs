@@ -827,6 +827,10 @@ public class Home : SceneBase
 	
 	private void _updateDataLoad()
 	{
+		// My Room: the user's avatars, which the footer's avatar menu shows or hides.
+		listLUserAvatar = MC_GameData.getInstance.listL_UserAvatar;
+		cHomeAvatar = new MC_HomeAvatar();
+		cHomeAvatar.init();
 		//--------
 		AssetBundle assetBundle = null;
 		Sprite sprite = null;
@@ -1051,6 +1055,7 @@ public class Home : SceneBase
 	
 	private void _updatePlay()
 	{
+		cHomeAvatar.update();
 		_updatePage();
 	}
 	

@@ -92,6 +92,18 @@ public class HomeTests
 
 	// H7: stamina below the maximum shows on the header with the time left to the next point,
 	// counted from the server's last recovery.
+	// H11: the avatar menu's toggle shows the avatar in My Room and hides it again.
+	[Fact]
+	public void AvatarMenuShowsAndHidesMyRoomAvatar()
+	{
+		GameRun run = Journey.AtHome();
+		string toggle = Window + "/Win_CharaMenu/Setting/Avatar_01/ToggleAvatar";
+		run.Run( "call Footer.cbFooterButton Home/UI_Canvas/Footer/AvatarBtn", "wait 2", "tap " + toggle, "call MC_WinCharaMenu.onCenterButtonClick " + toggle, "wait 2" );
+		Assert.Contains( "Avatar_01 {MC_Avatar}", run.Run( "show 3D_Canvas/3DWorld" ) );
+		run.Run( "tap " + toggle, "call MC_WinCharaMenu.onCenterButtonClick " + toggle, "wait 2" );
+		Assert.DoesNotContain( "Avatar_01 {MC_Avatar}", run.Run( "show 3D_Canvas/3DWorld" ) );
+	}
+
 	[Fact]
 	public void StaminaBarCountsDownToTheNextPoint()
 	{
