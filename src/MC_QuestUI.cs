@@ -178,15 +178,15 @@ public class MC_QuestUI
 
 			goUI_Base.transform.FindChild("PlayerArea/Upper/Pause_Btn").gameObject.AddComponent<MC_MouseEvent>();
 			goUI_Base.transform.FindChild("PlayerArea/Upper/Pause_Btn").GetComponent<MC_MouseEvent>().onShortTap = (GameObject go ) => {
-				// Taps on the battle pause button are routed to cQuest with the quest UI's pause
-				// button, so both scenes share one handler path.
-				cQuest.onClick(GameObject.Find("Quest/UI_Canvas/Quest_UI/Upper/Pause_Btn"));
+				// The battle's pause button has the quest UI's name, so both share one handler path
+				// (the quest UI's button is hidden, so Find would not reach it, during a battle).
+				cQuest.onClick(go);
 			};
 
 			if ( MC_Master.isVarsion( MC_Master.E_VERSION.V_0_0_60 ) )
 			{
 				goUI_Base.transform.FindChild("PlayerArea/Upper/Pause_Btn").GetComponent<MC_MouseEvent>().onLongTap = (GameObject go ) => {
-					cQuest.onLongTap(GameObject.Find("Quest/UI_Canvas/Quest_UI/Upper/Pause_Btn"));
+					cQuest.onLongTap(go);
 				};
 			}
 			if (0 == Singleton<MC_GameData>.getInstance.cU_Status.IS_TUTORIAL_DONE) {

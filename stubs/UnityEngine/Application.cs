@@ -18,7 +18,8 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static int targetFrameRate { get; set; } = -1;
-		public static string version => "1.0.0";
+		// The build's version (a player setting): GAME_APP_VERSION, else 1.0.0.
+		public static string version => Environment.GetEnvironmentVariable("GAME_APP_VERSION") is string v && v != "" ? v : "1.0.0";
 		public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static event LogCallback logMessageReceived;
 		public static string persistentDataPath

@@ -25,6 +25,8 @@ public static partial class Api
 		string name = c.Str("USER_NAME") ?? string.Empty;
 		int err = name.Trim().Length == 0 ? 1 : HasNgWord(c, name) ? 2 : name.Length > c.M.SettingInt("USER_NAME_MAX") ? 3 : 0;
 		if (err == 0) c.User.Status["USER_NAME"] = name;
+		// The name asked for after the tutorial quest's result ends the tutorial.
+		if (err == 0) c.User.Status["IS_TUTORIAL_DONE"] = 1;
 		return new JsonObject { ["U_STATUS"] = Status(c.M, c.User).DeepClone(), ["ERR_CODE"] = err };
 	}
 

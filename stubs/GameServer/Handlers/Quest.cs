@@ -58,12 +58,17 @@ public static partial class Api
 		};
 	}
 
-	static JsonObject PrepareQuestAPI(Call c)
+	static JsonObject PrepareQuestAPI(Call c) => Prepare(c, "M_QUEST", "S_QUEST", "AREA_ID", "STAGE_ID", "QUEST_ID");
+
+	// An event quest's rows (M_EVENT_QUEST, S_EVENT_QUEST, its enemy groups, …) are keyed by its event ids.
+	static JsonObject Prepare(Call c, string mTable, string sTable, params string[] keys)
 	{
 		UserState u = c.User;
-		int area = c.Int("AREA_ID"), stage = c.Int("STAGE_ID"), quest = c.Int("QUEST_ID"), deckId = c.Int("DECK_ID");
-		JsonObject mq = c.M.T("M_QUEST").FirstOrDefault(r => IsQuest(r, area, stage, quest));
-		JsonObject sq = c.M.T("S_QUEST").FirstOrDefault(r => IsQuest(r, area, stage, quest));
+		int area = c.Int(keys[0]), stage = c.Int(keys[1]), quest = c.Int(keys[2]), deckId = c.Int("DECK_ID");
+		bool Here(JsonObject r) => I(r[keys[0]]) == area && I(r[keys[1]]) == stage && I(r[keys[2]]) == quest;
+		bool ev = keys[0] == "EVENT_ID";
+		JsonObject mq = c.M.T(mTable).FirstOrDefault(Here);
+		JsonObject sq = c.M.T(sTable).FirstOrDefault(Here);
 		if (mq == null || sq == null) return Call.Error(400, "unknown quest " + area + "/" + stage + "/" + quest);
 		JsonObject st = Status(c.M, u);
 		int noStm = c.M.T("M_SETTING").Where(r => Call.Text(r["SETTING_KEY"]) == "NO_STM_USER_LV_LIMIT").Select(r => Call.Num(r["SETTING_VALUE"])).FirstOrDefault();
@@ -73,7 +78,6 @@ public static partial class Api
 		string map = Call.Text(sq["MAP_DATA"]);
 		List<(string mark, int id)> tiles = MapTiles(map);
 		IEnumerable<int> Ids(string mark) => tiles.Where(t => t.mark == mark).Select(t => t.id).Distinct();
-		bool Here(JsonObject r) => IsQuest(r, area, stage, quest);
 
 		// Deck: the cards in DECK_ID by order (order 1 leads), and the friend's leader card.
 		List<JsonObject> deck = new List<JsonObject>(), skills = new List<JsonObject>();
@@ -171,16 +175,17 @@ public static partial class Api
 		List<JsonObject> notes = Ids("N").Select(id => new JsonObject { ["ID"] = id, ["IS_GET"] = 0 }).ToList();
 		List<JsonObject> recoveries = c.M.T("S_RECOVERY").Where(r => Ids("RV").Contains(I(r["RECOVERY_ID"]))).ToList();
 		List<JsonObject> signs = c.M.T("S_SIGNBOARD").Where(s => Here(s) && Ids("SB").Contains(I(s["ID"]))).ToList();
+		List<JsonObject> points = c.M.T("S_EVENT_POINT").Where(p => Here(p) && Ids("P").Contains(I(p["ID"]))).Select(p => Merge(p, new JsonObject { ["EVENT_POINT_ID"] = I(p["ID"]).ToString(), ["IS_GET"] = 0 })).ToList();
 
 		int hp = deck.Sum(d => I(d["HP"]));
 		JsonObject stage0 = new JsonObject
 		{
-			["AREA_ID"] = area, ["STAGE_ID"] = stage, ["QUEST_ID"] = quest, ["NAME"] = Call.Text(mq["NAME"]), ["EVENT_FLAG"] = 0, ["TARGET_SET_ID"] = I(sq["TARGET_SET_ID"]),
+			["AREA_ID"] = area, ["STAGE_ID"] = stage, ["QUEST_ID"] = quest, ["NAME"] = Call.Text(mq["NAME"]), ["EVENT_FLAG"] = ev ? 1 : 0, ["TARGET_SET_ID"] = I(sq["TARGET_SET_ID"]),
 			["SMALL_DAMAGE_RATE"] = Call.Dbl(sq["SMALL_DAMAGE_RATE"]), ["BIG_DAMAGE_RATE"] = Call.Dbl(sq["BIG_DAMAGE_RATE"]), ["NOTE_LV"] = I(sq["NOTE_LV"]),
 			["RESOURCES_PATH"] = Call.Text(sq["RESOURCES_PATH"]), ["RESOURCES_BGM_FILE_NAME"] = Call.Text(sq["RESOURCES_BGM_FILE_NAME"]), ["MAP_DATA"] = map,
 			["DENY_CONTINUE"] = I(sq["DENY_CONTINUE"]), ["FIRST_USER_ID"] = 0, ["USER_RAID_BOSS_ID"] = 0,
 		};
-		u.Data["QUEST"] = new JsonObject { ["AREA_ID"] = area, ["STAGE_ID"] = stage, ["QUEST_ID"] = quest, ["DECK_ID"] = deckId, ["FRIEND_ID"] = fu?.UserId ?? 0, ["STM_USE"] = stm, ["L_TEMP_COIN"] = Call.Rows(coins), ["L_TEMP_TREASURE"] = Call.Rows(treasures), ["L_TEMP_ENEMY_DETAIL"] = Call.Rows(details) };
+		u.Data["QUEST"] = new JsonObject { ["AREA_ID"] = area, ["STAGE_ID"] = stage, ["QUEST_ID"] = quest, ["DECK_ID"] = deckId, ["FRIEND_ID"] = fu?.UserId ?? 0, ["STM_USE"] = stm, ["EVENT"] = ev ? 1 : 0, ["L_TEMP_EVENT_POINT"] = Call.Rows(points), ["L_TEMP_COIN"] = Call.Rows(coins), ["L_TEMP_TREASURE"] = Call.Rows(treasures), ["L_TEMP_ENEMY_DETAIL"] = Call.Rows(details) };
 		return new JsonObject
 		{
 			["STATUS"] = 0, ["U_STATUS"] = st.DeepClone(),
@@ -190,10 +195,10 @@ public static partial class Api
 			["L_TEMP_SKILL_UPPER"] = Call.Rows(c.M.T("S_SKILL_UPPER")),
 			["L_TEMP_SKILL"] = Call.Rows(skills.GroupBy(s => (I(s["SKILL_ID"]), I(s["SKILL_DETAIL_ID"]))).Select(g => g.First())),
 			["L_TEMP_ENEMY"] = Call.Rows(enemies), ["L_TEMP_ENEMY_DETAIL"] = Call.Rows(details), ["L_TEMP_ENEMY_DROP"] = Call.Rows(drops),
-			["L_TEMP_COIN"] = Call.Rows(coins), ["L_TEMP_TREASURE"] = Call.Rows(treasures), ["L_TEMP_NOTE"] = Call.Rows(notes),
-			["L_TEMP_BONUS_CHARACTER"] = Call.Rows(c.M.T("S_BONUS_CHARACTER").Where(r => I(r["AREA_ID"]) == area)),
-			["L_TEMP_BONUS_SYMBOL"] = Call.Rows(c.M.T("S_BONUS_SYMBOL").Where(r => I(r["AREA_ID"]) == area)),
-			["L_TEMP_BONUS_VOLUME"] = Call.Rows(c.M.T("S_BONUS_VOLUME").Where(r => I(r["AREA_ID"]) == area)),
+			["L_TEMP_COIN"] = Call.Rows(coins), ["L_TEMP_TREASURE"] = Call.Rows(treasures), ["L_TEMP_NOTE"] = Call.Rows(notes), ["L_TEMP_EVENT_POINT"] = Call.Rows(points),
+			["L_TEMP_BONUS_CHARACTER"] = Call.Rows(c.M.T("S_BONUS_CHARACTER").Where(r => I(r[keys[0]]) == area)),
+			["L_TEMP_BONUS_SYMBOL"] = Call.Rows(c.M.T("S_BONUS_SYMBOL").Where(r => I(r[keys[0]]) == area)),
+			["L_TEMP_BONUS_VOLUME"] = Call.Rows(c.M.T("S_BONUS_VOLUME").Where(r => I(r[keys[0]]) == area)),
 			["L_TEMP_SIGNBOARD"] = Call.Rows(signs.Select(s => Merge(s, new JsonObject()))), ["L_TEMP_RECOVERY"] = Call.Rows(recoveries),
 			["M_EVENT"] = Call.Rows(c.M.T("M_EVENT")), ["M_EVENT_QUEST"] = Call.Rows(c.M.T("M_EVENT_QUEST")),
 		};
@@ -205,7 +210,7 @@ public static partial class Api
 		UserState u = c.User;
 		JsonObject q = u.Data.GetValueOrDefault("QUEST") as JsonObject;
 		int area = c.Int("AREA_ID"), stage = c.Int("STAGE_ID"), quest = c.Int("QUEST_ID");
-		if (q == null || !IsQuest(q, area, stage, quest)) return Call.Error(400, "quest not prepared");
+		if (q == null || I(q["EVENT"]) == 1 || !IsQuest(q, area, stage, quest)) return Call.Error(400, "quest not prepared");
 		JsonObject st = Status(c.M, u);
 		st["STM"] = Math.Max(0, I(st["STM"]) - I(q["STM_USE"]));
 		JsonObject detail = u.T("U_QUEST_DETAIL").FirstOrDefault(d => IsQuest(d, area, stage, quest));

@@ -1,6 +1,7 @@
 // Server stand-in, the quest flow around Prepare/Start: helpers, deck status, stamina and
 // continue paid with stones, and the clear, which grants what the prepared quest held and the
-// player reports taken (defeated enemies, coins, treasures) and opens the next quest.
+// player reports taken (defeated enemies, coins, treasures) and opens the next quest; the event
+// quest variants (prepare, start, clear with event points).
 using System.Text.Json.Nodes;
 using static GameServer.Build;
 
@@ -133,7 +134,7 @@ public static partial class Api
 		UserState u = c.User;
 		JsonObject q = u.Data.GetValueOrDefault("QUEST") as JsonObject;
 		int area = c.Int("AREA_ID"), stage = c.Int("STAGE_ID"), quest = c.Int("QUEST_ID");
-		if (q == null || I(q["STARTED"]) != 1 || I(q["CLEARED"]) == 1 || !IsQuest(q, area, stage, quest)) return Call.Error(400, "quest not started");
+		if (q == null || I(q["EVENT"]) == 1 || I(q["STARTED"]) != 1 || I(q["CLEARED"]) == 1 || !IsQuest(q, area, stage, quest)) return Call.Error(400, "quest not started");
 		JsonObject reply = Clear(c, q);
 		SetUserTutorialAPI(c);
 		JsonObject d = QuestDetail(u, area, stage, quest);
@@ -143,6 +144,64 @@ public static partial class Api
 		OpenNext(c, area, stage, quest);
 		reply["U_QUEST"] = u.Quest.DeepClone();
 		reply["U_QUEST_DETAIL"] = Call.Rows(u.T("U_QUEST_DETAIL"));
+		return reply;
+	}
+
+	// Event quests: prepared like a story quest from the event's rows; STATUS 2 once the event has ended.
+	static JsonObject PrepareEventQuestAPI(Call c)
+	{
+		JsonObject ev = c.M.Row("M_EVENT", "EVENT_ID", c.Int("EVENT_ID"));
+		if (ev == null || DateTime.Parse(Call.Text(ev["END_DATE"])) < DateTime.Now) return new JsonObject { ["STATUS"] = 2, ["U_STATUS"] = Status(c.M, c.User).DeepClone() };
+		return Prepare(c, "M_EVENT_QUEST", "S_EVENT_QUEST", "EVENT_ID", "EVENT_QUEST_ID", "EVENT_QUEST_SUB_ID");
+	}
+
+	/// <summary>The user's U_EVENT_DETAIL row of an event quest, made on first use.</summary>
+	static JsonObject EventDetail(UserState u, int ev, int quest, int sub)
+	{
+		JsonObject d = u.T("U_EVENT_DETAIL").FirstOrDefault(r => I(r["EVENT_ID"]) == ev && I(r["EVENT_QUEST_ID"]) == quest && I(r["EVENT_QUEST_SUB_ID"]) == sub);
+		if (d == null)
+			u.T("U_EVENT_DETAIL").Add(d = new JsonObject
+			{
+				["EVENT_ID"] = ev, ["EVENT_QUEST_ID"] = quest, ["EVENT_QUEST_SUB_ID"] = sub, ["IS_RAID"] = 0, ["FIRST_USER_ID"] = 0, ["FIRST_USER_NAME"] = "", ["USER_RAID_BOSS_ID"] = 0,
+				["CHALLENGE_COUNT"] = 0, ["CLEAR_COUNT"] = 0, ["NOTE_COUNT"] = 0, ["TREASURE_COUNT"] = 0, ["ENEMY_NAME"] = "", ["ENEMY_HP"] = "", ["ENEMY_LEVEL"] = "",
+			});
+		return d;
+	}
+
+	static bool IsEventQuest(Call c, JsonObject q) => q != null && I(q["EVENT"]) == 1 && IsQuest(q, c.Int("EVENT_ID"), c.Int("EVENT_QUEST_ID"), c.Int("EVENT_QUEST_SUB_ID"));
+
+	static JsonObject StartEventQuestAPI(Call c)
+	{
+		JsonObject q = c.User.Data.GetValueOrDefault("QUEST") as JsonObject;
+		if (!IsEventQuest(c, q)) return Call.Error(400, "quest not prepared");
+		JsonObject st = Status(c.M, c.User);
+		st["STM"] = Math.Max(0, I(st["STM"]) - I(q["STM_USE"]));
+		JsonObject d = EventDetail(c.User, c.Int("EVENT_ID"), c.Int("EVENT_QUEST_ID"), c.Int("EVENT_QUEST_SUB_ID"));
+		d["CHALLENGE_COUNT"] = I(d["CHALLENGE_COUNT"]) + 1;
+		q["STARTED"] = 1;
+		return new JsonObject { ["U_STATUS"] = st.DeepClone(), ["IS_PLAYING"] = c.Int("IS_PLAYING") };
+	}
+
+	// As a story clear, plus the event points taken (added to the user's L_EVENT_POINT of their type).
+	static JsonObject ClearUserEventQuestAPI(Call c)
+	{
+		UserState u = c.User;
+		JsonObject q = u.Data.GetValueOrDefault("QUEST") as JsonObject;
+		if (!IsEventQuest(c, q) || I(q["STARTED"]) != 1 || I(q["CLEARED"]) == 1) return Call.Error(400, "quest not started");
+		JsonObject reply = Clear(c, q);
+		SetUserTutorialAPI(c);
+		List<JsonObject> points = Taken(c, q, "L_TEMP_EVENT_POINT", "IS_GET", "EVENT_POINT_ID");
+		foreach (JsonObject p in points)
+			foreach (JsonObject mine in EventPoints(c).Where(r => I(r["EVENT_POINT_ID"]) == I(p["EVENT_POINT_TYPE"]))) mine["TOTAL"] = I(mine["TOTAL"]) + I(p["EVENT_POINT_VALUE"]);
+		q["GRANTED"]["EP"] = points.Sum(p => I(p["EVENT_POINT_VALUE"]));
+		JsonObject d = EventDetail(u, c.Int("EVENT_ID"), c.Int("EVENT_QUEST_ID"), c.Int("EVENT_QUEST_SUB_ID"));
+		d["CLEAR_COUNT"] = I(d["CLEAR_COUNT"]) + 1;
+		d["NOTE_COUNT"] = Math.Max(I(d["NOTE_COUNT"]), c.Int("NOTE_COUNT"));
+		d["TREASURE_COUNT"] = Math.Max(I(d["TREASURE_COUNT"]), c.Int("TREASURE_COUNT"));
+		JsonObject ue = u.T("U_EVENT").FirstOrDefault(r => I(r["EVENT_ID"]) == c.Int("EVENT_ID"));
+		if (ue == null) u.T("U_EVENT").Add(ue = new JsonObject { ["EVENT_ID"] = c.Int("EVENT_ID") });
+		reply["U_EVENT"] = ue.DeepClone();
+		reply["U_EVENT_DETAIL"] = Call.Rows(u.T("U_EVENT_DETAIL"));
 		return reply;
 	}
 }
