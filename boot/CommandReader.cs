@@ -277,6 +277,7 @@ namespace Boot
 					case InputField f: sb.Append(" input=\"").Append(f.text).Append('"'); break;
 					case Button b: sb.Append(b.interactable ? " (button)" : " (button, off)"); break;
 					case SpriteRenderer r: sb.Append(" [").Append(r.sprite ? r.sprite.name : "").Append(']'); break;
+					case Animator a when a.speed == 0: sb.Append(" (paused)"); break;
 					case MonoBehaviour m when m.GetType().Assembly == typeof(Main).Assembly: sb.Append(" {").Append(m.GetType().Name).Append('}'); break;
 				}
 			sb.AppendLine();

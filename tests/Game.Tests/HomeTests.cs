@@ -92,16 +92,31 @@ public class HomeTests
 
 	// H7: stamina below the maximum shows on the header with the time left to the next point,
 	// counted from the server's last recovery.
+	const string MyRoomToggle = Window + "/Win_CharaMenu/Setting/Avatar_01/ToggleAvatar";
+
+	/// <summary>Opens the avatar menu and flips the first avatar's toggle.</summary>
+	static string ToggleMyRoomAvatar( GameRun run ) =>
+		run.Run( "call Footer.cbFooterButton Home/UI_Canvas/Footer/AvatarBtn", "wait 2", "tap " + MyRoomToggle,
+			"call MC_WinCharaMenu.onCenterButtonClick " + MyRoomToggle, "call MC_WinCharaMenu.onCloseButtonClick", "wait 2", "show 3D_Canvas/3DWorld" );
+
 	// H11: the avatar menu's toggle shows the avatar in My Room and hides it again.
 	[Fact]
 	public void AvatarMenuShowsAndHidesMyRoomAvatar()
 	{
 		GameRun run = Journey.AtHome();
-		string toggle = Window + "/Win_CharaMenu/Setting/Avatar_01/ToggleAvatar";
-		run.Run( "call Footer.cbFooterButton Home/UI_Canvas/Footer/AvatarBtn", "wait 2", "tap " + toggle, "call MC_WinCharaMenu.onCenterButtonClick " + toggle, "wait 2" );
-		Assert.Contains( "Avatar_01 {MC_Avatar}", run.Run( "show 3D_Canvas/3DWorld" ) );
-		run.Run( "tap " + toggle, "call MC_WinCharaMenu.onCenterButtonClick " + toggle, "wait 2" );
-		Assert.DoesNotContain( "Avatar_01 {MC_Avatar}", run.Run( "show 3D_Canvas/3DWorld" ) );
+		Assert.Contains( "Avatar_01 {MC_Avatar}", ToggleMyRoomAvatar( run ) );
+		Assert.DoesNotContain( "Avatar_01 {MC_Avatar}", ToggleMyRoomAvatar( run ) );
+	}
+
+	// H12: a tap on the My Room avatar stops its animation, the next starts it again.
+	[Fact]
+	public void TapOnMyRoomAvatarPausesAndResumesIt()
+	{
+		GameRun run = Journey.AtHome();
+		ToggleMyRoomAvatar( run );
+		string avatar = "3D_Canvas/3DWorld/Avatar_01";
+		Assert.Contains( "Avatar {MC_AvatarReset} (paused)", run.Run( "tap " + avatar + "/Avatar_01", "wait 1", "show " + avatar ) );
+		Assert.DoesNotContain( "(paused)", run.Run( "tap " + avatar + "/Avatar_01", "wait 1", "show " + avatar ) );
 	}
 
 	[Fact]
