@@ -10,6 +10,16 @@ public static class Build
 
 	public static int I(JsonNode n) => Call.Num(n);
 
+	/// <summary>Takes stones (coins) from the status, free ones first; false when it holds too few.</summary>
+	public static bool PayStones(JsonObject st, int count)
+	{
+		int free = I(st["FREE_STONE"]), paid = I(st["PURCHASE_STONE"]);
+		if (count <= 0 || free + paid < count) return false;
+		st["FREE_STONE"] = Math.Max(0, free - count);
+		st["PURCHASE_STONE"] = paid - Math.Max(0, count - free);
+		return true;
+	}
+
 	/// <summary>Copies the columns of a master row and sets the given ones over them.</summary>
 	public static JsonObject Merge(JsonObject master, JsonObject over)
 	{

@@ -186,22 +186,5 @@ public static partial class Api
 		return reply;
 	}
 
-	// STONE_CNT stones (free ones first) raise COSTUME_MAX by S_SETTING COSTUME_BOX_EXPAND up to
-	// COSTUME_MAX_LIMIT. Errors: 104 at the limit, 110 when POSSESSION_LIMIT is not the current
-	// limit (a stale screen), 111 too few stones.
-	static JsonObject ExpandCostumeBoxAPI(Call c)
-	{
-		JsonObject st = c.User.Status;
-		int stones = Math.Max(1, c.Int("STONE_CNT")), max = I(st["COSTUME_MAX"]);
-		int err = c.Int("POSSESSION_LIMIT") != max ? 110 : max >= c.M.SettingInt("COSTUME_MAX_LIMIT") ? 104
-			: I(st["FREE_STONE"]) + I(st["PURCHASE_STONE"]) < stones ? 111 : 0;
-		if (err == 0)
-		{
-			int free = Math.Min(stones, I(st["FREE_STONE"]));
-			st["FREE_STONE"] = I(st["FREE_STONE"]) - free;
-			st["PURCHASE_STONE"] = I(st["PURCHASE_STONE"]) - (stones - free);
-			st["COSTUME_MAX"] = Math.Min(max + c.M.SettingInt("COSTUME_BOX_EXPAND"), c.M.SettingInt("COSTUME_MAX_LIMIT"));
-		}
-		return new JsonObject { ["U_STATUS"] = Status(c.M, c.User).DeepClone(), ["ERR_CODE"] = err };
-	}
+	static JsonObject ExpandCostumeBoxAPI(Call c) => ExpandBox(c, "COSTUME_MAX", "COSTUME_BOX_EXPAND", "COSTUME_MAX_LIMIT");
 }

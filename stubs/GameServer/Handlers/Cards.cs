@@ -198,21 +198,21 @@ public static partial class Api
 		return new JsonObject { ["FAVORITE"] = I(card["FAVORITE"]) };
 	}
 
-	// STONE_CNT stones (free ones first) raise CARD_MAX by S_SETTING CARD_BOX_EXPAND up to
-	// CARD_MAX_LIMIT. Errors: 104 at the limit, 110 when POSSESSION_LIMIT is not the current limit,
-	// 111 too few stones.
-	static JsonObject ExpandCardBoxAPI(Call c)
+	static JsonObject ExpandCardBoxAPI(Call c) => ExpandBox(c, "CARD_MAX", "CARD_BOX_EXPAND", "CARD_MAX_LIMIT");
+
+	// STONE_CNT stones (free ones first) raise the status's box limit by the S_SETTING step up to
+	// the S_SETTING limit. Errors: 104 at the limit, 110 when POSSESSION_LIMIT is not the current
+	// limit (a stale screen), 111 too few stones.
+	static JsonObject ExpandBox(Call c, string column, string step, string limit)
 	{
 		JsonObject st = c.User.Status;
-		int stones = Math.Max(1, c.Int("STONE_CNT")), max = I(st["CARD_MAX"]);
-		int err = c.Int("POSSESSION_LIMIT") != max ? 110 : max >= c.M.SettingInt("CARD_MAX_LIMIT") ? 104
+		int stones = Math.Max(1, c.Int("STONE_CNT")), max = I(st[column]);
+		int err = c.Int("POSSESSION_LIMIT") != max ? 110 : max >= c.M.SettingInt(limit) ? 104
 			: I(st["FREE_STONE"]) + I(st["PURCHASE_STONE"]) < stones ? 111 : 0;
 		if (err == 0)
 		{
-			int free = Math.Min(stones, I(st["FREE_STONE"]));
-			st["FREE_STONE"] = I(st["FREE_STONE"]) - free;
-			st["PURCHASE_STONE"] = I(st["PURCHASE_STONE"]) - (stones - free);
-			st["CARD_MAX"] = Math.Min(max + c.M.SettingInt("CARD_BOX_EXPAND"), c.M.SettingInt("CARD_MAX_LIMIT"));
+			PayStones(st, stones);
+			st[column] = Math.Min(max + c.M.SettingInt(step), c.M.SettingInt(limit));
 		}
 		return new JsonObject { ["U_STATUS"] = Status(c.M, c.User).DeepClone(), ["ERR_CODE"] = err };
 	}

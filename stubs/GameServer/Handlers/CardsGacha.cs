@@ -61,12 +61,7 @@ public static partial class Api
 		if (err == 0)
 		{
 			if (normal) st["YELL_POINT"] = held - price;
-			else
-			{
-				int free = Math.Min(price, I(st["FREE_STONE"]));
-				st["FREE_STONE"] = I(st["FREE_STONE"]) - free;
-				st["PURCHASE_STONE"] = I(st["PURCHASE_STONE"]) - (price - free);
-			}
+			else PayStones(st, price);
 			Random rnd = new Random();
 			for (int i = 0; i < times; i++)
 			{

@@ -25,21 +25,11 @@ public static partial class Api
 		return new JsonObject { ["L_DECK_STATUS"] = Call.Rows(DeckStatus(u)), ["L_DECK_SPECIAL_CARD"] = Call.Rows(slots), ["FRIEND_SPECIAL_CARD"] = friendSpecial ? 1 : 0 };
 	}
 
-	/// <summary>Takes stones, free ones first; false when the user has too few.</summary>
-	static bool PayStones(UserState u, int count)
-	{
-		int free = I(u.Status["FREE_STONE"]), paid = I(u.Status["PURCHASE_STONE"]);
-		if (count <= 0 || free + paid < count) return false;
-		u.Status["FREE_STONE"] = Math.Max(0, free - count);
-		u.Status["PURCHASE_STONE"] = paid - Math.Max(0, count - free);
-		return true;
-	}
-
 	// Stones for a full stamina; ERR_CODE 103 when the stones are short.
 	static JsonObject RecoveryUserStaminaAPI(Call c)
 	{
 		JsonObject st = Status(c.M, c.User);
-		bool paid = PayStones(c.User, c.Int("STONE_CNT"));
+		bool paid = PayStones(c.User.Status, c.Int("STONE_CNT"));
 		if (paid) st["STM"] = Math.Max(I(st["STM"]), I(st["STM_MAX"]));
 		return new JsonObject { ["U_STATUS"] = Status(c.M, c.User).DeepClone(), ["ERR_CODE"] = paid ? 0 : 103 };
 	}
@@ -48,7 +38,7 @@ public static partial class Api
 	static JsonObject ContinueBattleAPI(Call c)
 	{
 		JsonObject q = c.User.Data.GetValueOrDefault("QUEST") as JsonObject;
-		bool paid = q != null && PayStones(c.User, c.Int("STONE_CNT"));
+		bool paid = q != null && PayStones(c.User.Status, c.Int("STONE_CNT"));
 		if (paid) q["CONTINUE_COUNT"] = I(q["CONTINUE_COUNT"]) + 1;
 		return new JsonObject { ["U_STATUS"] = Status(c.M, c.User).DeepClone(), ["ERR_CODE"] = paid ? 0 : 103 };
 	}

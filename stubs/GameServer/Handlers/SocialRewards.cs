@@ -43,9 +43,8 @@ public static partial class Api
 		switch (type)
 		{
 			case 1:
-				int free = Math.Min(Math.Max(0, -count), I(st["FREE_STONE"]));
-				st["FREE_STONE"] = I(st["FREE_STONE"]) + (count > 0 ? count : -free);
-				if (count < 0) st["PURCHASE_STONE"] = I(st["PURCHASE_STONE"]) + count + free;
+				if (count > 0) st["FREE_STONE"] = I(st["FREE_STONE"]) + count;
+				else PayStones(st, -count);
 				break;
 			case 101: st["GOLD"] = I(st["GOLD"]) + count; break;
 			case 102: st["YELL_POINT"] = I(st["YELL_POINT"]) + count; break;
