@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using StandInServer::GameServer;
@@ -35,7 +34,6 @@ public class DebugTests
 		return run;
 	}
 
-	static string LocalFile( string dir, string table ) => Path.Combine( dir, "LocalData", Convert.ToBase64String( Encoding.UTF8.GetBytes( table ) ) );
 
 	// D1, D6: the menu has a button per scene; a pick opens it, Exit comes back, a scene with no class opens empty.
 	[Fact]
@@ -77,9 +75,9 @@ public class DebugTests
 			int count = Server.Host.State.Master.T( "M_SOUND" ).Count;
 			Assert.Contains( "TABLE_ID : M_SOUND\nVERSION : 1.4\nCNT : " + count, listed.Replace( "\r", "" ) );
 			run.Run( "tap Empty" );
-			Assert.True( File.Exists( LocalFile( dir, "APITRANSACTION" ) ) );
+			Assert.True( File.Exists( GameRun.LocalFile( dir, "APITRANSACTION" ) ) );
 			run.Run( "tap Remove" );
-			Assert.False( File.Exists( LocalFile( dir, "APITRANSACTION" ) ) );
+			Assert.False( File.Exists( GameRun.LocalFile( dir, "APITRANSACTION" ) ) );
 		} finally {
 			Environment.SetEnvironmentVariable( "GAME_DEBUG_BUILD", null );
 		}

@@ -46,6 +46,10 @@ public sealed class GameRun
 	public Type Type( string name ) =>
 		context.Assemblies.Select( a => a.GetType( name ) ).FirstOrDefault( t => t != null );
 
+	/// <summary>Where MC_LocalData keeps a table in a data folder (the Base64 of its name under LocalData).</summary>
+	public static string LocalFile( string dataDir, string table ) =>
+		Path.Combine( dataDir, "LocalData", Convert.ToBase64String( System.Text.Encoding.UTF8.GetBytes( table ) ) );
+
 	/// <summary>Runs the commands and returns what the game printed meanwhile.</summary>
 	public string Run( params string[] lines )
 	{

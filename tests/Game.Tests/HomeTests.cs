@@ -38,7 +38,7 @@ public class HomeTests
 			"tap Home/UI_Canvas/QuestStageSelect/ScrollView/ScrollContent/Stage1/Group1234/Quest1", "wait 4",
 			"tap Home/UI_Canvas/FriendList/ScrollView/ScrollContent/Friend_" + Server.Host.State.Friend.UserId, "wait 4", "call DeckSelect.OnClickQuestStart", "wait 10" );
 		Assert.Contains( "Quest {Quest}", run.Run( "show Quest" ) );
-		string temp = Path.Combine( run.DataDir, "LocalData", Convert.ToBase64String( System.Text.Encoding.UTF8.GetBytes( "L_TEMP_STATUS" ) ) );
+		string temp = GameRun.LocalFile( run.DataDir, "L_TEMP_STATUS" );
 		Assert.True( File.Exists( temp ) );
 
 		GameRun again = new GameRun( Server.Host, run.DataDir );

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using StandInServer::GameServer;
@@ -29,7 +28,7 @@ public class QuestTests
 	/// <summary>A table the game keeps in its data folder (MC_LocalData: encrypted, a header line, a row a line).</summary>
 	static List<Dictionary<string, string>> Local( GameRun run, string table )
 	{
-		string path = Path.Combine( run.DataDir, "LocalData", Convert.ToBase64String( Encoding.UTF8.GetBytes( table ) ) );
+		string path = GameRun.LocalFile( run.DataDir, table );
 		string[] lines = new EncryptDecrypt256().DecryptRJ256( File.ReadAllText( path ) ).TrimEnd( '\0' ).Split( '\n' );
 		string[] head = lines[0].Split( '\t' );
 		return lines.Skip( 1 ).Select( l => head.Zip( l.Split( '\t' ) ).ToDictionary( p => p.First, p => p.Second ) ).ToList();
@@ -194,7 +193,7 @@ public class QuestTests
 		Assert.Contains( "Win_BattleRetire", retire );
 		run.Run( "call MC_WinCommon.onRightButtonClick", "wait 1", "call MC_WinCommon.onRightButtonClick", "wait 20" );
 		Assert.Contains( "Home {Home}", run.Run( "show Home" ) );
-		Assert.False( File.Exists( Path.Combine( run.DataDir, "LocalData", Convert.ToBase64String( Encoding.UTF8.GetBytes( "L_TEMP_STATUS" ) ) ) ) );
+		Assert.False( File.Exists( GameRun.LocalFile( run.DataDir, "L_TEMP_STATUS" ) ) );
 		Assert.Equal( 0, I( Detail( u, 1 )["CLEAR_COUNT"] ) );
 	}
 
