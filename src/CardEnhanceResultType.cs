@@ -8,5 +8,5 @@ public enum CardEnhanceResultType
     Small,                             // 小合成結果表示
     Medium,                             // 中合成結果表示
     Large,                              // 大合成結果表示
-    Success = Small,                    // plain success: small effect, success voice
+    Success,                            // plain success: success voice
 }

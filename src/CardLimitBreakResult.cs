@@ -1335,7 +1335,7 @@ public class CardLimitBreakResult : MonoBehaviour
         // 強化演出エフェクト
         if (enhanceEffectObj != null)
         {
-            // Success (the same value as Small) plays the normal voice; Medium and Large play the
+            // Every result type other than Success, including Small, Medium and Large, plays the
             // great-success voice.
             if (enhanceResultType == CardEnhanceResultType.Success)
             {

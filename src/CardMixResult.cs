@@ -1171,8 +1171,8 @@ public class CardMixResult : PageBase {
         yield return new WaitForSeconds(0.5f); // なるたけ処理が終わってから表示
 
         if (enhanceEffectObj != null) {
-            // Success (the same value as Small) plays the normal voice; Medium and Large play the
-            // great-success voice.
+            // Success plays the normal voice. Every other type, including the sized types, plays
+            // the great-success voice.
             if (enhanceResultType == CardEnhanceResultType.Success) {
                 Singleton<MC_Sound>.getInstance.loadPlaySE(ResourceName.SuccessSoundName);
             }

@@ -121,8 +121,14 @@ public class CardsTests
 		Assert.DoesNotContain( "RemoveDeckButton", run.Run( "tap " + Deck + "1/Card1", "wait 3", "show " + List.TrimEnd( '/' ) ) );
 	}
 
+	/// <summary>Mixes the card-list's base card with its first material card and confirms; returns
+	/// what the result screen printed in its first five seconds.</summary>
+	static string Mix( GameRun run, int baseCard ) =>
+		run.Run( "call CardMenu.OnMixCardButtonClick", "wait 3", "tap " + List + "CardSprite(Clone)#" + baseCard, "wait 2", "tap Home/UI_Canvas/CardMix/MaterialCards/Cards/CardSprite1", "wait 2",
+			"tap " + List + "CardSprite(Clone)#1", "call MC_CardList.OnCardSelectOkButtonClick", "wait 2", "call CardMix.OnCardMixFooterOkButtonClick", "wait 1", "call MC_WinCommon.onRightButtonClick", "wait 1", "show Home/UI_Canvas", "wait 4" );
+
 	// C2: the base card gains the material's exp and the level it reaches; the material is used up
-	// and the gold paid.
+	// and the gold paid. No material earned a bonus: a plain success, with its voice.
 	[Fact]
 	public void StrengthenCard()
 	{
@@ -130,8 +136,9 @@ public class CardsTests
 		UserState u = Journey.NewestUser;
 		JsonObject card = Owned( u, 101 ), material = Owned( u, 104 );
 		int exp = I( card["EXP"] ) + I( material["MIX_GET_EXP"] ), gold = I( u.Status["GOLD"] ) - I( card["MIX_GET_GOLD"] );
-		run.Run( "call CardMenu.OnMixCardButtonClick", "wait 3", "tap " + List + "CardSprite(Clone)#4", "wait 2", "tap Home/UI_Canvas/CardMix/MaterialCards/Cards/CardSprite1", "wait 2",
-			"tap " + List + "CardSprite(Clone)#1", "call MC_CardList.OnCardSelectOkButtonClick", "wait 2", "call CardMix.OnCardMixFooterOkButtonClick", "wait 1", "call MC_WinCommon.onRightButtonClick", "wait 5" );
+		string result = Mix( run, 4 );
+		Assert.Contains( "[Sound] miku_voice_005 ", result );
+		Assert.DoesNotContain( "miku_voice_004", result );
 		Assert.Equal( exp, I( card["EXP"] ) );
 		Assert.InRange( exp, I( card["LV_BEGIN_EXP"] ), I( card["LV_END_EXP"] ) - 1 );
 		Assert.True( I( card["LV"] ) > 1 );
@@ -140,6 +147,18 @@ public class CardsTests
 		string screen = run.Run( "show Home/UI_Canvas" );
 		Assert.Contains( $"AfterValue \"{I( card["LV"] )}\"", screen );
 		Assert.Contains( $"\"{gold.ToString( "N0", CultureInfo.InvariantCulture )}\"", screen );
+	}
+
+	// C2: a mix card of the base card's character earns the character bonus: a (small) great
+	// success, with its effect and the great-success voice.
+	[Fact]
+	public void MixCardOfTheCharacterIsAGreatSuccess()
+	{
+		GameRun run = AtCardMenu( u => Give( u, 201 ) );
+		string result = Mix( run, 5 );
+		Assert.DoesNotContain( Journey.NewestUser.T( "L_CARD" ), c => I( c["CARD_ID"] ) == 201 );
+		Assert.Contains( " Effect_Enhance_S(Clone)\n", result );
+		Assert.Contains( "[Sound] miku_voice_004 ", result );
 	}
 
 	// C3: a second copy of the card breaks its limit once and raises its level limit.

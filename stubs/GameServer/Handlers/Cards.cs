@@ -126,15 +126,22 @@ public static partial class Api
 		return true;
 	}
 
-	static JsonObject EnhanceReply(Call c, JsonObject baseCard, List<JsonObject> mats) => new JsonObject
+	/// <summary>The values of the client's CardEnhanceResultType (the reply's SUCCESS).</summary>
+	enum CardEnhanceResultType { Small, Medium, Large, Success }
+
+	/// <summary>SUCCESS: a plain Success when no material earned a bonus, else a great success whose
+	/// size (Small, Medium, Large) is the number of bonus materials (one, two, three or more).</summary>
+	static JsonObject EnhanceReply(Call c, JsonObject baseCard, List<JsonObject> mats, int bonus) => new JsonObject
 	{
 		["L_CARD"] = baseCard.DeepClone(), ["ID_LIST"] = Call.Rows(mats.Select(m => new JsonObject { ["ID"] = I(m["ID"]) })),
 		["U_DECK"] = Call.Rows(c.User.T("U_DECK")), ["U_DECK_STATUS"] = Call.Rows(DeckStatus(c.User)),
-		["U_STATUS"] = Status(c.M, c.User).DeepClone(), ["SUCCESS"] = 0,
+		["U_STATUS"] = Status(c.M, c.User).DeepClone(),
+		["SUCCESS"] = (int)(bonus == 0 ? CardEnhanceResultType.Success : (CardEnhanceResultType)Math.Min(bonus - 1, (int)CardEnhanceResultType.Large)),
 	};
 
 	// The materials' MIX_GET_EXP go to the base card (a mix card of the base's type counts M_SETTING
-	// BONUS_MIX_CHARACTER times, as the client's preview reckons); the materials are used up.
+	// BONUS_MIX_CHARACTER times, as the client's preview reckons); the materials are used up. The
+	// mix cards that earn that bonus are the bonus materials of the result type.
 	static JsonObject MixUserCardAPI(Call c)
 	{
 		JsonObject baseCard = UserCardRow(c.User, c.Int("MIX_CARD_ID"));
@@ -143,14 +150,16 @@ public static partial class Api
 		if (!PayMix(c.User.Status, baseCard, mats.Count)) return Call.Error(300, "gold short");
 		UseUp(c.User, mats);
 		double bonus = Call.Dbl(c.M.T("M_SETTING").FirstOrDefault(r => Call.Text(r["SETTING_KEY"]) == "BONUS_MIX_CHARACTER")?["SETTING_VALUE"]);
-		int exp = mats.Sum(m => I(m["CARD_CATEGORY"]) == 2 && I(m["TYPE"]) == I(baseCard["TYPE"]) ? (int)Math.Floor(I(m["MIX_GET_EXP"]) * Math.Max(1, bonus)) : I(m["MIX_GET_EXP"]));
+		Func<JsonObject, bool> character = m => I(m["CARD_CATEGORY"]) == 2 && I(m["TYPE"]) == I(baseCard["TYPE"]);
+		int exp = mats.Sum(m => character(m) ? (int)Math.Floor(I(m["MIX_GET_EXP"]) * Math.Max(1, bonus)) : I(m["MIX_GET_EXP"]));
 		baseCard["EXP"] = I(baseCard["EXP"]) + exp;
 		CardLevel(c.M, baseCard);
-		return EnhanceReply(c, baseCard, mats);
+		return EnhanceReply(c, baseCard, mats, mats.Count(character));
 	}
 
 	// Each material (another copy of the card, or a limit-break card of its rarity) adds one limit
-	// break, up to LIMIT_BREAK_MAX_CNT, and with it a higher level limit.
+	// break, up to LIMIT_BREAK_MAX_CNT, and with it a higher level limit. The copies of the card are
+	// the bonus materials of the result type.
 	static JsonObject LimitBreakUserCardAPI(Call c)
 	{
 		JsonObject baseCard = UserCardRow(c.User, c.Int("MIX_CARD_ID"));
@@ -161,7 +170,7 @@ public static partial class Api
 		UseUp(c.User, mats);
 		baseCard["LIMIT_BREAK_COUNT"] = I(baseCard["LIMIT_BREAK_COUNT"]) + mats.Count;
 		CardLevel(c.M, baseCard);
-		return EnhanceReply(c, baseCard, mats);
+		return EnhanceReply(c, baseCard, mats, mats.Count(m => I(m["CARD_ID"]) == I(baseCard["CARD_ID"])));
 	}
 
 	// The cards' SELL_PRICE is added to the gold; over S_SETTING GOLD_MAX the rest goes to the
