@@ -126,7 +126,7 @@ public class HomeTests
 		Menu( run, "TitleBtn" );
 		run.Run( "call MC_WinCommon.onRightButtonClick", "wait 5", "call Title.cbTouchStart", "wait 30" );
 		Journey.CloseDialogs( run );
-		string bar = run.Run( "wait 1", "show Home/goStaminaBar" );
+		string bar = run.Run( "wait 1", "show Home/UI_Canvas/Header/StaminaBar" );
 		Assert.Contains( "Value \"7/20\"", bar );
 		Match left = Regex.Match( bar, "RecoveryTime \"(\\d\\d):(\\d\\d)\"" );
 		Assert.True( left.Success, bar );

@@ -10,7 +10,9 @@
 // Numbered slots: the children the file lists under one parent as one name and a number (CardSprite1,
 // CardSprite2, ...) are all of them; a lookup of another number there finds nothing and makes nothing.
 // `Class(field=value;...)` gives a script's inspector values (enum, number, text or bool fields; a
-// built-in component's properties);
+// built-in component's properties); a field of type GameObject or a component takes a path under the
+// root of the scene or prefab (`Home(goStaminaBar=UI_Canvas/Header/StaminaBar)`): the object there, or
+// its component of the field's type;
 // `tag=NAME` the object's tag.
 // The entry `inactive` among the classes makes the object start inactive: a template that the code copies
 // or shows itself (a prefab that a field refers to, a hidden row).
@@ -86,6 +88,7 @@ namespace UnityEngine.StandIn
 		{
 			GameObject root = null;
 			var added = new List<Component>();
+			var values = new List<(Component, string)>();
 			foreach (var (p, classes) in Entries())
 			{
 				if (p != path && !p.StartsWith(path + "/")) continue;
@@ -98,17 +101,18 @@ namespace UnityEngine.StandIn
 					else if (Resolve(c.Split('(')[0].Trim()) is Type t)
 					{
 						added.Add(Engine.Add(go, t, false));
-						if (c.Contains('(')) SetFields(added[^1], c.Substring(c.IndexOf('(') + 1).TrimEnd(')'));
+						if (c.Contains('(')) values.Add((added[^1], c.Substring(c.IndexOf('(') + 1).TrimEnd(')')));
 					}
 			}
-			// Fields are bound once every object and script of the tree is there.
+			// Values and fields are set once every object and script of the tree is there.
+			foreach (var (c, spec) in values) SetFields(c, spec, root);
 			foreach (var c in added) if (c is MonoBehaviour m) Binder.Bind(m);
 			return root;
 		}
 
-		// "Class(field=value;...)": the inspector values of the script's fields (enum, number, text, bool),
-		// or of a built-in component's properties.
-		static void SetFields(Component comp, string spec)
+		// "Class(field=value;...)": the inspector values of the script's fields (enum, number, text, bool,
+		// an object of the tree as a path under its root), or of a built-in component's properties.
+		static void SetFields(Component comp, string spec, GameObject root)
 		{
 			foreach (var kv in spec.Split(';', StringSplitOptions.RemoveEmptyEntries))
 			{
@@ -119,7 +123,10 @@ namespace UnityEngine.StandIn
 				var t = f?.FieldType ?? (p?.CanWrite == true ? p.PropertyType : null);
 				if (t == null || parts.Length < 2) { Debug.LogError($"prefabs.txt: no field '{kv}' on {comp?.GetType().Name}"); continue; }
 				string v = parts[1].Trim();
-				object value = t.IsEnum ? Enum.Parse(t, v) : Convert.ChangeType(v, t, System.Globalization.CultureInfo.InvariantCulture);
+				object value = t == typeof(GameObject) ? Engine.FindChild(root.tr, v).gameObject
+					: typeof(Component).IsAssignableFrom(t) ? Engine.FindChild(root.tr, v).gameObject.GetComponent(t)
+					: t.IsEnum ? Enum.Parse(t, v) : Convert.ChangeType(v, t, System.Globalization.CultureInfo.InvariantCulture);
+				if (value == null) Debug.LogError($"prefabs.txt: no {t.Name} at '{v}' for {comp.GetType().Name}.{parts[0].Trim()}");
 				if (f != null) f.SetValue(comp, value); else p.SetValue(comp, value);
 			}
 		}
