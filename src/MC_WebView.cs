@@ -59,7 +59,9 @@ public class MC_WebView : MonoBehaviour
         //canvasに対するWebViewの幅
         //WebViewのキャンバスの幅
         float webviewCanvasWidth;
-        Vector2 webviewSize = GameObject.Find("Common/Common_Canvas/Window/Win_WebView").GetComponent<RectTransform>().sizeDelta;
+        // The window is still inactive here (setParam runs after MC_WinBase.setup hides it), so it is
+        // found under its parent: GameObject.Find finds active objects only.
+        Vector2 webviewSize = GameObject.Find("Common/Common_Canvas/Window").transform.FindChild("Win_WebView").GetComponent<RectTransform>().sizeDelta;
         // The constant 400 scales the view's share of the canvas width, minus 5; e.g. a 300-wide
         // view on a 400 canvas gives floor(300 - 5) = 295.
         webviewCanvasWidth = Mathf.Floor(400 * (webviewSize.x / canvasWidth) - 5);

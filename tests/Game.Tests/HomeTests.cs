@@ -70,20 +70,25 @@ public class HomeTests
 		Assert.Contains( "lbonusTime", Prefs( run ) );
 		int presents = user.T( "L_PRESENT" ).Count;
 
-		run.Run( "call LoginBonusDialog.CloseDialog", "wait 3", "call WebViewDialog.CloseDialog", "wait 3" );
+		// H6: the news window that follows loads the announcements page.
+		Assert.Contains( "[WebView] LoadURL " + Server.Host.BaseUrl + "web//announce/index.php", run.Run( "call LoginBonusDialog.CloseDialog", "wait 3" ) );
+		run.Run( "call WebViewDialog.CloseDialog", "wait 3" );
 		Menu( run, "TitleBtn" );
 		run.Run( "call MC_WinCommon.onRightButtonClick", "wait 5", "call Title.cbTouchStart", "wait 30" );
 		Assert.DoesNotContain( "Bonus", run.Run( "show " + Window ) );
 		Assert.Equal( presents, user.T( "L_PRESENT" ).Count );
 	}
 
-	// H6: the news button opens the announcement window over My Page and hides the avatar until it closes.
+	// H6: the news button opens the announcement window, which loads its page, over My Page and hides
+	// the avatar until it closes.
 	[Fact]
 	public void NewsWindowHidesTheAvatarWhileOpen()
 	{
 		GameRun run = Journey.AtHome();
 		Assert.Contains( "Character(Clone)", run.Run( "show 3D_Canvas" ) );
-		Assert.Contains( "Win_WebView", run.Run( "call MyPage.onClick Home/UI_Canvas/MyPage/Button/NewsBtn(DS)", "wait 1", "show " + Window ) );
+		string news = run.Run( "call MyPage.onClick Home/UI_Canvas/MyPage/Button/NewsBtn(DS)", "wait 1", "show " + Window );
+		Assert.Contains( "[WebView] LoadURL " + Server.Host.BaseUrl + "web//announce/index.php", news );
+		Assert.Contains( "Win_WebView", news );
 		Assert.DoesNotContain( "Character(Clone)", run.Run( "show 3D_Canvas" ) );
 		run.Run( "call WebViewDialog.CloseDialog", "wait 3" );
 		Assert.DoesNotContain( "Win_WebView", run.Run( "show " + Window ) );
