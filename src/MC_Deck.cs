@@ -1352,6 +1352,10 @@ public class MC_Deck : MonoBehaviour {
     /// </summary>
     public void CloseDebugDeckView()
     {
+        if (debugObj != null)
+        {
+            debugObj.SetActive(false);
+        }
     }
 
     /// <summary>
@@ -1366,6 +1370,8 @@ public class MC_Deck : MonoBehaviour {
     /// </summary>
     public void RemoveInputValue()
     {
+        PlayerPrefs.DeleteKey("eventLimitId");
+        PlayerPrefs.DeleteKey("eventLimitValue");
     }
 
     /// <summary>

@@ -70,6 +70,9 @@ public class QuestTests
 		Assert.Contains( $"ValueAttTotal \"{DeckCards( u ).Sum( c => I( c["ATT"] ) )}(+0)\"", deck );
 		Assert.Contains( $"ValueHPTotal \"{DeckCards( u ).Sum( c => I( c["HP"] ) )}(+0)\"", deck );
 		Assert.Contains( $"FriendCard {{MC_Card}} {{LongPress}} [{HelperCard["CARD_ID"]}]", deck );
+		// D8: the deck's debug limit view opens and closes.
+		Assert.Contains( "DebugDialog", run.Run( "call MC_Deck.OpenDebugDeckView", "show Home/UI_Canvas/DeckSelect" ) );
+		Assert.DoesNotContain( "DebugDialog", run.Run( "call MC_Deck.CloseDebugDeckView", "show Home/UI_Canvas/DeckSelect" ) );
 
 		int hp = DeckCards( u ).Sum( c => I( c["HP"] ) ) + I( HelperCard["HP"] );
 		Assert.Contains( $"HP \"{hp} / {hp}\"", run.Run( "call DeckSelect.OnClickQuestStart", "wait 15", "show Quest/UI_Canvas/Quest_UI/Under/HP_Base" ) );
