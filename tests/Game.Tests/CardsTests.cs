@@ -15,6 +15,7 @@ public class CardsTests
 	const string List = "Home/UI_Canvas/CardList/CardList/Mask/CardListScroll View/CardTable/";
 	const string Deck = "Home/UI_Canvas/DeckEdit/DeckContents/DeckView/DeckScrollView/Content/Deck";
 	const string Cost = "Home/UI_Canvas/DeckEdit/DeckContents/DeckStatus/DeckCost";
+	const string Info = "Home/UI_Canvas/DeckEdit/DeckContents/DeckStatus/DeckInfoTop";
 	const string Banner = "Home/UI_Canvas/GachaMenu/Scroll View/Content/";
 	const string Window = "Common/Common_Canvas/Window";
 
@@ -97,6 +98,8 @@ public class CardsTests
 		Assert.Equal( strongest, DeckOf( u, 2 ).Values );
 		Assert.Equal( 2, I( u.Status["MAIN_DECK_ID"] ) );
 		Assert.Contains( $"Card1 {{MC_Card}} {{LongPress}} [{strongest[0]}]", run.Run( "show " + Deck + "2" ) );
+		// the left arrow goes back one deck
+		Assert.Contains( "DeckNo \"Deck 1\"", run.Run( "call UnityEngine.UI.Extensions.HorizontalScrollSnap.PreviousScreen", "wait 1", "show " + Info ) );
 	}
 
 	// Deck rules: a card over the cost room left is not placed; the main deck's leader cannot
