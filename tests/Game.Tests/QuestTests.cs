@@ -206,7 +206,9 @@ public class QuestTests
 		UserState u = Journey.NewestUser;
 		int stones = I( u.Status["FREE_STONE"] ) + I( u.Status["PURCHASE_STONE"] );
 		ToDeck( run );
-		Assert.Contains( "Win_Stm_Lack_Recovery", run.Run( "call DeckSelect.OnClickQuestStart", "wait 5", "show " + Window ) );
+		string offer = run.Run( "call DeckSelect.OnClickQuestStart", "wait 5", "show " + Window );
+		Assert.Contains( "Win_Stm_Lack_Recovery", offer );
+		Assert.Contains( $"Text \"Recover your stamina for 1 coin? (You have {stones} coins.)\"", offer );
 		run.Run( "call MC_WinCommon.onRightButtonClick", "wait 15" );
 		Assert.Contains( "Quest {Quest}", run.Run( "show Quest" ) );
 		int use = I( Quest( u )["STM_USE"] );
