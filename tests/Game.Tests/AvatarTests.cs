@@ -109,13 +109,13 @@ public class AvatarTests
 		int Gained( int material ) => rules.Where( r => I( r["MATERIAL_ID"] ) == material ).Sum( r => I( r["MATERIAL_NUM"] ) );
 		int gp = rules.Sum( r => I( r["GOLD"] ) );
 		Assert.Contains( "Label4Value \"" + gp + "GP\"", result );
-		Assert.Contains( "Label3Amount \"" + Gained( 2 ) + "\"", result );
+		Assert.Contains( "Label3Amount \"" + Gained( 2 ) + " pcs\"", result );
 		run.Run( "call AvatarRecycle.doReload", "wait 5" );
 		Assert.DoesNotContain( user.T( "L_USER_AVATAR_ITEM" ), i => I( i["AVATAR_ITEM_ID"] ) is 1006 or 1007 );
 		Assert.Equal( ribbons + Gained( 1 ), Materials( user, 1 ) );
 		Assert.Equal( Gained( 2 ), Materials( user, 2 ) );
 		Assert.Equal( gold + gp, I( user.Status["GOLD"] ) );
-		Assert.Contains( "Text \"" + user.T( "L_USER_AVATAR_ITEM" ).Count + "/", run.Run( "show " + Screen + "/Costume_Number_Background" ) );
+		Assert.Contains( "Text \"Owned: " + user.T( "L_USER_AVATAR_ITEM" ).Count + "/", run.Run( "show " + Screen + "/Costume_Number_Background" ) );
 	}
 
 	// A5: a costume is locked from its detail, and the box sorted by cost keeps that order when it
@@ -146,7 +146,7 @@ public class AvatarTests
 		const string Book = Canvas + "AvatarBook";
 		string book = run.Run( "call AvatarMenu.OnBookButtonClick", "wait 5", "show " + Book );
 		Assert.Contains( "New [", run.Run( "show " + Tile( run, Book, 1003 ) ) );
-		Assert.Contains( "Text \"" + Journey.NewestUser.T( "L_USER_AVATAR_BOOK" ).Count + "/" + M.T( "M_AVATAR_ITEM" ).Count + "\"", book );
+		Assert.Contains( "Text \"Collected: " + Journey.NewestUser.T( "L_USER_AVATAR_BOOK" ).Count + "/" + M.T( "M_AVATAR_ITEM" ).Count + "\"", book );
 		run.Run( "tap " + Tile( run, Book, 1003 ), "wait 3" );
 		Assert.Contains( "Text \"" + Call.Text( M.Row( "M_AVATAR_ITEM", "AVATAR_ITEM_ID", 1003 )["ITEM_NAME"] ) + "\"", run.Run( "show " + Canvas + "AvatarDetail/NavigationBar" ) );
 		run.Run( "call AvatarDetail.OnBackButtonClick", "wait 3" );

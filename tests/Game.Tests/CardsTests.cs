@@ -244,7 +244,11 @@ public class CardsTests
 	{
 		GameRun run = Journey.AtHome( u => Give( u, Enumerable.Repeat( 101, I( u.Status["CARD_MAX"] ) + 1 - u.T( "L_CARD" ).Count ).ToArray() ) );
 		run.Run( "call Footer.cbFooterButton Home/UI_Canvas/Footer/QuestIcon", "wait 5" );
-		Assert.Contains( "Win_ErrorCardCount", run.Run( "show " + Window ) );
+		string warning = run.Run( "show " + Window );
+		Assert.Contains( "Win_ErrorCardCount", warning );
+		Assert.Contains( "Title\n      Text \"Card count over\"", warning );
+		Assert.Contains( "Text \"Card count is over the limit.\\nExpand the card box, or strengthen or sell cards to have fewer.\"", warning );
+		Assert.Contains( "LeftButton\n        Text \"Expand box\"\n      RightButton\n        Text \"Sell\"\n      CenterButton\n        Text \"Strengthen\"", warning );
 		run.Run( "call MC_WinCommon.onLeftButtonClick", "wait 4" );
 		Assert.Contains( "CardBoxExpand {CardBoxExpand}", run.Run( "show Home/UI_Canvas" ) );
 	}

@@ -249,13 +249,15 @@ public class HomeTests
 		UserState user = Journey.NewestUser;
 		Menu( run, "ProfileBtn" );
 		Assert.Contains( "Text \"Hello\"", run.Run( "show Home/UI_Canvas/Profile(Clone)/ProfileBox/CommentBox" ) );
-		Assert.Contains( "Text \"" + (int)user.Status["LV"] + "\"", run.Run( "show Home/UI_Canvas/Profile(Clone)/ProfileBox/LvBox" ) );
+		Assert.Contains( "Text \"Lv." + (int)user.Status["LV"] + "\"", run.Run( "show Home/UI_Canvas/Profile(Clone)/ProfileBox/LvBox" ) );
 		string edit = "Home/UI_Canvas/ProfileEditMessage(Clone)/EditBox/InputField ";
-		run.Run( "call ProfileSetting.OnProfileEditButtonClick", "wait 3", "type " + edit + "what the damn song", "call ProfileEdit.OnSubmitBtn", "wait 2",
-			"call MC_WinCommon.onCenterButtonClick", "wait 3" );
+		Assert.Contains( "Text \"The comment contains a word that cannot be used.\"", run.Run( "call ProfileSetting.OnProfileEditButtonClick", "wait 3",
+			"type " + edit + "what the damn song", "call ProfileEdit.OnSubmitBtn", "wait 2", "show " + Window ) );
+		run.Run( "call MC_WinCommon.onCenterButtonClick", "wait 3" );
 		Assert.Equal( "Hello", (string)user.Status["COMMENT"] );
-		run.Run( "call ProfileSetting.OnProfileEditButtonClick", "wait 3", "type " + edit + "Singing every day", "call ProfileEdit.OnSubmitBtn", "wait 2",
-			"call MC_WinCommon.onCenterButtonClick", "wait 3" );
+		Assert.Contains( "Text \"Your profile has been saved.\"", run.Run( "call ProfileSetting.OnProfileEditButtonClick", "wait 3",
+			"type " + edit + "Singing every day", "call ProfileEdit.OnSubmitBtn", "wait 2", "show " + Window ) );
+		run.Run( "call MC_WinCommon.onCenterButtonClick", "wait 3" );
 		Assert.Equal( "Singing every day", (string)user.Status["COMMENT"] );
 		Assert.Contains( "Text \"Singing every day\"", run.Run( "show Home/UI_Canvas/Profile(Clone)/ProfileBox/CommentBox" ) );
 	}
@@ -287,7 +289,9 @@ public class HomeTests
 		Menu( run, "TransferBtn" );
 		Assert.Contains( "Application.OpenURL: " + Server.Host.BaseUrl + "web//help/", run.Run( "call TransferMenu.OnDetailButton" ) );
 		run.Run( "call TransferMenu.OnIDButton", "wait 3", "type Home/UI_Canvas/TransferPublishId(Clone)/TransferPublishBox/InputField ab-1", "call TransferPublishId.OnClickPublishButton", "wait 1" );
-		Assert.Contains( "Win_TransferPublish2", run.Run( "show " + Window ) );
+		string refused = run.Run( "show " + Window );
+		Assert.Contains( "Win_TransferPublish2", refused );
+		Assert.Contains( "Text \"The password must be 6 to 12 letters or digits.\"", refused );
 		Assert.False( user.Data.ContainsKey( "TRANSFER" ) );
 		run.Run( "call MC_WinCommon.onCenterButtonClick", "wait 1", "type Home/UI_Canvas/TransferPublishId(Clone)/TransferPublishBox/InputField star77",
 			"call TransferPublishId.OnClickPublishButton", "wait 3" );
@@ -310,6 +314,7 @@ public class HomeTests
 		string box = "Home/UI_Canvas/TransferInputId(Clone)/TransferInputBox/";
 		other.Run( "call TransferMenu.OnTransferButton", "wait 3", "type " + box + "InputFieldId " + code, "type " + box + "InputFieldPassword sun12345",
 			"call TransferInputId.OnClickSendButton", "wait 3", "call TransferConfirm.OnClickStartButton", "wait 2" );
+		Assert.Contains( "Text \"The transfer has started. The app will now close; start it again to finish the transfer.\"", other.Run( "show " + Window ) );
 		Assert.Contains( "(the game quit)", other.Run( "call MC_WinCommon.onCenterButtonClick" ) );
 		Assert.False( account.Data.ContainsKey( "TRANSFER" ) );
 		Assert.Contains( "UserID \"ID : " + code + "\"", new GameRun( Server.Host, other.DataDir ).Run( "wait 6", "show" ) );

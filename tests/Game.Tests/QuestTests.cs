@@ -61,7 +61,7 @@ public class QuestTests
 		Assert.Contains( "Area_1 [", run.Run( "call Footer.cbFooterButton Home/UI_Canvas/Footer/QuestIcon", "wait 5", "show Home/UI_Canvas/QuestAreaSelect" ) );
 		string stages = run.Run( "tap Home/UI_Canvas/QuestAreaSelect/ScrollView/ScrollContent/Area_1", "wait 5", "show Home/UI_Canvas/QuestStageSelect" );
 		Assert.Contains( "Quest1 [", stages );
-		Assert.Matches( $"Stamina\n *Text \"{use}\"", stages );
+		Assert.Matches( $"Stamina\n *Text \"Stamina: {use}\"", stages );
 		string helpers = run.Run( "tap Home/UI_Canvas/QuestStageSelect/ScrollView/ScrollContent/Stage1/Group1234/Quest1", "wait 5", "show Home/UI_Canvas/FriendList" );
 		Assert.Contains( $"Friend_{friend.UserId} {{FriendListComponent}}", helpers );
 		Assert.Contains( $"Name \"{friend.Status["USER_NAME"]}\"", helpers );
@@ -232,7 +232,7 @@ public class QuestTests
 		run.Run( "call Footer.cbFooterButton Home/UI_Canvas/Footer/QuestIcon", "wait 5", "tap Home/UI_Canvas/QuestAreaSelect/NavigationBar/OptionButton", "wait 5" );
 		string stages = run.Run( $"tap Home/UI_Canvas/QuestAreaSelect/ScrollView/ScrollContent/Event_{eq["EVENT_ID"]}", "wait 5", "show Home/UI_Canvas/QuestStageSelect" );
 		Assert.Contains( $"LevelLabel\n", stages );
-		Assert.Matches( $"Text \"{eq["NAME"]}\"\n *Stamina\n *Text \"{eq["STM_USE"]}\"", stages );
+		Assert.Matches( $"Text \"{eq["NAME"]}\"\n *Stamina\n *Text \"Stamina: {eq["STM_USE"]}\"", stages );
 		string deck = run.Run( "tap Home/UI_Canvas/QuestStageSelect/ScrollView/ScrollContent/Stage1/EventBox", "wait 5",
 			$"tap Home/UI_Canvas/FriendList/ScrollView/ScrollContent/Friend_{Server.Host.State.Friend.UserId}", "wait 5", "show Home/UI_Canvas/DeckSelect/DeckContents/DeckView/DeckScrollView/Content/Deck1" );
 		// The event's special cards are marked in the deck.
