@@ -228,6 +228,28 @@ public class HomeTests
 		Assert.Contains( "[Sound] Ghost_Rule_Master1 at volume 0.4", title );
 	}
 
+	// P2, H7: with the stamina push set, a quest start asks the push service for a notice at the
+	// time the spent stamina is regained.
+	[Fact]
+	public void StaminaPushIsScheduledWhenAQuestStarts()
+	{
+		GameRun run = Journey.AtHome();
+		UserState user = Journey.NewestUser;
+		string slider = "Home/UI_Canvas/Setting(Clone)/StaminaPanel/Slider";
+		Menu( run, "SettingBtn" );
+		run.Run( "type " + slider + " 1", "call SoundSetting.OnSliderValueChange " + slider, "tap Home/UI_Canvas/Setting(Clone)/NavigationBar/BackButton", "wait 3",
+			"call Footer.cbFooterButton Home/UI_Canvas/Footer/QuestIcon", "wait 4", "tap Home/UI_Canvas/QuestAreaSelect/ScrollView/ScrollContent/Area_1", "wait 4",
+			"tap Home/UI_Canvas/QuestStageSelect/ScrollView/ScrollContent/Stage1/Group1234/Quest1", "wait 4",
+			"tap Home/UI_Canvas/FriendList/ScrollView/ScrollContent/Friend_" + Server.Host.State.Friend.UserId, "wait 4" );
+		string start = run.Run( "call DeckSelect.OnClickQuestStart", "wait 10" );
+		Match push = Regex.Match( start, @"\[FelloPush\] ScheduleLocalNotification (\S+ \S+) StaminaMax Your stamina is full\.\n" );
+		Assert.True( push.Success, start );
+		int heal = int.Parse( (string)Server.Host.State.Master.T( "M_SETTING" ).First( r => (string)r["SETTING_KEY"] == "STM_HEAL_MINUTE" )["SETTING_VALUE"] );
+		int minutes = ( (int)user.Status["STM_MAX"] - (int)user.Status["STM"] ) * heal;
+		TimeSpan off = DateTime.ParseExact( push.Groups[1].Value, "yyyy/MM/dd HH:mm:ss", null ) - DateTime.UtcNow.AddMinutes( minutes );
+		Assert.True( minutes > 0 && Math.Abs( off.TotalMinutes ) < 1, push.Value );
+	}
+
 	// P3: the performance level chosen for Home (high at first) is saved and shown again.
 	[Fact]
 	public void PerformanceLevelIsSaved()
