@@ -233,6 +233,28 @@ public class HomeTests
 		Assert.Contains( "[Sound] Ghost_Rule_Master1 at volume 0.4", title );
 	}
 
+	// P2, H7: with the stamina push set, a quest start asks the push service for a notice at the
+	// time the spent stamina is regained.
+	[Fact]
+	public void StaminaPushIsScheduledWhenAQuestStarts()
+	{
+		GameRun run = Journey.AtHome();
+		UserState user = Journey.NewestUser;
+		string slider = "Home/UI_Canvas/Setting(Clone)/StaminaPanel/Slider";
+		Menu( run, "SettingBtn" );
+		run.Run( "type " + slider + " 1", "call SoundSetting.OnSliderValueChange " + slider, "tap Home/UI_Canvas/Setting(Clone)/NavigationBar/BackButton", "wait 3",
+			"call Footer.cbFooterButton Home/UI_Canvas/Footer/QuestIcon", "wait 4", "tap Home/UI_Canvas/QuestAreaSelect/ScrollView/ScrollContent/Area_1", "wait 4",
+			"tap Home/UI_Canvas/QuestStageSelect/ScrollView/ScrollContent/Stage1/Group1234/Quest1", "wait 4",
+			"tap Home/UI_Canvas/FriendList/ScrollView/ScrollContent/Friend_" + Server.Host.State.Friend.UserId, "wait 4" );
+		string start = run.Run( "call DeckSelect.OnClickQuestStart", "wait 10" );
+		Match push = Regex.Match( start, @"\[FelloPush\] ScheduleLocalNotification (\S+ \S+) StaminaMax Your stamina is full\.\n" );
+		Assert.True( push.Success, start );
+		int heal = int.Parse( (string)Server.Host.State.Master.T( "M_SETTING" ).First( r => (string)r["SETTING_KEY"] == "STM_HEAL_MINUTE" )["SETTING_VALUE"] );
+		int minutes = ( (int)user.Status["STM_MAX"] - (int)user.Status["STM"] ) * heal;
+		TimeSpan off = DateTime.ParseExact( push.Groups[1].Value, "yyyy/MM/dd HH:mm:ss", null ) - DateTime.UtcNow.AddMinutes( minutes );
+		Assert.True( minutes > 0 && Math.Abs( off.TotalMinutes ) < 1, push.Value );
+	}
+
 	// P3: the performance level chosen for Home (high at first) is saved and shown again.
 	[Fact]
 	public void PerformanceLevelIsSaved()
@@ -254,13 +276,15 @@ public class HomeTests
 		UserState user = Journey.NewestUser;
 		Menu( run, "ProfileBtn" );
 		Assert.Contains( "Text \"Hello\"", run.Run( "show Home/UI_Canvas/Profile(Clone)/ProfileBox/CommentBox" ) );
-		Assert.Contains( "Text \"" + (int)user.Status["LV"] + "\"", run.Run( "show Home/UI_Canvas/Profile(Clone)/ProfileBox/LvBox" ) );
+		Assert.Contains( "Text \"Lv." + (int)user.Status["LV"] + "\"", run.Run( "show Home/UI_Canvas/Profile(Clone)/ProfileBox/LvBox" ) );
 		string edit = "Home/UI_Canvas/ProfileEditMessage(Clone)/EditBox/InputField ";
-		run.Run( "call ProfileSetting.OnProfileEditButtonClick", "wait 3", "type " + edit + "what the damn song", "call ProfileEdit.OnSubmitBtn", "wait 2",
-			"call MC_WinCommon.onCenterButtonClick", "wait 3" );
+		Assert.Contains( "Text \"The comment contains a word that cannot be used.\"", run.Run( "call ProfileSetting.OnProfileEditButtonClick", "wait 3",
+			"type " + edit + "what the damn song", "call ProfileEdit.OnSubmitBtn", "wait 2", "show " + Window ) );
+		run.Run( "call MC_WinCommon.onCenterButtonClick", "wait 3" );
 		Assert.Equal( "Hello", (string)user.Status["COMMENT"] );
-		run.Run( "call ProfileSetting.OnProfileEditButtonClick", "wait 3", "type " + edit + "Singing every day", "call ProfileEdit.OnSubmitBtn", "wait 2",
-			"call MC_WinCommon.onCenterButtonClick", "wait 3" );
+		Assert.Contains( "Text \"Your profile has been saved.\"", run.Run( "call ProfileSetting.OnProfileEditButtonClick", "wait 3",
+			"type " + edit + "Singing every day", "call ProfileEdit.OnSubmitBtn", "wait 2", "show " + Window ) );
+		run.Run( "call MC_WinCommon.onCenterButtonClick", "wait 3" );
 		Assert.Equal( "Singing every day", (string)user.Status["COMMENT"] );
 		Assert.Contains( "Text \"Singing every day\"", run.Run( "show Home/UI_Canvas/Profile(Clone)/ProfileBox/CommentBox" ) );
 	}
@@ -292,7 +316,9 @@ public class HomeTests
 		Menu( run, "TransferBtn" );
 		Assert.Contains( "Application.OpenURL: " + Server.Host.BaseUrl + "web//help/", run.Run( "call TransferMenu.OnDetailButton" ) );
 		run.Run( "call TransferMenu.OnIDButton", "wait 3", "type Home/UI_Canvas/TransferPublishId(Clone)/TransferPublishBox/InputField ab-1", "call TransferPublishId.OnClickPublishButton", "wait 1" );
-		Assert.Contains( "Win_TransferPublish2", run.Run( "show " + Window ) );
+		string refused = run.Run( "show " + Window );
+		Assert.Contains( "Win_TransferPublish2", refused );
+		Assert.Contains( "Text \"The password must be 6 to 12 letters or digits.\"", refused );
 		Assert.False( user.Data.ContainsKey( "TRANSFER" ) );
 		run.Run( "call MC_WinCommon.onCenterButtonClick", "wait 1", "type Home/UI_Canvas/TransferPublishId(Clone)/TransferPublishBox/InputField star77",
 			"call TransferPublishId.OnClickPublishButton", "wait 3" );
@@ -315,6 +341,7 @@ public class HomeTests
 		string box = "Home/UI_Canvas/TransferInputId(Clone)/TransferInputBox/";
 		other.Run( "call TransferMenu.OnTransferButton", "wait 3", "type " + box + "InputFieldId " + code, "type " + box + "InputFieldPassword sun12345",
 			"call TransferInputId.OnClickSendButton", "wait 3", "call TransferConfirm.OnClickStartButton", "wait 2" );
+		Assert.Contains( "Text \"The transfer has started. The app will now close; start it again to finish the transfer.\"", other.Run( "show " + Window ) );
 		Assert.Contains( "(the game quit)", other.Run( "call MC_WinCommon.onCenterButtonClick" ) );
 		Assert.False( account.Data.ContainsKey( "TRANSFER" ) );
 		Assert.Contains( "UserID \"ID : " + code + "\"", new GameRun( Server.Host, other.DataDir ).Run( "wait 6", "show" ) );
