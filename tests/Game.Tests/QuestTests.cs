@@ -168,22 +168,25 @@ public class QuestTests
 		Assert.Equal( (saved["POINT_X"], saved["POINT_Y"]), (resumed["POINT_X"], resumed["POINT_Y"]) );
 	}
 
-	// Q10, Q11: with a deck of 1-HP cards the enemies win; continuing costs a coin and refills HP,
-	// then the battle is retired from the pause button and the quest ends at Home without a clear.
+	// Q8, Q10, Q11: at the second quest's boss (the lower way at both forks) one card a turn is too
+	// little: the enemies use their skill and win; continuing costs a coin and refills HP, then the
+	// battle is retired from the pause button and the quest ends at Home without a clear.
 	[Fact]
 	public void DefeatContinueAndBattleRetire()
 	{
-		GameRun run = Journey.AtHome();
+		GameRun run = Journey.AtHome( u => Build.QuestDetail( u, 1, 1, 2 ) );
 		UserState u = Journey.NewestUser;
-		foreach( JsonObject c in DeckCards( u ) ) c["HP"] = 1;
-		int stones = I( u.Status["FREE_STONE"] ) + I( u.Status["PURCHASE_STONE"] ), total = DeckCards( u ).Count() + I( HelperCard["HP"] );
-		ToDeck( run );
-		run.Run( "call DeckSelect.OnClickQuestStart", "wait 15", $"swipe {Field} 0 200", "wait 5" );
+		int stones = I( u.Status["FREE_STONE"] ) + I( u.Status["PURCHASE_STONE"] ), total = DeckCards( u ).Sum( c => I( c["HP"] ) ) + I( HelperCard["HP"] );
+		ToDeck( run, "Quest2" );
+		run.Run( "call DeckSelect.OnClickQuestStart", "wait 15", $"tap {Field}", "wait 5", $"swipe {Field} 0 200", "wait 5", $"swipe {Field} 0 200", "wait 5", $"swipe {Field} 0 -200", "wait 5" );
 		CloseTips( run );
 		string lost = "";
-		for( int turn = 0; turn < 6 && !lost.Contains( "Win_Continue" ); turn++ ) {
-			lost = run.Run( $"tap {Card}0/CardUnit", $"tap {Card}1/CardUnit", $"tap {Card}2/CardUnit", $"tap {Card}5/CardUnit", "call MC_QuestAnimEvent.timeOver", "wait 10", "show " + Window );
+		for( int turn = 0; turn < 12 && !lost.Contains( "Win_Continue" ); turn++ ) {
+			lost += run.Run( $"tap {Card}{turn % 3}/CardUnit", "call MC_QuestAnimEvent.timeOver" );
+			for( int s = 0; s < 10; s++ ) lost += run.Run( "wait 1", "show Quest/UI_Canvas/Quest_UI/FryMess", "show " + Window );
 		}
+		JsonObject boss = M.T( "S_ENEMY" ).First( e => I( e["ENEMY_TYPE"] ) == 1 );
+		Assert.Contains( $"Fry_{M.T( "M_SKILL" ).First( k => I( k["SKILL_ID"] ) == I( boss["SKILL_ID"] ) )["SKILL_NAME"]}", lost );
 		Assert.Contains( "Win_Continue", lost );
 		string hp = run.Run( "call MC_WinCommon.onRightButtonClick", "wait 1", "call MC_WinCommon.onRightButtonClick", "wait 3", "show Quest/UI_Canvas/Battle_UI/PlayerArea/Under/Deck_Base/HP_Base/HP" );
 		Assert.Contains( $"HP \"{total}/{total}\"", hp );
@@ -194,7 +197,7 @@ public class QuestTests
 		run.Run( "call MC_WinCommon.onRightButtonClick", "wait 1", "call MC_WinCommon.onRightButtonClick", "wait 20" );
 		Assert.Contains( "Home {Home}", run.Run( "show Home" ) );
 		Assert.False( File.Exists( GameRun.LocalFile( run.DataDir, "L_TEMP_STATUS" ) ) );
-		Assert.Equal( 0, I( Detail( u, 1 )["CLEAR_COUNT"] ) );
+		Assert.Equal( 0, I( Detail( u, 2 )["CLEAR_COUNT"] ) );
 	}
 
 	// Q5, Q11: with too little stamina Go offers a recovery for a coin; taken, the server refills the

@@ -41,7 +41,7 @@ public static partial class Api
 			["IS_IGNORE_DEFENCE"] = I(d["IS_IGNORE_DEFENCE"]), ["IS_FIXED_VALUE"] = I(d["IS_FIXED_VALUE"]), ["IS_PERCENTAGE"] = I(d["IS_PERCENTAGE"]),
 			["SKILL_ORDER"] = I(d["SKILL_ORDER"]), ["VALUE_RANGE_MIN"] = Call.Dbl(g["VALUE_RANGE_MIN"]), ["VALUE_RANGE_MAX"] = Call.Dbl(g["VALUE_RANGE_MAX"]),
 			["DURATION"] = I(g["DURATION"]).ToString(), ["FREQUENCY"] = I(g["FREQUENCY"]).ToString(), ["NORMALIZE_PROBABILITY"] = I(g["NORMALIZE_PROBABILITY"]).ToString(),
-			["UPPER_VALUE"] = 0,
+			["UPPER_VALUE"] = 1,	// no raise: the skill's value as it is (L_TEMP_SKILL's default)
 		};
 	});
 
