@@ -315,7 +315,8 @@ public class HomeTests
 		Assert.Contains( "UserID \"ID : " + code + "\"", new GameRun( Server.Host, other.DataDir ).Run( "wait 6", "show" ) );
 	}
 
-	// P10: the campaign page lists the information banners of the master data.
+	// P10, H13: the campaign page lists the information banners of the master data; a banner opens
+	// its page at a whole address under the server's web URL.
 	[Fact]
 	public void CampaignPageListsInformation()
 	{
@@ -325,5 +326,7 @@ public class HomeTests
 		foreach( JsonObject info in Server.Host.State.Master.T( "M_INFORMATION" ) ) {
 			Assert.Contains( "_" + (int)info["INFORMATION_ID"] + "_InformationBannerObj {InfoBannerParameterComponent} [" + (string)info["ASSET_NAME"] + "]", page );
 		}
+		string banner = Server.Host.State.Master.T( "M_INFORMATION" )[0]["MOVE_VALUE"].ToString().Replace( "{0}", Server.Host.BaseUrl + "web/" );
+		Assert.Contains( "Application.OpenURL: " + banner + "\n", run.Run( "call InfoBannerParameterComponent.OnClickInfoBanner" ) );
 	}
 }

@@ -47,7 +47,7 @@ public static partial class Api
 		JsonObject reply = new JsonObject { ["TABLEID"] = table };
 		if (table == "ALL")
 		{
-			foreach (string t in ClientTables.Where(c.M.Has)) reply[t] = Call.Rows(c.M.T(t));
+			foreach (string t in ClientTables.Where(c.M.Has)) reply[t] = Call.Rows(Served(c, t, c.M.T(t)));
 			reply["DOWNLOAD_CNT"] = 0;
 			reply["DOWNLOAD_MAX_CNT"] = 0;
 			return reply;
@@ -56,9 +56,14 @@ public static partial class Api
 		int size = Math.Max(1, c.M.SettingInt("MASTER_PAGE_ROWS")), page = c.Int("DOWNLOAD_CNT");
 		reply["DOWNLOAD_CNT"] = page;
 		reply["DOWNLOAD_MAX_CNT"] = Math.Max(0, (rows.Count - 1) / size);
-		reply[table] = Call.Rows(rows.Skip(page * size).Take(size));
+		reply[table] = Call.Rows(Served(c, table, rows.Skip(page * size).Take(size)));
 		return reply;
 	}
+
+	// An information banner of MOVE_TYPE 1 opens its MOVE_VALUE as it is: its "{0}" (the master
+	// data's web address, as in the M_SETTING URLs) becomes this server's web URL.
+	static IEnumerable<JsonObject> Served(Call c, string table, IEnumerable<JsonObject> rows) => table != "M_INFORMATION" ? rows
+		: rows.Select(r => I(r["MOVE_TYPE"]) == 1 ? Merge(r, new JsonObject { ["MOVE_VALUE"] = Call.Text(r["MOVE_VALUE"]).Replace("{0}", WebUrl(c) + "/") }) : r);
 
 	// The bundle list for the platform (1 iOS, 2 Android, 0 both); HASH is that of the bytes served.
 	static JsonObject GetMasterAssetBundleAPI(Call c)
