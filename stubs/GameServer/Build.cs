@@ -41,7 +41,7 @@ public static class Build
 	}
 
 	/// <summary>The user's status with the stamina regained since STM_HEAL_DATE (one point per
-	/// M_SETTING STM_HEAL_MINUTE minutes).</summary>
+	/// M_SETTING STM_HEAL_MINUTE minutes) and the short news.</summary>
 	public static JsonObject Status(Master m, UserState u)
 	{
 		JsonObject st = u.Status;
@@ -55,6 +55,8 @@ public static class Build
 			st["STM"] = Math.Min(max, stm + gain);
 			st["STM_HEAL_DATE"] = I(st["STM"]) >= max ? now : healed + gain * step;
 		}
+		// My Page's ticker: the news rows (S_SHORT_NEWS) as the JSON text {"L_SHORT_NEWS": rows} that News reads.
+		st["MY_ROOM_SHORT_NEWS"] = new JsonObject { ["L_SHORT_NEWS"] = Call.Rows(m.T("S_SHORT_NEWS")) }.ToJsonString();
 		return st;
 	}
 

@@ -183,7 +183,8 @@ public class HomeTests
 	}
 
 	// H13, H14: the slide banner goes where its master row says (the present box); the board
-	// button opens the community in the browser, as no community app is installed.
+	// button opens the community in the browser, as no community app is installed; the news ticker
+	// shows the server's news and goes where the news says.
 	[Fact]
 	public void BannerAndBoardButtonGoWhereTheySay()
 	{
@@ -193,6 +194,9 @@ public class HomeTests
 		Assert.Contains( "{PresentBox}", run.Run( "show Home/UI_Canvas" ) );
 		run.Run( "call Footer.cbFooterButton Home/UI_Canvas/Footer/HomeIcon", "wait 4" );
 		Assert.Contains( "Application.OpenURL: https://web.lobi.co/category/0", run.Run( "call MyPage.onClick Home/UI_Canvas/MyPage/Button/BoardBtn(DS)" ) );
+		// The ticker shows the server's first short news, an event's: a tap opens the event areas.
+		Assert.Contains( $"goNewsText \"{Server.Host.State.Master.T( "S_SHORT_NEWS" )[0]["DESCRIPTION"]}\"", run.Run( "show Home/goNews" ) );
+		Assert.Contains( "Event_1 [", run.Run( "call News.OnShortNews", "wait 5", "show Home/UI_Canvas/QuestAreaSelect" ) );
 	}
 
 	// P1: a chosen track is saved when the page closes and shown as playing the next time.
