@@ -205,7 +205,7 @@ public static class Build
 	}
 
 	/// <summary>Name and icon of a reward (ITEM_TYPE_ID 1 stone, 101 gold, 102 yell, 201 card,
-	/// 202 costume, 203 material).</summary>
+	/// 202 costume, 203 material, 301 event points).</summary>
 	public static (string name, string assetName, string assetPath) ItemInfo(Master m, int type, int id)
 	{
 		JsonObject r = type switch
@@ -213,9 +213,10 @@ public static class Build
 			201 => m.Row("M_CARD", "CARD_ID", id),
 			202 => m.Row("M_AVATAR_ITEM", "AVATAR_ITEM_ID", id),
 			203 => m.Row("M_MATERIAL", "MATERIAL_ID", id),
+			301 => m.Row("L_EVENT_POINT", "EVENT_POINT_ID", id),
 			_ => m.Row("S_ITEM_TYPE", "ITEM_TYPE_ID", type),
 		};
-		string name = Call.Text(r?[type == 201 ? "CARD_NAME" : type == 203 ? "MATERIAL_NAME" : "ITEM_NAME"]);
+		string name = Call.Text(r?[type switch { 201 => "CARD_NAME", 203 => "MATERIAL_NAME", 301 => "EVENT_POINT_NAME", _ => "ITEM_NAME" }]);
 		return (name, Call.Text(r?["ASSET_NAME"]), Call.Text(r?[type == 202 ? "ICON_ASSET_PATH" : "ASSET_PATH"]));
 	}
 
