@@ -283,7 +283,10 @@ public class QuestTests
 	[Fact]
 	public void DebugMenuLetsThePlayerPassTheEnemy()
 	{
+		// The build is also the version that this server names as current, so it is not asked to update.
+		string current = M.Setting( "APP_VERSION" );
 		Environment.SetEnvironmentVariable( "GAME_APP_VERSION", "0.0.60" );
+		M.Obj( "S_SETTING" )["APP_VERSION"] = "0.0.60";
 		try {
 			GameRun run = Journey.AtHome();
 			UserState u = Journey.NewestUser;
@@ -293,6 +296,7 @@ public class QuestTests
 			Assert.Equal( (1, 0), (I( Detail( u, 1 )["CLEAR_COUNT"] ), I( Quest( u )["GRANTED"]["EXP"] )) );
 		} finally {
 			Environment.SetEnvironmentVariable( "GAME_APP_VERSION", null );
+			M.Obj( "S_SETTING" )["APP_VERSION"] = current;
 		}
 	}
 
