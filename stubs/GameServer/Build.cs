@@ -41,7 +41,7 @@ public static class Build
 	}
 
 	/// <summary>The user's status with the stamina regained since STM_HEAL_DATE (one point per
-	/// M_SETTING STM_HEAL_MINUTE minutes).</summary>
+	/// M_SETTING STM_HEAL_MINUTE minutes) and the short news.</summary>
 	public static JsonObject Status(Master m, UserState u)
 	{
 		JsonObject st = u.Status;
@@ -55,6 +55,8 @@ public static class Build
 			st["STM"] = Math.Min(max, stm + gain);
 			st["STM_HEAL_DATE"] = I(st["STM"]) >= max ? now : healed + gain * step;
 		}
+		// My Page's ticker: the news rows (S_SHORT_NEWS) as the JSON text {"L_SHORT_NEWS": rows} that News reads.
+		st["MY_ROOM_SHORT_NEWS"] = new JsonObject { ["L_SHORT_NEWS"] = Call.Rows(m.T("S_SHORT_NEWS")) }.ToJsonString();
 		return st;
 	}
 
@@ -203,7 +205,7 @@ public static class Build
 	}
 
 	/// <summary>Name and icon of a reward (ITEM_TYPE_ID 1 stone, 101 gold, 102 yell, 201 card,
-	/// 202 costume, 203 material).</summary>
+	/// 202 costume, 203 material, 301 event points).</summary>
 	public static (string name, string assetName, string assetPath) ItemInfo(Master m, int type, int id)
 	{
 		JsonObject r = type switch
@@ -211,9 +213,10 @@ public static class Build
 			201 => m.Row("M_CARD", "CARD_ID", id),
 			202 => m.Row("M_AVATAR_ITEM", "AVATAR_ITEM_ID", id),
 			203 => m.Row("M_MATERIAL", "MATERIAL_ID", id),
+			301 => m.Row("L_EVENT_POINT", "EVENT_POINT_ID", id),
 			_ => m.Row("S_ITEM_TYPE", "ITEM_TYPE_ID", type),
 		};
-		string name = Call.Text(r?[type == 201 ? "CARD_NAME" : type == 203 ? "MATERIAL_NAME" : "ITEM_NAME"]);
+		string name = Call.Text(r?[type switch { 201 => "CARD_NAME", 203 => "MATERIAL_NAME", 301 => "EVENT_POINT_NAME", _ => "ITEM_NAME" }]);
 		return (name, Call.Text(r?["ASSET_NAME"]), Call.Text(r?[type == 202 ? "ICON_ASSET_PATH" : "ASSET_PATH"]));
 	}
 
