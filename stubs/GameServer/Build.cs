@@ -41,11 +41,11 @@ public static class Build
 	}
 
 	/// <summary>The user's status with the stamina regained since STM_HEAL_DATE (one point per
-	/// M_SETTING STM_HEAL_MINUTE minutes) and the short news.</summary>
+	/// M_SETTING STM_HEAL_MINUTE minutes).</summary>
 	public static JsonObject Status(Master m, UserState u)
 	{
 		JsonObject st = u.Status;
-		int step = 60 * Math.Max(1, Call.Num(m.T("M_SETTING").FirstOrDefault(r => Call.Text(r["SETTING_KEY"]) == "STM_HEAL_MINUTE")?["SETTING_VALUE"], 1));
+		int step = 60 * Math.Max(1, Call.Num(m.ClientSetting("STM_HEAL_MINUTE"), 1));
 		int now = Epoch(DateTime.Now), healed = I(st["STM_HEAL_DATE"]);
 		int stm = I(st["STM"]), max = I(st["STM_MAX"]);
 		if (stm >= max) st["STM_HEAL_DATE"] = now;
@@ -55,8 +55,6 @@ public static class Build
 			st["STM"] = Math.Min(max, stm + gain);
 			st["STM_HEAL_DATE"] = I(st["STM"]) >= max ? now : healed + gain * step;
 		}
-		// My Page's ticker: the news rows (S_SHORT_NEWS) as the JSON text {"L_SHORT_NEWS": rows} that News reads.
-		st["MY_ROOM_SHORT_NEWS"] = new JsonObject { ["L_SHORT_NEWS"] = Call.Rows(m.T("S_SHORT_NEWS")) }.ToJsonString();
 		return st;
 	}
 

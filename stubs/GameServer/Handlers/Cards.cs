@@ -149,7 +149,7 @@ public static partial class Api
 		if (mats == null) return Call.Error(300, "bad cards");
 		if (!PayMix(c.User.Status, baseCard, mats.Count)) return Call.Error(300, "gold short");
 		UseUp(c.User, mats);
-		double bonus = Call.Dbl(c.M.T("M_SETTING").FirstOrDefault(r => Call.Text(r["SETTING_KEY"]) == "BONUS_MIX_CHARACTER")?["SETTING_VALUE"]);
+		double bonus = Call.Dbl(c.M.ClientSetting("BONUS_MIX_CHARACTER"));
 		Func<JsonObject, bool> character = m => I(m["CARD_CATEGORY"]) == 2 && I(m["TYPE"]) == I(baseCard["TYPE"]);
 		int exp = mats.Sum(m => character(m) ? (int)Math.Floor(I(m["MIX_GET_EXP"]) * Math.Max(1, bonus)) : I(m["MIX_GET_EXP"]));
 		baseCard["EXP"] = I(baseCard["EXP"]) + exp;

@@ -71,7 +71,7 @@ public static partial class Api
 		JsonObject sq = c.M.T(sTable).FirstOrDefault(Here);
 		if (mq == null || sq == null) return Call.Error(400, "unknown quest " + area + "/" + stage + "/" + quest);
 		JsonObject st = Status(c.M, u);
-		int noStm = c.M.T("M_SETTING").Where(r => Call.Text(r["SETTING_KEY"]) == "NO_STM_USER_LV_LIMIT").Select(r => Call.Num(r["SETTING_VALUE"])).FirstOrDefault();
+		int noStm = Call.Num(c.M.ClientSetting("NO_STM_USER_LV_LIMIT"));
 		int stm = I(st["LV"]) <= noStm ? 0 : I(mq["STM_USE"]);
 		if (I(st["STM"]) < stm) return new JsonObject { ["STATUS"] = 1, ["U_STATUS"] = st.DeepClone() };
 		Random rnd = new Random();

@@ -84,7 +84,7 @@ public static partial class Api
 	/// <summary>The present page asked, kept within the pages there are.</summary>
 	static (int page, int size) PresentPage(Call c, int page)
 	{
-		int size = Math.Max(1, Call.Num(c.M.T("M_SETTING").FirstOrDefault(r => Call.Text(r["SETTING_KEY"]) == "PRESENT_LIST_COUNT_MAX_PER_PAGE")?["SETTING_VALUE"], 50));
+		int size = Math.Max(1, Call.Num(c.M.ClientSetting("PRESENT_LIST_COUNT_MAX_PER_PAGE"), 50));
 		return (Math.Clamp(page, 1, Math.Max(1, (OpenPresents(c.User).Count + size - 1) / size)), size);
 	}
 
