@@ -34,9 +34,8 @@ public class HomeTests
 	public void InterruptedQuestCanBeResumedOrDropped()
 	{
 		GameRun run = Journey.AtHome();
-		run.Run( "call Footer.cbFooterButton Home/UI_Canvas/Footer/QuestIcon", "wait 4", "tap Home/UI_Canvas/QuestAreaSelect/ScrollView/ScrollContent/Area_1", "wait 4",
-			"tap Home/UI_Canvas/QuestStageSelect/ScrollView/ScrollContent/Stage1/Group1234/Quest1", "wait 4",
-			"tap Home/UI_Canvas/FriendList/ScrollView/ScrollContent/Friend_" + Server.Host.State.Friend.UserId, "wait 4", "call DeckSelect.OnClickQuestStart", "wait 10" );
+		Journey.ToDeck( run );
+		run.Run( "call DeckSelect.OnClickQuestStart", "wait 10" );
 		Assert.Contains( "Quest {Quest}", run.Run( "show Quest" ) );
 		string temp = GameRun.LocalFile( run.DataDir, "L_TEMP_STATUS" );
 		Assert.True( File.Exists( temp ) );
@@ -136,7 +135,7 @@ public class HomeTests
 		Match left = Regex.Match( bar, "RecoveryTime \"(\\d\\d):(\\d\\d)\"" );
 		Assert.True( left.Success, bar );
 		int seconds = int.Parse( left.Groups[1].Value ) * 60 + int.Parse( left.Groups[2].Value );
-		int step = 60 * int.Parse( (string)Server.Host.State.Master.T( "M_SETTING" ).First( r => (string)r["SETTING_KEY"] == "STM_HEAL_MINUTE" )["SETTING_VALUE"] );
+		int step = 60 * int.Parse( (string)Server.Host.State.Master.ClientSetting( "STM_HEAL_MINUTE" ) );
 		Assert.InRange( seconds, step - 100 - 10, step - 100 );
 	}
 
@@ -246,14 +245,12 @@ public class HomeTests
 		UserState user = Journey.NewestUser;
 		string slider = "Home/UI_Canvas/Setting(Clone)/StaminaPanel/Slider";
 		Menu( run, "SettingBtn" );
-		run.Run( "type " + slider + " 1", "call SoundSetting.OnSliderValueChange " + slider, "tap Home/UI_Canvas/Setting(Clone)/NavigationBar/BackButton", "wait 3",
-			"call Footer.cbFooterButton Home/UI_Canvas/Footer/QuestIcon", "wait 4", "tap Home/UI_Canvas/QuestAreaSelect/ScrollView/ScrollContent/Area_1", "wait 4",
-			"tap Home/UI_Canvas/QuestStageSelect/ScrollView/ScrollContent/Stage1/Group1234/Quest1", "wait 4",
-			"tap Home/UI_Canvas/FriendList/ScrollView/ScrollContent/Friend_" + Server.Host.State.Friend.UserId, "wait 4" );
+		run.Run( "type " + slider + " 1", "call SoundSetting.OnSliderValueChange " + slider, "tap Home/UI_Canvas/Setting(Clone)/NavigationBar/BackButton", "wait 3" );
+		Journey.ToDeck( run );
 		string start = run.Run( "call DeckSelect.OnClickQuestStart", "wait 10" );
 		Match push = Regex.Match( start, @"\[FelloPush\] ScheduleLocalNotification (\S+ \S+) StaminaMax Your stamina is full\.\n" );
 		Assert.True( push.Success, start );
-		int heal = int.Parse( (string)Server.Host.State.Master.T( "M_SETTING" ).First( r => (string)r["SETTING_KEY"] == "STM_HEAL_MINUTE" )["SETTING_VALUE"] );
+		int heal = int.Parse( (string)Server.Host.State.Master.ClientSetting( "STM_HEAL_MINUTE" ) );
 		int minutes = ( (int)user.Status["STM_MAX"] - (int)user.Status["STM"] ) * heal;
 		TimeSpan off = DateTime.ParseExact( push.Groups[1].Value, "yyyy/MM/dd HH:mm:ss", null ) - DateTime.UtcNow.AddMinutes( minutes );
 		Assert.True( minutes > 0 && Math.Abs( off.TotalMinutes ) < 1, push.Value );

@@ -25,6 +25,14 @@ public static class Journey
 		return run;
 	}
 
+	/// <summary>From Home, the first story area's quest with the server's helper friend, to the deck page.</summary>
+	public static void ToDeck( GameRun run, string quest = "Quest1" )
+	{
+		run.Run( "call Footer.cbFooterButton Home/UI_Canvas/Footer/QuestIcon", "wait 5", "tap Home/UI_Canvas/QuestAreaSelect/ScrollView/ScrollContent/Area_1", "wait 5",
+			"tap Home/UI_Canvas/QuestStageSelect/ScrollView/ScrollContent/Stage1/Group1234/" + quest, "wait 5",
+			"tap Home/UI_Canvas/FriendList/ScrollView/ScrollContent/Friend_" + Server.Host.State.Friend.UserId, "wait 5" );
+	}
+
 	/// <summary>A new player made by the server with the tutorial done, at the title screen.</summary>
 	public static GameRun AtTitleTutorialDone()
 	{

@@ -35,13 +35,6 @@ public class QuestTests
 	}
 
 	/// <summary>Footer, area, quest and helper (Q1–Q3): the deck page of the quest.</summary>
-	static void ToDeck( GameRun run, string quest = "Quest1" )
-	{
-		run.Run( "call Footer.cbFooterButton Home/UI_Canvas/Footer/QuestIcon", "wait 5", "tap Home/UI_Canvas/QuestAreaSelect/ScrollView/ScrollContent/Area_1", "wait 5",
-			"tap Home/UI_Canvas/QuestStageSelect/ScrollView/ScrollContent/Stage1/Group1234/" + quest, "wait 5",
-			"tap Home/UI_Canvas/FriendList/ScrollView/ScrollContent/Friend_" + Server.Host.State.Friend.UserId, "wait 5" );
-	}
-
 	/// <summary>Closes the tips the game shows (battle navigation) as they come.</summary>
 	static void CloseTips( GameRun run )
 	{
@@ -92,7 +85,7 @@ public class QuestTests
 		try {
 			GameRun run = Journey.AtHome();
 			UserState u = Journey.NewestUser;
-			ToDeck( run );
+			Journey.ToDeck( run );
 			run.Run( "call DeckSelect.OnClickQuestStart", "wait 15", "tap Quest/UI_Canvas/Quest_UI/Upper/SpeedUp_Btn", "wait 1", $"swipe {Field} 0 200", "wait 5" );
 			CloseTips( run );
 			Dictionary<string, string> at = Local( run, "L_TEMP_STATUS" )[0];
@@ -147,7 +140,7 @@ public class QuestTests
 	{
 		GameRun run = Journey.AtHome( u => Build.QuestDetail( u, 1, 1, 2 ) );
 		UserState u = Journey.NewestUser;
-		ToDeck( run, "Quest2" );
+		Journey.ToDeck( run, "Quest2" );
 		string hp = run.Run( "call DeckSelect.OnClickQuestStart", "wait 15", $"tap {Field}", "wait 5", $"swipe {Field} 0 200", "wait 5", $"swipe {Field} 0 200", "wait 5",
 			"show Quest/UI_Canvas/Quest_UI/Under/HP_Base/HP" );
 		JsonObject sq = M.T( "S_QUEST" ).First( q => I( q["AREA_ID"] ) == 1 && I( q["QUEST_ID"] ) == 2 );
@@ -180,7 +173,7 @@ public class QuestTests
 		GameRun run = Journey.AtHome( u => Build.QuestDetail( u, 1, 1, 2 ) );
 		UserState u = Journey.NewestUser;
 		int stones = I( u.Status["FREE_STONE"] ) + I( u.Status["PURCHASE_STONE"] ), total = DeckCards( u ).Sum( c => I( c["HP"] ) ) + I( HelperCard["HP"] );
-		ToDeck( run, "Quest2" );
+		Journey.ToDeck( run, "Quest2" );
 		run.Run( "call DeckSelect.OnClickQuestStart", "wait 15", $"tap {Field}", "wait 5", $"swipe {Field} 0 200", "wait 5", $"swipe {Field} 0 200", "wait 5", $"swipe {Field} 0 -200", "wait 5" );
 		CloseTips( run );
 		string lost = "";
@@ -211,7 +204,7 @@ public class QuestTests
 		GameRun run = Journey.AtHome( u => u.Status["STM"] = 0 );
 		UserState u = Journey.NewestUser;
 		int stones = I( u.Status["FREE_STONE"] ) + I( u.Status["PURCHASE_STONE"] );
-		ToDeck( run );
+		Journey.ToDeck( run );
 		string offer = run.Run( "call DeckSelect.OnClickQuestStart", "wait 5", "show " + Window );
 		Assert.Contains( "Win_Stm_Lack_Recovery", offer );
 		Assert.Contains( $"Text \"Recover your stamina for 1 coin? (You have {stones} coins.)\"", offer );
@@ -295,7 +288,7 @@ public class QuestTests
 		try {
 			GameRun run = Journey.AtHome();
 			UserState u = Journey.NewestUser;
-			ToDeck( run );
+			Journey.ToDeck( run );
 			Assert.Contains( "Win_QuestDebug", run.Run( "call DeckSelect.OnClickQuestStart", "wait 15", "hold Quest/UI_Canvas/Quest_UI/Upper/Pause_Btn 2", "wait 2", "show " + Window ) );
 			run.Run( $"tap {Window}/Win_QuestDebug/BG/Debug_scroll/Debug_grid/Toggle_6", "wait 1", "call MC_WinQuestDebug.onCloseButtonClick", "wait 2", $"swipe {Field} 0 200", "wait 20" );
 			Assert.Equal( (1, 0), (I( Detail( u, 1 )["CLEAR_COUNT"] ), I( Quest( u )["GRANTED"]["EXP"] )) );
