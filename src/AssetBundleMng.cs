@@ -178,9 +178,12 @@ public class AssetBundleMng : Singleton<AssetBundleMng>
             dicAsset[listKey[i]].asset = null;
             dicAsset[listKey[i]] = null;
         }
-        // Clear also drops the protected entries that were skipped, without unloading their
-        // bundles.
-        dicAsset.Clear();
+        // Entries that were unloaded are dropped; protected entries that were skipped stay
+        // tracked with their bundles loaded.
+        for ( int i = 0; i < listKey.Count; ++i )
+        {
+            if ( null == dicAsset[listKey[i]] ) { dicAsset.Remove(listKey[i]); }
+        }
     }
 
     public AssetBundle getAssetBundle( string sKey ) {
