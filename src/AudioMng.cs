@@ -257,6 +257,10 @@ public class AudioMng : Singleton<AudioMng>
             this.fFadeStartTime = Time.time;
             eBgmState           = E_STATE.ACT_IN;
         }
+        else
+        {
+            eBgmState           = E_STATE.WAIT;
+        }
     }
 
     public void playBGM_deley( string sKey, float fTime = 0 ) 
