@@ -204,6 +204,10 @@ public class AvatarActionHome : MonoBehaviour {
 					yield return null;
 				}
 				yield return new WaitForSeconds(ANIMATION_WAIT_SECONDS);
+				if(isStop)
+				{
+					yield break;
+				}
 
 				playAnimator(randomFlg);
 			}
@@ -233,11 +237,11 @@ public class AvatarActionHome : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Sets the bool directly without recording it in isPlayingAnimator, so the wait tracks
-	/// whichever clip was playing before; callback may run at once.
+	/// Records the jump in isPlayingAnimator and waits until it finishes before calling back.
 	/// </summary>
 	public IEnumerator playAnimatorMoveScene(System.Action callback)
 	{
+		isPlayingAnimator = MOVE_SCENE_animator;
 		playClip(MOVE_SCENE_animator);
 		while(getBool(isPlayingAnimator))
 		{
