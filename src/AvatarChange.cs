@@ -147,7 +147,8 @@ public class AvatarChange : PageBase
 			Singleton<MC_Config>.getInstance.avatarBoxSort = Singleton<MC_PlayerPrefs>.getInstance.Deserialize<AvatarBoxSort>(PlayerPrefs.GetString("avatarChangeSort", string.Empty));
 			if (Singleton<MC_Config>.getInstance.avatarBoxSort != null)
 			{
-				costumeBoxSort = Singleton<MC_Config>.getInstance.avatarBoxSort;
+				costumeBoxSort = new AvatarBoxSort();
+				costumeBoxSortSaveData = Singleton<MC_Config>.getInstance.avatarBoxSort;
 			}
 			else
 			{
