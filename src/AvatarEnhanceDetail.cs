@@ -43,6 +43,8 @@ public class AvatarEnhanceDetail : MonoBehaviour {
 	Dictionary<int, int> userItemCnt = new Dictionary<int, int>();
 	List<M_AVATAR_ITEM_RANK_UP_MATERIAL_ITEM> rankUpDatas = new List<M_AVATAR_ITEM_RANK_UP_MATERIAL_ITEM>();
 	int errCode = 0;
+	private bool isMaterialListLoaded = false;
+	private bool isMaterialBundleLoaded = false;
 	
 	GameObject commonDialogGameObj;
 
@@ -134,16 +136,15 @@ public class AvatarEnhanceDetail : MonoBehaviour {
 			isSetOn = false;
 		}
 
+		isMaterialListLoaded = false;
+		isMaterialBundleLoaded = Singleton<AssetBundleMng>.getInstance.isAssetBundle("material");
 		// [改良]必要マテリアルリストを取得
 		RequireRankUpMaterialList(ItemId, vAvatarItem.AVATAR_ITEM_ID, vAvatarItem.RANK);
 
 		// material bundle 読込
-		if (!Singleton<AssetBundleMng>.getInstance.isAssetBundle("material")) {
-			// If the material bundle is not loaded yet, InitLoad runs from the download callback
-			// instead of directly.
+		if (!isMaterialBundleLoaded) {
+			// InitLoad runs once both the material list and the material bundle are ready.
 			GetAssetBundleMaterial();
-		} else {
-			InitLoad();
 		}
 	}
 
@@ -151,7 +152,7 @@ public class AvatarEnhanceDetail : MonoBehaviour {
 		GameObject TableObj = GameObject.Find("Table");
 		GameObject AttachObj = null;
 		int cnt = 1;
-		bool isRankUp = true;
+		bool isRankUp = rankUpDatas.Count > 0;
 
 		foreach (M_AVATAR_ITEM_RANK_UP_MATERIAL_ITEM data in rankUpDatas) {
 			// Rows needing zero or fewer units are neither shown nor checked for shortage.
@@ -569,8 +570,7 @@ public class AvatarEnhanceDetail : MonoBehaviour {
 		List<int> materialIds = new List<int>();				//ユーザマテリアル取得IDリスト
 		List<int> itemIds = new List<int>();					//ユーザアバターアイテム取得IDリスト
 
-		// A null or empty material list means the data to build the screen is missing. InitLoad is
-		// then never called and the rank-up button is left disabled.
+		// An empty material list still builds the screen, with the rank-up button disabled.
 		if (rankUpDatas != null && rankUpDatas.Count > 0) {
 			foreach (M_AVATAR_ITEM_RANK_UP_MATERIAL_ITEM data in rankUpDatas) {
 				if (data.RANK_UP_TYPE == rankUpType.GOLD) {
@@ -664,11 +664,14 @@ public class AvatarEnhanceDetail : MonoBehaviour {
 					}
 				}
 			}
-			InitLoad();
 
 		} else {
 			//ランクアップボタン非有効化
 			SetExecButton(false);
+		}
+		isMaterialListLoaded = true;
+		if (isMaterialBundleLoaded) {
+			InitLoad();
 		}
 	}
 
@@ -704,7 +707,10 @@ public class AvatarEnhanceDetail : MonoBehaviour {
 	}
 
 	private void _onGetAssetBundleMaterial(string sKey, AssetBundle assetBundle) {
-		InitLoad();
+		isMaterialBundleLoaded = true;
+		if (isMaterialListLoaded) {
+			InitLoad();
+		}
 	}
 
 	/// <summary>
