@@ -1009,7 +1009,7 @@ public class AvatarItemList : MonoBehaviour
 			}
 			else
 			{
-                Table.SetActive(true);
+                if (Table != null) Table.SetActive(true);
                 if (Table == null)
                 {
                     Table = Instantiate(ListItemPrefab);
@@ -1129,7 +1129,7 @@ public class AvatarItemList : MonoBehaviour
 			}
 			else
             {
-                Table.SetActive(true);
+                if (Table != null) Table.SetActive(true);
                 if (Table == null)
                 {
                     Table = Instantiate(ListItemPrefab);
@@ -1241,7 +1241,7 @@ public class AvatarItemList : MonoBehaviour
 			}
 			else
             {
-                Table.SetActive(true);
+                if (Table != null) Table.SetActive(true);
 				//アイコンが存在する場合は使いまわす
 					if (Table == null)
                 {
@@ -1340,7 +1340,7 @@ public class AvatarItemList : MonoBehaviour
 				}
 			}
 			else{
-                Table.SetActive(true);
+                if (Table != null) Table.SetActive(true);
                 if (Table == null)
                 {
                     Table = Instantiate(ListItemPrefab);
@@ -1448,7 +1448,7 @@ public class AvatarItemList : MonoBehaviour
             }
             else
             {
-                Table.SetActive(true);
+                if (Table != null) Table.SetActive(true);
                 if (Table == null)
                 {
                     Table = Instantiate(ListItemPrefab);
@@ -1550,7 +1550,7 @@ public class AvatarItemList : MonoBehaviour
             }
             else
             {
-                Table.SetActive(true);
+                if (Table != null) Table.SetActive(true);
                 //アイコンが存在する場合は使いまわす
                 if (Table == null)
                 {
