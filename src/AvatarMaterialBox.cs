@@ -80,7 +80,8 @@ public class AvatarMaterialBox : MonoBehaviour {
 
     public void Destroy()
     {
-        GameObject objct = this.gameObject.transform.FindChild("MaterialdetailWindow").gameObject;
+        Transform objctTransform = this.gameObject.transform.FindChild("MaterialDetailWindow");
+        GameObject objct = objctTransform != null ? objctTransform.gameObject : null;
         if(objct != null)
         {
             Destroy(objct);
