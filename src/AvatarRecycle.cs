@@ -744,7 +744,7 @@ public class AvatarRecycle : AvatarItemList
         bool isError = false;
         // The flag is named isError, but it is true for the codes that go on to show results: 0
         // goes straight to the result view, and 100 first shows a message window and then the
-        // results. Every other code only unlocks taps again.
+        // results. Every other code shows an error message window and unlocks taps again.
         switch (Singleton<MC_GameMaster>.getInstance.nAvatarErrCode)
         {
             //処理成功
@@ -808,6 +808,24 @@ public class AvatarRecycle : AvatarItemList
         else
         {
             isTapStatus = false;
+            RecycleItemIds.Clear();
+            GameObject itemListGObj;
+            ItemListTable.TryGetValue(ITEMLIST_POSITION_CENTER, out itemListGObj);
+            itemListGObj.SetActive(true);
+            Dictionary<string, string> dicParam = new Dictionary<string, string>();
+            dicParam.Add(MC_WindowMng.KEY_TITLE, Build);
+            dicParam.Add(MC_WindowMng.KEY_MESSAGE, Massage);
+            dicParam.Add(MC_WindowMng.KEY_C_BTN, Singleton<MC_CommonText>.getInstance.Get("OK"));
+            Singleton<MC_WindowMng>.getInstance.addCommonPrefab(
+                MC_WindowMng.E_ADD_MODE.CHANGE
+                , "RecycleError"
+                , dicParam
+                , MC_WindowMng.E_BTN_TYPE.ONE
+                , 0.0f
+                , onWindowClick
+                , onWindowClick
+                , onWindowClick
+                , onWindowClick);
         }
 
     }
@@ -905,10 +923,7 @@ public class AvatarRecycle : AvatarItemList
                     }
                     string Name = items.ITEM_NAME;
                     int Cnt = 1;
-                    // Avatar rows add one to EndCnt here and a second time in the callback, so
-                    // each avatar row counts twice against one TotalCnt. Example: one stone row
-                    // plus one avatar row gives TotalCnt 2 and EndCnt 3.
-                    EndCnt++;
+                    // Avatar rows add one to EndCnt in the callback, like every other row.
 
                     SetResultViewDetail(instanceObject, assetPath, assetName, Name, Cnt, false, "avatar",()=> 
                     {
@@ -922,9 +937,8 @@ public class AvatarRecycle : AvatarItemList
             {
 
                 List<int> MaterialIds = new List<int>();
-                // Only ENABLE == 1 materials are collected. The list below only gates whether any
-                // row is drawn: once it is non-empty, the loop draws every material, including
-                // disabled ones.
+                // Only ENABLE == 1 materials are collected. The list below gates whether any
+                // row is drawn, and the loop draws only enabled materials.
                 foreach (L_USER_AVATAR_MATERIAL items in uAvatarMaterial)
                 {
                     //処理されるもの
@@ -938,6 +952,10 @@ public class AvatarRecycle : AvatarItemList
                 {
                     foreach (L_USER_AVATAR_MATERIAL items in uAvatarMaterial)
                     {
+                        if (items.ENABLE != 1)
+                        {
+                            continue;
+                        }
                         //存在しないオブジェクト作成
                         if (TotalCnt < 0)
                         {
@@ -1161,6 +1179,9 @@ public class AvatarRecycle : AvatarItemList
                     Singleton<MC_LocalData>.getInstance.loadData<INT_LIST>(),
                     Singleton<MC_LocalData>.getInstance.loadData<CNT_LIST>()));
 
+                break;
+            case "RecycleError":
+                Singleton<MC_WindowMng>.getInstance.closeWindow();
                 break;
         }
     }
