@@ -670,7 +670,8 @@ public class BGMSetting : PageBase
 		// 失敗
 		if( null == assetBundle )
 		{
-			// On failure the state stays WAIT, so the page never gets past CONNECTING.
+			// On failure the page still moves on without the banner bundle.
+			eSubPhaseDataDL	= E_SUB_PHASE_DATADL.END;
 			return;
 		}
 
