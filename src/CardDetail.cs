@@ -1246,7 +1246,8 @@ public class CardDetail : PageBase
                         break;
                     }
                     GameObject.Find("CardList").GetComponent<MC_CardList>().SetActive(true);
-                    StartCoroutine(GameObject.Find("CardList").GetComponent<MC_CardList>().setup());
+                    MC_CardList cardList = GameObject.Find("CardList").GetComponent<MC_CardList>();
+                    cardList.StartCoroutine(cardList.setup());
                 break;
             }
         }      
