@@ -1260,7 +1260,7 @@ public class CardLimitBreakResult : MonoBehaviour
                 string.Format("{0}.prefab", effectName));
             
             // インスタンスオブジェクト作成
-            enhanceEffectObj = (GameObject)Instantiate(resUiEffect);
+            enhanceEffectObj = resUiEffect != null ? (GameObject)Instantiate(resUiEffect) : new GameObject();
             
             // 固定背景用材質生成
             Material nonAffectMat = new Material(Shader.Find("Sprites/Default"));
