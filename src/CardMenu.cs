@@ -178,8 +178,12 @@ public class CardMenu : PageBase
     // デッキ編集ボタンクリック
     public void OnEditDeckButtonClick()
     {
-        // This button and the card buttons below have no double-tap guard, unlike the costume
-        // menu, so repeated taps run the setup again.
+        // The card buttons below have no double-tap guard, unlike the costume menu, so repeated
+        // taps run the setup again.
+        if (ePhase != E_PHASE.DRAW)
+        {
+            return;
+        }
         cHome.GetComponent<Home>().playSe_Button(true);
 
         var obj = (GameObject)Instantiate(Resources.Load("Graphics/Deck/Prefab/DeckEdit"));
@@ -223,6 +227,9 @@ public class CardMenu : PageBase
         objList.GetComponent<MC_CardList>().IsShowUsedDeckMark = true;
         objList.GetComponent<MC_CardList>().DenySelectFavoriteCards = false;
         objList.GetComponent<MC_CardList>().DenySelectUsedDeckCards = false;
+        objList.GetComponent<MC_CardList>().IsShowCardSellFooter = false;
+        objList.GetComponent<MC_CardList>().IsGrayOutCardToSelectLimit = false;
+        objList.GetComponent<MC_CardList>().IsShowCardBookHeader = false;
         // Clears the selection held from the last mode, and with it the footer count, which starts
         // at 0.
         objList.GetComponent<MC_CardList>().ClearSelectedCards();
@@ -275,7 +282,8 @@ public class CardMenu : PageBase
         objList.GetComponent<MC_CardList>().IsShowUsedDeckMark = true;
         objList.GetComponent<MC_CardList>().DenySelectFavoriteCards = false;
         objList.GetComponent<MC_CardList>().DenySelectUsedDeckCards = false;
-        // Limit break keeps its selection instead of clearing it, unlike Strengthen.
+        objList.GetComponent<MC_CardList>().ClearSelectedCards();
+        // Init does not clear the selection again.
         objList.GetComponent<MC_CardList>().IsClearSelectCards = false;
         objList.GetComponent<CardList>().ActiveUserCard = objList.GetComponent<MC_CardList>().GetUserCardList();
         objList.GetComponent<MC_CardSort>().CardSortConditionName = "CardLimitBreak";
@@ -317,6 +325,8 @@ public class CardMenu : PageBase
 		objList.GetComponent<MC_CardList>().eCardListType = MC_CardList.CardListType.CardSell;
 		objList.GetComponent<MC_CardList>().SelectedDeckId = -1;
 		objList.GetComponent<MC_CardList>().IsClearSelectCards = false;
+		objList.GetComponent<MC_CardList>().ClearSelectedCards();
+		objList.GetComponent<MC_CardList>().IsShowCardInfoFooter = false;
 		objList.GetComponent<MC_CardList>().IsShowStockCardNumHeader = true;
 		objList.GetComponent<MC_CardList>().IsShowCardSellFooter = true;
         objList.GetComponent<MC_CardList>().IsGrayOutCardToSelectLimit = true;
@@ -354,6 +364,7 @@ public class CardMenu : PageBase
         objList.GetComponent<MC_CardList>().IsShowUsedDeckMark = true;
         objList.GetComponent<MC_CardList>().IsShowStockCardNumHeader = true;
         objList.GetComponent<MC_CardList>().IsShowCardDetailFavoriteButton = true;
+        objList.GetComponent<MC_CardList>().IsShowCardBookHeader = false;
         objList.GetComponent<MC_CardList>().ListType = "CardBox";
 		// Sets the sort name before the cards here, the reverse order of the other modes.
 		objList.GetComponent<MC_CardSort>().CardSortConditionName = "CardBox";
@@ -376,9 +387,13 @@ public class CardMenu : PageBase
 		objList.transform.SetParent(GameObject.Find("UI_Canvas").transform);
 		objList.transform.localScale = Vector3.one;
 		
-		// eSceneId and SelectedDeckId are not set, so the book keeps the values the last mode
+		// eSceneId is not set, so the book keeps the value the last mode
 		// used.
 		objList.GetComponent<MC_CardList>().eCardListType = MC_CardList.CardListType.CardBook;
+		objList.GetComponent<MC_CardList>().SelectedDeckId = -1;
+		objList.GetComponent<MC_CardList>().DenySelectFavoriteCards = false;
+		objList.GetComponent<MC_CardList>().DenySelectUsedDeckCards = false;
+		objList.GetComponent<MC_CardList>().IsShowCardSellFooter = false;
 		objList.GetComponent<MC_CardList>().IsShowCardBookHeader = true;
 		objList.GetComponent<MC_CardList>().IsShowCardDetailFavoriteButton = false;
         objList.GetComponent<MC_CardList>().ListType = "CardBook";
