@@ -1446,9 +1446,8 @@ public class CardMix : PageBase
                             isSelectCardLimit = true;
                         }
                     }
-                    // If the selection has neither a limit-break nor a rarity flag, nothing else
-                    // happens after the max-level warning is accepted; no merge request is sent
-                    // from this branch.
+                    // If the selection has neither a limit-break nor a rarity flag, the merge
+                    // request is sent as soon as the max-level warning is accepted.
                     if (isSelectCardLimit)
                     {
                         dListButton.Add(MC_WindowMng.KEY_L_BTN,/* btn1*/ Singleton<MC_CommonText>.getInstance.Get("No", new string[0]));
@@ -1461,6 +1460,10 @@ public class CardMix : PageBase
                         dListButton.Add(MC_WindowMng.KEY_L_BTN,/* btn1*/ Singleton<MC_CommonText>.getInstance.Get("No", new string[0]));
                         dListButton.Add(MC_WindowMng.KEY_R_BTN,/* btn2*/ Singleton<MC_CommonText>.getInstance.Get("Yes", new string[0]));
                         _createErrorDialog("Message_CommonConfirmRarity", 0, Singleton<MC_CommonText>.getInstance.Get("Message_CommonConfirm", new string[0]), Singleton<MC_CommonText>.getInstance.Get("Message_ConfirmChechkRarity", new string[0]), MC_WindowMng.E_BTN_TYPE.TWO, dListButton);
+                    }
+                    else
+                    {
+                        cardMix(mixCardDataIds);
                     }
                 }
                 break;
