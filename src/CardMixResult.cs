@@ -1113,7 +1113,7 @@ public class CardMixResult : PageBase {
             var uiAssetBdl = Singleton<AssetBundleMng>.getInstance.getAssetBundle(CardMixResult.UiAssetPath);
             var original = uiAssetBdl.LoadAsset<GameObject>(string.Format("{0}.prefab", enhanceEffectName));
 
-            enhanceEffectObj = (GameObject)GameObject.Instantiate(original);
+            enhanceEffectObj = original != null ? (GameObject)GameObject.Instantiate(original) : new GameObject();
 
             var mat = new Material(Shader.Find("Sprites/Default"));
 
