@@ -43,17 +43,17 @@ public class CheckMasterTableAPI : MC_ApiBase
 			// A null condition with AND loads every stored row of the type, so CNT is compared
 			// with the full table size.
 			List<L_BOOK> list = Singleton<MC_LocalData>.getInstance.loadData<L_BOOK>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list.Count;
+			return list != null && mData.CNT == list.Count;
 		}
 		case "L_CARD":
 		{
 			List<L_CARD> list2 = Singleton<MC_LocalData>.getInstance.loadData<L_CARD>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list2.Count;
+			return list2 != null && mData.CNT == list2.Count;
 		}
 		case "L_GACHA_RATE":
 		{
 			List<L_GACHA_RATE> list3 = Singleton<MC_LocalData>.getInstance.loadData<L_GACHA_RATE>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list3.Count;
+			return list3 != null && mData.CNT == list3.Count;
 		}
 		case "L_MISSION":
 		{
@@ -70,37 +70,37 @@ public class CheckMasterTableAPI : MC_ApiBase
 		case "L_USER_AVATAR":
 		{
 			List<L_USER_AVATAR> list6 = Singleton<MC_LocalData>.getInstance.loadData<L_USER_AVATAR>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list6.Count;
+			return list6 != null && mData.CNT == list6.Count;
 		}
 		case "L_USER_AVATAR_BOOK":
 		{
 			List<L_USER_AVATAR_BOOK> list7 = Singleton<MC_LocalData>.getInstance.loadData<L_USER_AVATAR_BOOK>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list7.Count;
+			return list7 != null && mData.CNT == list7.Count;
 		}
 		case "L_USER_AVATAR_ITEM":
 		{
 			List<L_USER_AVATAR_ITEM> list8 = Singleton<MC_LocalData>.getInstance.loadData<L_USER_AVATAR_ITEM>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list8.Count;
+			return list8 != null && mData.CNT == list8.Count;
 		}
 		case "L_USER_AVATAR_MATERIAL":
 		{
 			List<L_USER_AVATAR_MATERIAL> list9 = Singleton<MC_LocalData>.getInstance.loadData<L_USER_AVATAR_MATERIAL>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list9.Count;
+			return list9 != null && mData.CNT == list9.Count;
 		}
 		case "M_AREA":
 		{
 			List<M_AREA> list10 = Singleton<MC_LocalData>.getInstance.loadData<M_AREA>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list10.Count;
+			return list10 != null && mData.CNT == list10.Count;
 		}
 		case "M_ATTRIBUTE":
 		{
 			List<M_ATTRIBUTE> list11 = Singleton<MC_LocalData>.getInstance.loadData<M_ATTRIBUTE>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list11.Count;
+			return list11 != null && mData.CNT == list11.Count;
 		}
 		case "M_AVATAR_ITEM":
 		{
 			List<M_AVATAR_ITEM> list12 = Singleton<MC_LocalData>.getInstance.loadData<M_AVATAR_ITEM>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list12.Count;
+			return list12 != null && mData.CNT == list12.Count;
 		}
 		case "M_AVATAR_ITEM_RANK_UP_MATERIAL_ITEM":
 		{
@@ -111,117 +111,117 @@ public class CheckMasterTableAPI : MC_ApiBase
 		case "M_BATTLE_SOUND":
 		{
 			List<M_BATTLE_SOUND> list14 = Singleton<MC_LocalData>.getInstance.loadData<M_BATTLE_SOUND>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list14.Count;
+			return list14 != null && mData.CNT == list14.Count;
 		}
 		case "M_CARD":
 		{
 			List<M_CARD> list15 = Singleton<MC_LocalData>.getInstance.loadData<M_CARD>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list15.Count;
+			return list15 != null && mData.CNT == list15.Count;
 		}
 		case "M_CHARACTER":
 		{
 			List<M_CHARACTER> list16 = Singleton<MC_LocalData>.getInstance.loadData<M_CHARACTER>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list16.Count;
+			return list16 != null && mData.CNT == list16.Count;
 		}
 		case "M_EFFECT":
 		{
 			List<M_EFFECT> list17 = Singleton<MC_LocalData>.getInstance.loadData<M_EFFECT>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list17.Count;
+			return list17 != null && mData.CNT == list17.Count;
 		}
 		case "M_EVENT":
 		{
 			List<M_EVENT> list18 = Singleton<MC_LocalData>.getInstance.loadData<M_EVENT>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list18.Count;
+			return list18 != null && mData.CNT == list18.Count;
 		}
 		case "M_EVENT_QUEST":
 		{
 			List<M_EVENT_QUEST> list19 = Singleton<MC_LocalData>.getInstance.loadData<M_EVENT_QUEST>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list19.Count;
+			return list19 != null && mData.CNT == list19.Count;
 		}
 		case "M_GACHA_LIST":
 		{
 			List<M_GACHA_LIST> list20 = Singleton<MC_LocalData>.getInstance.loadData<M_GACHA_LIST>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list20.Count;
+			return list20 != null && mData.CNT == list20.Count;
 		}
 		case "M_HOME_BANNER":
 		{
 			List<M_HOME_BANNER> list21 = Singleton<MC_LocalData>.getInstance.loadData<M_HOME_BANNER>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list21.Count;
+			return list21 != null && mData.CNT == list21.Count;
 		}
 		case "M_INFORMATION":
 		{
 			List<M_INFORMATION> list22 = Singleton<MC_LocalData>.getInstance.loadData<M_INFORMATION>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list22.Count;
+			return list22 != null && mData.CNT == list22.Count;
 		}
 		case "M_MUSIC":
 		{
 			List<M_MUSIC> list23 = Singleton<MC_LocalData>.getInstance.loadData<M_MUSIC>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list23.Count;
+			return list23 != null && mData.CNT == list23.Count;
 		}
 		case "M_QUEST":
 		{
 			List<M_QUEST> list24 = Singleton<MC_LocalData>.getInstance.loadData<M_QUEST>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list24.Count;
+			return list24 != null && mData.CNT == list24.Count;
 		}
 		case "M_SETTING":
 		{
 			List<M_SETTING> list25 = Singleton<MC_LocalData>.getInstance.loadData<M_SETTING>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list25.Count;
+			return list25 != null && mData.CNT == list25.Count;
 		}
 		case "M_SKILL":
 		{
 			List<M_SKILL> list26 = Singleton<MC_LocalData>.getInstance.loadData<M_SKILL>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list26.Count;
+			return list26 != null && mData.CNT == list26.Count;
 		}
 		case "M_SKILL_DETAIL":
 		{
 			List<M_SKILL_DETAIL> list27 = Singleton<MC_LocalData>.getInstance.loadData<M_SKILL_DETAIL>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list27.Count;
+			return list27 != null && mData.CNT == list27.Count;
 		}
 		case "M_SKILL_GROWTH":
 		{
 			List<M_SKILL_GROWTH> list28 = Singleton<MC_LocalData>.getInstance.loadData<M_SKILL_GROWTH>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list28.Count;
+			return list28 != null && mData.CNT == list28.Count;
 		}
 		case "M_SKILL_TARGET":
 		{
 			List<M_SKILL_TARGET> list29 = Singleton<MC_LocalData>.getInstance.loadData<M_SKILL_TARGET>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list29.Count;
+			return list29 != null && mData.CNT == list29.Count;
 		}
 		case "M_SOUND":
 		{
 			List<M_SOUND> list30 = Singleton<MC_LocalData>.getInstance.loadData<M_SOUND>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list30.Count;
+			return list30 != null && mData.CNT == list30.Count;
 		}
 		case "M_STAGE":
 		{
 			List<M_STAGE> list31 = Singleton<MC_LocalData>.getInstance.loadData<M_STAGE>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list31.Count;
+			return list31 != null && mData.CNT == list31.Count;
 		}
 		case "M_TARGET":
 		{
 			List<M_TARGET> list32 = Singleton<MC_LocalData>.getInstance.loadData<M_TARGET>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list32.Count;
+			return list32 != null && mData.CNT == list32.Count;
 		}
 		case "M_TARGET_CHARACTER":
 		{
 			List<M_TARGET_CHARACTER> list33 = Singleton<MC_LocalData>.getInstance.loadData<M_TARGET_CHARACTER>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list33.Count;
+			return list33 != null && mData.CNT == list33.Count;
 		}
 		case "M_TARGET_SET":
 		{
 			List<M_TARGET_SET> list34 = Singleton<MC_LocalData>.getInstance.loadData<M_TARGET_SET>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list34.Count;
+			return list34 != null && mData.CNT == list34.Count;
 		}
 		case "M_TEXT":
 		{
 			List<M_TEXT> list35 = Singleton<MC_LocalData>.getInstance.loadData<M_TEXT>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list35.Count;
+			return list35 != null && mData.CNT == list35.Count;
 		}
 		case "M_TUTORIAL_NAVI_LIST":
 		{
 			List<M_TUTORIAL_NAVI_LIST> list36 = Singleton<MC_LocalData>.getInstance.loadData<M_TUTORIAL_NAVI_LIST>(null, MC_LocalData.E_CONDITION.AND);
-			return mData.CNT == list36.Count;
+			return list36 != null && mData.CNT == list36.Count;
 		}
 		}
 		// Reached only for table ids that have no case above.
