@@ -290,7 +290,6 @@ public class DebugCard : SceneBase
 			if (ASSETBUNDLEPATH != null)
 			{
 				targetList = List;
-				break;
 			}
 
 			// DLパスが見つからず、ダウンロード済みだったらスキップ
@@ -313,6 +312,11 @@ public class DebugCard : SceneBase
                         targetList.CRC,
                         ((AssetBundle r) => { })));
                 }
+			}
+
+			if (targetList != null)
+			{
+				break;
 			}
 		}
 	}
