@@ -871,10 +871,12 @@ public class DeckEdit : PageBase
                 break;
             case CostOverErrorApiResponse:
                 {
+                    this.SetActive(true);
                 }
                 break;
             default:
                 {
+                    this.SetActive(true);
                 }
                 break;
         }
