@@ -64,6 +64,11 @@ public class FriendInfo : PageBase {
 	private bool isDestroy;
 
 	/// <summary>
+	/// 直近のフレンド申請種別（0は承認）
+	/// </summary>
+	private int applyMode;
+
+	/// <summary>
 	/// 対象フレンドID
 	/// </summary>
 	public int TargetFriendId = 0;
@@ -638,6 +643,7 @@ public class FriendInfo : PageBase {
 	/// </summary>
 	private void doApplyCancelUserFriend() {
 		//フレンド情報登録
+		applyMode = 3;
 		ApplyUserFriendAPI applyUApi = new ApplyUserFriendAPI(TargetFriendId , 3, _onApplyUserFriendAPI);
 		Singleton <MC_ApiMng>.getInstance.createApi("ApplyUserFriendAPI", applyUApi);
 		Singleton <MC_ApiMng>.getInstance.request("ApplyUserFriendAPI");
@@ -662,6 +668,7 @@ public class FriendInfo : PageBase {
 	private void doPermitUserFriend (){
 		List<int> userIdList = new List<int>();
 		userIdList.Add(TargetFriendId);
+		applyMode = 0;
 		PermitUserFriendAPI api = new PermitUserFriendAPI(userIdList, _onPermitUserFriendAPI);
 			Singleton <MC_ApiMng>.getInstance.createApi("PermitUserFriendAPI", api);
 			Singleton <MC_ApiMng>.getInstance.request("PermitUserFriendAPI");
@@ -988,6 +995,7 @@ public class FriendInfo : PageBase {
 	/// </summary>
 	private void doRequestFriend() {
 		//フレンド情報登録
+		applyMode = 2;
 		ApplyUserFriendAPI api = new ApplyUserFriendAPI(lFriend.USER_ID , 2, _onApplyUserFriendAPI);
 		Singleton <MC_ApiMng>.getInstance.createApi("ApplyUserFriendAPI", api);
 		Singleton <MC_ApiMng>.getInstance.request("ApplyUserFriendAPI");
@@ -1028,6 +1036,7 @@ public class FriendInfo : PageBase {
 	/// </summary>
 	private void doNGUserFriend() {
 		//フレンド情報登録
+		applyMode = 4;
 		ApplyUserFriendAPI api = new ApplyUserFriendAPI(TargetFriendId , 4, _onApplyUserFriendAPI);
 		Singleton <MC_ApiMng>.getInstance.createApi("ApplyUserFriendAPI", api);
 		Singleton <MC_ApiMng>.getInstance.request("ApplyUserFriendAPI");
@@ -1174,13 +1183,25 @@ public class FriendInfo : PageBase {
 		Singleton <MC_ApiMng>.getInstance.request( "GetUserFriendAPI" );
 	}
 	/// <summary>
-	/// Every refresh after an apply or permit call ends in resultPermitUserFriend. Its result
-	/// dialog therefore reflects MC_Config.STATUS from the latest response, whatever action started
-	/// the chain.
+	/// Every refresh after an apply or permit call ends in the result handler matching the action
+	/// that started the chain. Its result dialog reflects MC_Config.STATUS from the latest response.
 	/// </summary>
 	private void _onGetUserFriendAPI( bool bConnect ) {
 		if ( bConnect == false )	return;
-		resultPermitUserFriend();
+		switch (applyMode) {
+		case 2:
+			resultRequestFriend();
+			break;
+		case 3:
+			resultApplyCancelUserFriend();
+			break;
+		case 4:
+			resuleNGUserFriend();
+			break;
+		default:
+			resultPermitUserFriend();
+			break;
+		}
 	}
 	private void _onGetUserFriendRemoveAPI( bool bConnect ) {
 		if ( bConnect == false )	return;
