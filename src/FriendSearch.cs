@@ -131,9 +131,9 @@ public class FriendSearch : PageBase
 	}
 
 	public void InitView(){
-		// The displayed ID is parsed to int, which drops any leading zeros the display form
+		// The displayed ID is shown in its display form, keeping any leading zeros it
 		// carries.
-		InvitationLabel.GetComponent<Text> ().text = string.Format(MC_CommonText.getInstance.Get ("FriendSearchUserId"), int.Parse(MC_User.ConvertDispUserID(uStatus.USER_ID)));
+		InvitationLabel.GetComponent<Text> ().text = string.Format(MC_CommonText.getInstance.Get ("FriendSearchUserId"), MC_User.ConvertDispUserID(uStatus.USER_ID));
 		SearchBoxLabel.GetComponent<Text> ().text = MC_CommonText.getInstance.Get ("FriendSearchLabel");
 		// Clears both the field and its label, since OnSearch reads the label text.
 		SearchInput.GetComponent<InputField> ().text = string.Empty;
