@@ -917,7 +917,7 @@ public class GachaMenu : PageBase
             case "01TimeChangeButton":
 
                 // isButtonClick stops a second tab switch until the sheet API has answered.
-                // _onGetSpecialGachaListAPI clears it, but only when the connection succeeded.
+                // _onGetSpecialGachaListAPI clears it when the response arrives.
                 if(isButtonClick) {
                     return;
                 }
@@ -1848,7 +1848,10 @@ new MC_ApiBase.OnAssetSuccess(_loadImage)
     {
 
         if (bConnect == false)
+        {
+            isButtonClick = false;
             return;
+        }
 
         AssetBundle assetBundle = null;
         Sprite _sp = null;
