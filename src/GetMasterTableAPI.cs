@@ -75,10 +75,10 @@ public class GetMasterTableAPI : MC_ApiBase
 			if (param.Key != sTableID && sTableID != "ALL") {
 				continue;
 			}
-			// The switch is on the table id from the reply, not on the entry key. Every case
-			// therefore repeats the same three steps: merge the page, queue the next page or
-			// finish, and save.
-			switch (sTableID) {
+			// The switch is on the entry key, which equals the table id from the reply unless
+			// "ALL" was requested. Every case repeats the same three steps: merge the page, queue
+			// the next page or finish, and save.
+			switch (param.Key) {
 				case "L_BOOK":
                     // Page 0 replaces the in-memory table outright, so a fresh download never
                     // keeps rows from an earlier run.
