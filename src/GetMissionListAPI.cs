@@ -83,8 +83,11 @@ public class GetMissionListAPI : MC_ApiBase {
                     if(m.IS_EVENT == 2)
                     {
                         string[] sNowDate = Singleton<MC_GameMaster>.getInstance.sMissionNowDate.Split(' ');
-                        // CLEARED_DATE is split without a null check, so a cached type 2 entry
-                        // with no clear date throws here.
+                        // A cached type 2 entry with no clear date is not kept.
+                        if(string.IsNullOrEmpty(m.CLEARED_DATE))
+                        {
+                            continue;
+                        }
                         string[] sClearDate = m.CLEARED_DATE.Split(' ');
 
                         if(sNowDate[0] != sClearDate[0])
