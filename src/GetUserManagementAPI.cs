@@ -26,8 +26,8 @@ public class GetUserManagementAPI : MC_ApiBase {
 		/////////////////////////
 		wwwUnit.addParam ("USER_ID", nUserId);
 		wwwUnit.addParam ("UUID", sUuid);
-		// The key here is "TRANSACTION", where every other request sends "TRANSACTIONID".
-		wwwUnit.addParam ("TRANSACTION", sTransactionId);
+		// The key here is "TRANSACTIONID", as in every other request.
+		wwwUnit.addParam ("TRANSACTIONID", sTransactionId);
 
 		// 完全なURLを作成
 		wwwUnit.sUrl = Singleton<MC_Config> .getInstance .sApiUrl + "/setting" + phpName;
