@@ -197,7 +197,7 @@ public class MC_ApiAssetMng : Singleton<MC_ApiAssetMng>
 	public void reConnect()
 	{
 		// 通信リトライ動作
-		if ((int)dicApi[sConectKey].eApiState < (int)MC_ApiMng.E_API_STATE.CONNECT)
+		if ((false == string.IsNullOrEmpty(sConectKey)) && ((int)dicApi[sConectKey].eApiState < (int)MC_ApiMng.E_API_STATE.CONNECT))
 		{
 			// リトライなしで通信完了している
 			return;
@@ -334,7 +334,7 @@ public class MC_ApiAssetMng : Singleton<MC_ApiAssetMng>
 	{
 		// Returns 0 when idle, after the current key has been cleared, or when its unit has been
 		// set to null.
-		if ((false == isConnect()) || (false == dicApi.ContainsKey(sConectKey)) || (null == dicApi[sConectKey].wwwUnit))
+		if ((false == isConnect()) || string.IsNullOrEmpty(sConectKey) || (false == dicApi.ContainsKey(sConectKey)) || (null == dicApi[sConectKey].wwwUnit))
 		{
 			return 0.0f;
 		}
