@@ -203,6 +203,7 @@ public class MC_ApiMng : Singleton<MC_ApiMng>
 			dicApi[key].wwwUnit		= null;
 		}
 		dicApi.Clear();
+		sConectKey					= string.Empty;
 	}
 	/// <summary>サーバーエラー時の処理</summary>
 	/// <param name="cResult">RESULT</param>
