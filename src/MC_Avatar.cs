@@ -487,6 +487,8 @@ public class MC_Avatar : MonoBehaviour {
 	/// </summary>
 	public void setup(L_USER_AVATAR cUserAvatar){
 		Dictionary<string,object> dicWhere = new Dictionary<string, object> ();
+		this.cUserAvatar = cUserAvatar;
+		listAvatarItem.Clear ();
 
 		cAvatarInfo.nUserId = cUserAvatar.ID;
 		cAvatarInfo.nHairId = cUserAvatar.HAIR_ID;
