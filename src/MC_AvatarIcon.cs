@@ -134,9 +134,12 @@ public class MC_AvatarIcon : MonoBehaviour
 		{
 			_loadImage(sPath, Singleton<AssetBundleMng>.getInstance.getAssetBundle(sPath));
 		}
-		// This runs after the direct _loadImage call too, which turns a finished DRAW back into
-		// LOAD, so Update spins again if a placeholder is still present.
-		ePhase = E_STATE.LOAD;
+		// This runs after the direct _loadImage call too, so a finished DRAW is kept and only a
+		// load still pending is marked LOAD.
+		if (ePhase != E_STATE.DRAW)
+		{
+			ePhase = E_STATE.LOAD;
+		}
 	}
 
 	/// <summary>
@@ -200,7 +203,10 @@ public class MC_AvatarIcon : MonoBehaviour
 		{
 			_loadImage(assetKey, Singleton<AssetBundleMng>.getInstance.getAssetBundle(assetKey));
 		}
-		ePhase = E_STATE.LOAD;
+		if (ePhase != E_STATE.DRAW)
+		{
+			ePhase = E_STATE.LOAD;
+		}
 	}
 
 	void showLoadedSprite()
