@@ -195,10 +195,9 @@ public class MC_AvatarItem : MonoBehaviour {
 								if (updOn != null && updOn.Count > 0) {
 										//insert off
 										foreach(L_USER_AVATAR_ITEM pton in liOn){
-											// an counts worn pieces, not new pieces, so
-											// OffTypes[an] pairs the extra type to clear with the
-											// position of each worn piece in updOn; it restarts at
-											// 0 for every new piece.
+											// an counts worn pieces, not new pieces; any worn piece
+											// whose type appears in OffTypes is cleared. an restarts
+											// at 0 for every new piece.
 											int an = 0;
 												foreach (L_USER_AVATAR_ITEM ppon in updOn) {
 												int external = 0;
@@ -215,7 +214,7 @@ public class MC_AvatarItem : MonoBehaviour {
 									
 														}
 														//Same type insert off
-														if (pton.AVATAR_ITEM_TYPE == ppon.AVATAR_ITEM_TYPE || external == ppon.AVATAR_ITEM_TYPE) {
+														if (pton.AVATAR_ITEM_TYPE == ppon.AVATAR_ITEM_TYPE || System.Array.IndexOf (OffTypes, ppon.AVATAR_ITEM_TYPE) >= 0) {
 																// Check if same item after try it again
 																if (pton.ID != ppon.ID) {
 																		// Set offItem is off mode
@@ -360,13 +359,15 @@ public class MC_AvatarItem : MonoBehaviour {
 				condition.Add("AVATAR_ITEM_ID", avatarItemId);
 				condition.Add("RANK", rank);
 				// When isCheck is set, favourites and worn pieces are left out, keeping only rows
-				// with FAVORITE 0 and STATUS 2.
+				// with FAVORITE 0 and a STATUS other than 2.
 				if (isCheck) {
 						condition.Add ("FAVORITE", 0);
-						condition.Add ("STATUS", 2);
 				}
 
 				list = Singleton<MC_LocalData>.getInstance.loadData<L_USER_AVATAR_ITEM>(condition, MC_LocalData.E_CONDITION.AND);
+				if (isCheck && list != null) {
+						list.RemoveAll (x => x.STATUS == AVATAR_ITEM_ON);
+				}
 
 				return list;
 		}
