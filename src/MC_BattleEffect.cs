@@ -180,6 +180,11 @@ public class MC_BattleEffect
 							effectInfo.listEffectMove[j].SetActive(false);
 							MonoBehaviour.Destroy(effectInfo.listEffectMove[j]);
 
+							if (null == effectInfo.listEffectEnd)
+							{
+								continue;
+							}
+
 							// ”j‰óƒGƒtƒFƒNƒg‚ğíŒ
 							effectInfo.listEffectEnd[j].SetActive(true);
 
@@ -363,11 +368,16 @@ public class MC_BattleEffect
 					break;
 					
 				case (int)E_STATE.MOVE:
-					// Every target shares this one instance, so with several targets they all move
-					// the same object.
+					// Each target gets its own instance; targets after the first use copies of
+					// this object.
 					effectInfo.listEffectMove = new List<GameObject>();
 					for (int i = 0; i < effectInfo.nTargetCount; i++)
 					{
+						if (0 < i)
+						{
+							goEffect = (GameObject)MonoBehaviour.Instantiate(goEffect);
+							goEffect.transform.SetParent(goParent.transform);
+						}
 						goEffect.transform.position = effectInfo.vecPosSt;	// à•W‚ğİ’è‚·‚é
 
 						effectInfo.listEffectMove.Add(goEffect);
@@ -376,10 +386,15 @@ public class MC_BattleEffect
 					break;
 
 				case (int)E_STATE.END:
-					// Same sharing as for MOVE: the object ends up at the last target's position.
+					// As for MOVE: each target gets its own copy placed at its position.
 					effectInfo.listEffectEnd = new List<GameObject>();
 					for (int i = 0; i < effectInfo.nTargetCount; i++)
 					{
+						if (0 < i)
+						{
+							goEffect = (GameObject)MonoBehaviour.Instantiate(goEffect);
+							goEffect.transform.SetParent(goParent.transform);
+						}
 						goEffect.transform.position = effectInfo.listPosEd[i];	// à•W‚ğİ’è‚·‚é
 
 						effectInfo.listEffectEnd.Add(goEffect);
