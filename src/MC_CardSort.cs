@@ -401,7 +401,9 @@ public class MC_CardSort : MonoBehaviour {
         selectedCardSortCondition.Order = SelectedSortOrder;
       }
 
-      cardSortConditionDic.Add(CardSortConditionName, selectedCardSortCondition);
+      if (!string.IsNullOrEmpty(CardSortConditionName)) {
+        cardSortConditionDic.Add(CardSortConditionName, selectedCardSortCondition);
+      }
     }
 
 
