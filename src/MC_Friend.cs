@@ -96,7 +96,7 @@ public class MC_Friend : MonoBehaviour
         // A null condition loads every friend row; states 7, 2 and 9 are then kept in memory.
         work = Singleton<MC_LocalData>.getInstance.loadData<L_FRIEND>(null, MC_LocalData.E_CONDITION.AND);
         //マニュアル要請がNG以外
-        work = work.FindAll(
+        work = work == null ? null : work.FindAll(
             (x) => { return x.STATE_ID == 7 || x.STATE_ID == 2 || x.STATE_ID == 9; }
             );
         if (work == null)
@@ -205,7 +205,7 @@ public class MC_Friend : MonoBehaviour
 
         List<L_FRIEND> output = new List<L_FRIEND>();
 
-        if (ret.Count < 1)
+        if (ret == null || ret.Count < 1)
         {
             return output;
         }
