@@ -119,7 +119,13 @@ public class MC_GachaAnimEvent : MonoBehaviour {
 	}
 
 	public void makeActiveBackgroundCluster(){
-		GameObject obj = GameObject.Find ("BackgroundCluster");
+		GameObject obj = null;
+		foreach (GameObject go in Resources.FindObjectsOfTypeAll<GameObject> ()) {
+			if (go.name == "BackgroundCluster" && go.scene.IsValid ()) {
+				obj = go;
+				break;
+			}
+		}
 		obj.SetActive (true);
 	}
 

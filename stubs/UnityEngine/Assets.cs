@@ -55,6 +55,17 @@ namespace UnityEngine
 		public static T Load<T>(string path) where T : Object => Scenes.Load(path, typeof(T)) as T;
 		public static Object[] LoadAll(string path) => new Object[0];
 		public static T[] LoadAll<T>(string path) where T : Object => new T[0];
+		// Loaded assets are not listed here: only the scene's objects, inactive ones too.
+		public static T[] FindObjectsOfTypeAll<T>() where T : Object
+		{
+			var list = new System.Collections.Generic.List<T>();
+			foreach (var go in Engine.SceneObjects())
+			{
+				if (go is T g) list.Add(g);
+				foreach (var c in go.comps) if (c is T t) list.Add(t);
+			}
+			return list.ToArray();
+		}
 		public static ResourceRequest LoadAsync(string path) => new ResourceRequest { asset = Load(path), done = true };
 		public static void UnloadAsset(Object assetToUnload) { }
 		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { done = true };

@@ -72,6 +72,7 @@ namespace UnityEngine
 		public bool activeSelf => self;
 		public bool activeInHierarchy => self && (tr.parentT == null || tr.parentT.go.activeInHierarchy);
 		internal bool inScene => !tr.root.go.asset;
+		public SceneManagement.Scene scene => new SceneManagement.Scene { name = inScene ? Scenes.active : "", valid = inScene };
 		internal bool live => activeInHierarchy && inScene && !destroyed;
 
 		public void SetActive(bool value)

@@ -235,10 +235,15 @@ namespace UnityEngine.StandIn
 namespace UnityEngine.SceneManagement
 {
 	public enum LoadSceneMode { Single, Additive }
-	public struct Scene { public string name { get; internal set; } }
+	public struct Scene
+	{
+		internal bool valid;
+		public string name { get; internal set; }
+		public bool IsValid() => valid;
+	}
 	public static class SceneManager
 	{
-		public static Scene GetActiveScene() => new Scene { name = StandIn.Scenes.active };
+		public static Scene GetActiveScene() => new Scene { name = StandIn.Scenes.active, valid = true };
 		public static void LoadScene(string sceneName) => StandIn.Scenes.RequestLoad(sceneName, LoadSceneMode.Single);
 		public static void LoadScene(string sceneName, LoadSceneMode mode) => StandIn.Scenes.RequestLoad(sceneName, mode);
 		public static AsyncOperation LoadSceneAsync(string sceneName) => StandIn.Scenes.RequestLoad(sceneName, LoadSceneMode.Single);
