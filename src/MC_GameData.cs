@@ -544,6 +544,7 @@ public class MC_GameData : Singleton<MC_GameData> {
         dicU_Tutorial = new Dictionary<string, U_TUTORIAL>();
         dicL_UserAvatarItem = new Dictionary<string, L_USER_AVATAR_ITEM>();
         dicL_UserAvatarBook = new Dictionary<string, L_USER_AVATAR_BOOK>();
+        dicM_Effetct = new Dictionary<string, M_EFFECT>();
     }
 
     /// <summary>
