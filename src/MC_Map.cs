@@ -195,6 +195,7 @@ public class MC_Map
         case	E_TYPE.ENEMY:	        cTile = new MC_TileGround();    break;
         case	E_TYPE.FRIEND:	        cTile = new MC_TileGround();    break;
         case	E_TYPE.OBSTACLE:	    cTile = new MC_TileGround();    break; ///< 障害物
+        case	E_TYPE.HIDDEN_PASSAGE:	cTile = new MC_TileGround();    break; ///< 隠し通路
         case    E_TYPE.SIGNBOARD:       cTile = new MC_TileSignBoard(); break; ///< 看板
         case	E_TYPE.EVENT_POINT:     cTile = new MC_TileGround();    break; ///< イベント発生箇所
         case	E_TYPE.REVARSE:	        cTile = new MC_TileGround();    break; ///< 逆走ポイント
@@ -496,7 +497,7 @@ public class MC_Map
         if( x % 2 == 1 )
         {
             if( cTiles[(int)(nTileYNum   )][(int)(nNextX)] != null && TILE_INFO[(int)cTiles[(int)(nTileYNum   )][(int)(nNextX)].eTile].bPass == true ) { nResult = nResult | 1; }
-            if (nTileYNum < (cTiles.Length - 1) && cTiles[(int)(nTileYNum + 1)][(int)(nNextX)] != null && TILE_INFO[(int)cTiles[(int)(nTileYNum + 1)][(int)(nNextX)].eTile].bPass == true) { nResult = nResult | 2;}
+            if (nTileYNum < (cTiles.Length - 1) && nNextX < cTiles[(int)(nTileYNum + 1)].Length && cTiles[(int)(nTileYNum + 1)][(int)(nNextX)] != null && TILE_INFO[(int)cTiles[(int)(nTileYNum + 1)][(int)(nNextX)].eTile].bPass == true) { nResult = nResult | 2;}
         }
         else
         {
@@ -525,7 +526,7 @@ public class MC_Map
         if( x % 2 == 1 )
         {
             if( cTiles[nTileYNum       ][nNextX] != null && TILE_INFO[(int)cTiles[(int)(nTileYNum   )][(int)(nNextX)].eTile].bPass == true ) { nResult |= 0x01; }
-            if( nTileYNum + 1 < cTiles.Length && cTiles[nTileYNum + 1   ][nNextX] != null && TILE_INFO[(int)cTiles[(int)(nTileYNum+1)][(int)(nNextX)].eTile].bPass == true ) { nResult |= 0x02; }
+            if( nTileYNum + 1 < cTiles.Length && nNextX < cTiles[nTileYNum + 1].Length && cTiles[nTileYNum + 1   ][nNextX] != null && TILE_INFO[(int)cTiles[(int)(nTileYNum+1)][(int)(nNextX)].eTile].bPass == true ) { nResult |= 0x02; }
         }
         else
         {
@@ -540,7 +541,7 @@ public class MC_Map
         if( x % 2 == 1 )
         {
             if( cTiles[nTileYNum       ][nNextX] != null && TILE_INFO[(int)cTiles[(int)(nTileYNum   )][(int)(nNextX)].eTile].bPass == true ) { nResult |= 0x04; }
-            if( nTileYNum + 1 < cTiles.Length && cTiles[nTileYNum + 1   ][nNextX] != null && TILE_INFO[(int)cTiles[(int)(nTileYNum+1)][(int)(nNextX)].eTile].bPass == true ) { nResult |= 0x08; }
+            if( nTileYNum + 1 < cTiles.Length && nNextX < cTiles[nTileYNum + 1].Length && cTiles[nTileYNum + 1   ][nNextX] != null && TILE_INFO[(int)cTiles[(int)(nTileYNum+1)][(int)(nNextX)].eTile].bPass == true ) { nResult |= 0x08; }
         }
         else
         {
