@@ -203,8 +203,8 @@ public class MC_MapCreate {
             Vector2 vecPathVal = Random.insideUnitSphere;
             while (!bFlag && 0 < dicRoom.Count) {
                 // 部屋の座標を重心から放射状に拡張
-                cRoom.vecPos.x += Mathf.FloorToInt(vecPathVal.x * Random.Range(1.0f, cRoom.vecSize.x));
-                cRoom.vecPos.y += Mathf.FloorToInt(vecPathVal.y * Random.Range(1.0f, cRoom.vecSize.y));
+                cRoom.vecPos.x += Mathf.Sign(vecPathVal.x) * Mathf.CeilToInt(Mathf.Abs(vecPathVal.x * Random.Range(1.0f, cRoom.vecSize.x)));
+                cRoom.vecPos.y += Mathf.Sign(vecPathVal.y) * Mathf.CeilToInt(Mathf.Abs(vecPathVal.y * Random.Range(1.0f, cRoom.vecSize.y)));
                 cRoom.vecPivot = cRoom.vecPos + cRoom.vecSizeHalf;
                 bFlag = true;
                 foreach (RoomInfo data in dicRoom.Values) {
@@ -439,11 +439,11 @@ public class MC_MapCreate {
             ft = Vector2.Distance(cSrc.vecPivot, cRef.vecPoint3);
             vec = cRef.vecPoint3;
             nRoom = cRef.nRoom3;
-        } else if (cSrc.vecPoint1 == cRef.vecPoint2 && cSrc.vecPoint2 == cRef.vecPoint3) {
+        } else if (cSrc.vecPoint1 == cRef.vecPoint2 && cSrc.vecPoint3 == cRef.vecPoint3) {
             ft = Vector2.Distance(cSrc.vecPivot, cRef.vecPoint1);
             vec = cRef.vecPoint1;
             nRoom = cRef.nRoom1;
-        } else if (cSrc.vecPoint1 == cRef.vecPoint3 && cSrc.vecPoint2 == cRef.vecPoint1) {
+        } else if (cSrc.vecPoint1 == cRef.vecPoint3 && cSrc.vecPoint3 == cRef.vecPoint1) {
             ft = Vector2.Distance(cSrc.vecPivot, cRef.vecPoint2);
             vec = cRef.vecPoint2;
             nRoom = cRef.nRoom2;
@@ -544,11 +544,11 @@ public class MC_MapCreate {
 
         // 距離が短い順に並び変え
         listConnection = new List<int>();
-        // Side 1 is seeded first. Its own key is skipped in the insertion test but can still be
-        // appended, so listConnection may hold key 1 twice.
+        // Side 1 is seeded first and skipped in the loop, so listConnection holds key 1 once.
         listConnection.Add(1);
         int nPos;
         foreach(KeyValuePair<int, Side> cSide in listSide) {
+            if (cSide.Key == 1) continue;
             nPos = 0;
             for (; nPos < listConnection.Count; ++nPos) {
                 // This is an insertion sort by length. A side is placed before the first longer
