@@ -1103,9 +1103,9 @@ public class MC_QuestDeck
 					iLoop++;
 					// The scan restarts after every match so skills are collected in SKILL_ORDER
 					// 1, 2, 3... whatever their order in the list. Because j is incremented right
-					// after this reset, the next pass starts at index 1, and the first entry is
-					// not re-checked. Collection stops at the first missing order number.
-					j = 0;
+					// after this reset, the next pass starts at index 0, so the first entry is
+					// re-checked. Collection stops at the first missing order number.
+					j = -1;
 				}
 			}
 
