@@ -140,8 +140,8 @@ public class MC_QuestFryMess
 		miFryMess.goMess.GetComponent<UnityEngine.UI.Text>().raycastTarget = false;
 
 		miFryMess.goMess.AddComponent<MC_UguiColorEffect>();
-		miFryMess.goMess.AddComponent<MC_UguiColorEffect>().setGradationDir( MC_UguiColorEffect.E_DIRECTION.VERTICAL );
-		miFryMess.goMess.AddComponent<MC_UguiColorEffect>().setGradationColor( colorFont1, colorFont2 );
+		miFryMess.goMess.GetComponent<MC_UguiColorEffect>().setGradationDir( MC_UguiColorEffect.E_DIRECTION.VERTICAL );
+		miFryMess.goMess.GetComponent<MC_UguiColorEffect>().setGradationColor( colorFont1, colorFont2 );
 
 		miFryMess.goMess.AddComponent<UnityEngine.UI.Outline>();
 		miFryMess.goMess.GetComponent<UnityEngine.UI.Outline>().effectDistance = new Vector2(2f,2f);
