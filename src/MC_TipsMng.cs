@@ -98,7 +98,7 @@ public class MC_TipsMng : Singleton<MC_TipsMng>
 	public	void	update()
 	{
 		//  ここでDestroy処理
-		if(listTips.Count == 0){
+		if(listTips == null || listTips.Count == 0){
 			return;
 		}
 
@@ -245,7 +245,7 @@ public class MC_TipsMng : Singleton<MC_TipsMng>
 
 	public	bool		isDraw()
 	{
-		return (0 < listTips.Count);
+		return (listTips != null && 0 < listTips.Count);
 	}
 
 
