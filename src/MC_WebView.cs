@@ -66,8 +66,8 @@ public class MC_WebView : MonoBehaviour
         // view on a 400 canvas gives floor(300 - 5) = 295.
         webviewCanvasWidth = Mathf.Floor(400 * (webviewSize.x / canvasWidth) - 5);
 
-        // Integer division: Screen.width / canvasWidth truncates, e.g. 1080 / 400 is 2, not 2.7.
-        float restSpace = (canvasWidth - webviewCanvasWidth) * (Screen.width / canvasWidth) / 2;
+        // Float division: Screen.width / canvasWidth keeps the fraction, e.g. 1080 / 400 is 2.7.
+        float restSpace = (canvasWidth - webviewCanvasWidth) * ((float)Screen.width / canvasWidth) / 2;
         webViewMargins.left = (int)restSpace;
         webViewMargins.right = (int)restSpace;
     }
