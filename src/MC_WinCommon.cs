@@ -92,7 +92,9 @@ public class MC_WinCommon : MC_WinBase
 		}
 		// preferredHeight reflects the text just assigned, so the message must be set before this
 		// step.
-		sizeWin.y += goMessage.GetComponent<Text>().preferredHeight;
+		if (null != goMessage) {
+			sizeWin.y += goMessage.GetComponent<Text>().preferredHeight;
+		}
 		// The window is never shorter than 450, e.g. base 300 plus a 100-high message gives 400,
 		// raised to 450.
 		if (sizeWin.y < 450.0f) {
@@ -112,11 +114,13 @@ public class MC_WinCommon : MC_WinBase
 			fUp -= gameObject.transform.FindChild("Image").GetComponent<RectTransform>().sizeDelta.y;
 		}
 		// Centres the message between fUp and fDown; for 450 with no image the centre is 30.
-		goMessage.GetComponent<RectTransform>().anchoredPosition = new Vector2(goMessage.GetComponent<RectTransform>().anchoredPosition.x, (fUp + fDown) / 2.0f);
-		// With fDown negative, fUp + |fDown| - height equals (fUp - fDown) - height, so the
-		// sizeDelta here is relative to the window height, which is 0 for no image when the
-		// message stretches with its parent.
-		goMessage.GetComponent<RectTransform>().sizeDelta		 = new Vector2(goMessage.GetComponent<RectTransform>().sizeDelta.x, (fUp + Mathf.Abs(fDown))  - gameObject.GetComponent<RectTransform>().sizeDelta.y);
+		if (null != goMessage) {
+			goMessage.GetComponent<RectTransform>().anchoredPosition = new Vector2(goMessage.GetComponent<RectTransform>().anchoredPosition.x, (fUp + fDown) / 2.0f);
+			// With fDown negative, fUp + |fDown| - height equals (fUp - fDown) - height, so the
+			// sizeDelta here is relative to the window height, which is 0 for no image when the
+			// message stretches with its parent.
+			goMessage.GetComponent<RectTransform>().sizeDelta		 = new Vector2(goMessage.GetComponent<RectTransform>().sizeDelta.x, (fUp + Mathf.Abs(fDown))  - gameObject.GetComponent<RectTransform>().sizeDelta.y);
+		}
 
 		//============================================================
 		//============================================================
