@@ -11,9 +11,13 @@ public class MC_WinInheritingError : MC_WinBase
 
 	void Awake()
 	{
-		// GameObject.Find searches the whole scene by name, so another active "Message" object
-		// could be picked instead.
-		goMessage = GameObject.Find("Message");
+		// Look up "Message" only within this dialog's own hierarchy.
+		foreach (Text text in GetComponentsInChildren<Text>(true)) {
+			if (text.name == "Message") {
+				goMessage = text.gameObject;
+				break;
+			}
+		}
 	}
 
 	override public void setParam(Dictionary<string, string> dicParam)
