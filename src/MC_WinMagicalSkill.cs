@@ -30,6 +30,9 @@ public class MC_WinMagicalSkill : MC_WinBase
 		if (null != dicParam) {
 			for (int i = 0; i < 4; i++) {
 				Transform trans = gameObject.transform.FindChild("BG/Skill_" + i);
+				if (null == trans) {
+					continue;
+				}
 
 				// SkillNum is parsed for each slot; slots at or past it are hidden, and each shown
 				// slot needs SkillName_i, SkillCount_i, SkillCountTotal_i and SkillUse_i.
