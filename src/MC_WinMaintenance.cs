@@ -13,9 +13,20 @@ public class MC_WinMaintenance : MC_WinBase
 	//============================================================
 	void Awake()
 	{
-		// Both are found by name across the whole scene, not under this window.
-		goTitle	 = GameObject.Find("DialogTitle");
-		goMessage = GameObject.Find("Message");
+		// Both are found by name under this window.
+		goTitle	 = findChild("DialogTitle");
+		goMessage = findChild("Message");
+	}
+
+	//============================================================
+	private GameObject findChild(string strName)
+	{
+		foreach (Transform t in GetComponentsInChildren<Transform>(true)) {
+			if (t.name == strName) {
+				return t.gameObject;
+			}
+		}
+		return null;
 	}
 
 	//============================================================
