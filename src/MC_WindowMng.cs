@@ -340,9 +340,9 @@ public class MC_WindowMng : Singleton<MC_WindowMng>
             {
                 GameObject gObj = dicWindow[nNextWindow];
                 gObj.GetComponent<MC_DrawStyle>().startActIn();
-                // Here the new window's own buttons are disabled, unlike addLoadPrefab, which
-                // disables the window underneath.
-                _setButtonEnable(gObj, false);
+                // As in addLoadPrefab, the window underneath stops taking clicks while the new one
+                // stacks on top.
+                _setButtonEnable(dicWindow[nCurrentWindow], false);
                 nCurrentWindow = nNextWindow;
             }
         }
@@ -490,9 +490,8 @@ public class MC_WindowMng : Singleton<MC_WindowMng>
         goWindow.GetComponent<MC_WinBase>().onCloseClick = null;
         goWindow.GetComponent<MC_WinBase>().onCloseWindow = actClose;
 
-        // If only one of the icon name or path is given, the missing one is still used; a null
-        // path throws at ToLower().
-        if (!string.IsNullOrEmpty(sIconName) || !string.IsNullOrEmpty(sIconPath))
+        // The icon is loaded only when both its name and path are given.
+        if (!string.IsNullOrEmpty(sIconName) && !string.IsNullOrEmpty(sIconPath))
         {
             Sprite sprite = Singleton<AssetBundleMng>.getInstance.getAssetBundle(sIconPath.ToLower()).LoadAsset<Sprite>(sIconName);
             goWindow.transform.FindChild("Image").GetComponent<Image>().sprite = sprite;
@@ -516,7 +515,14 @@ public class MC_WindowMng : Singleton<MC_WindowMng>
         if (1 < dicWindow.Count)
         {
             // 表示切り替え
-            dicWindow[nCurrentWindow].GetComponent<MC_WinBase>().nNextId = nNextWindow;
+            int nLastId = nCurrentWindow;
+            int nLinkId = dicWindow[nLastId].GetComponent<MC_WinBase>().nNextId;
+            while (0 < nLinkId && nLinkId != nNextWindow && dicWindow.ContainsKey(nLinkId))
+            {
+                nLastId = nLinkId;
+                nLinkId = dicWindow[nLastId].GetComponent<MC_WinBase>().nNextId;
+            }
+            dicWindow[nLastId].GetComponent<MC_WinBase>().nNextId = nNextWindow;
         }
         else
         {
