@@ -826,10 +826,14 @@ public class MikucoinShop : PageBase
 			// IAPで成功して、サーバで失敗している内容は
 			// そもそもが不正決済であること。
 			this.DelLoalData();
+			this.Dialog(DialogType.Error, E_ERROR.BUYING);
+			this.bBackButton = false;
 		}
 		else
 		{
 			// iosのみ	iOSの課金の場合、レシートのステータスコード：21xxx以上は認識できないエラーを発生しているのでAPI処理自体が発生しない。
+			this.Dialog(DialogType.Error, E_ERROR.BUYING);
+			this.bBackButton = false;
 		}
 	}
 
