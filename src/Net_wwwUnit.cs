@@ -117,6 +117,8 @@ public class Net_wwwUnit
         //リクエスト
         if( null != byteArray )
             www = new WWW( sUrl, byteArray );
+        else if( 0 < form.data.Length )
+            www = new WWW( sUrl, form );
         else
             www = new WWW( sUrl );
 
@@ -126,11 +128,11 @@ public class Net_wwwUnit
         // 明示的に切られた
         if( true == bDisposed )
         {
-            // No state change happens without a handler: a unit with no onDisposed, onDone or
-            // onFail stays in CONNECT and is never taken out of the manager's list.
+            // The state changes even without a handler, so the manager can take the unit
+            // out of its list.
+            eState = Net_wwwMng.E_WWW_STATE.DISPOSE;
             if( null != onDisposed )
             {
-                eState = Net_wwwMng.E_WWW_STATE.DISPOSE;
                 onDisposed();
             }
         }
@@ -138,18 +140,18 @@ public class Net_wwwUnit
         // エラー無しで通信が終わった場合
         else if( string.IsNullOrEmpty( www.error ) )
         {
+			eState = Net_wwwMng.E_WWW_STATE.DONE;
 			if( null != onDone )
 			{
-				eState = Net_wwwMng.E_WWW_STATE.DONE;
 				onDone( www );
 			}
         }
         // 通信エラー
         else
         {
+			eState = Net_wwwMng.E_WWW_STATE.FAIL;
 			if( null != onFail )
 			{
-				eState = Net_wwwMng.E_WWW_STATE.FAIL;
 				onFail( www );
 			}
         }

@@ -22,11 +22,12 @@ namespace UnityEngine
 
 		public WWW(string url) : this(url, null, false) { }
 		public WWW(string url, byte[] postData) : this(url, postData, false) { }
-		WWW(string url, byte[] postData, bool bundle)
+		public WWW(string url, WWWForm form) : this(url, form.data, false, form.contentType) { }
+		WWW(string url, byte[] postData, bool bundle, string contentType = "application/x-www-form-urlencoded")
 		{
 			this.url = url;
 			wantsBundle = bundle;
-			task = Net.Send(url, postData);
+			task = Net.Send(url, postData, contentType);
 			Net.pending.Add(this);
 		}
 		public static WWW LoadFromCacheOrDownload(string url, Hash128 hash, uint crc) => new WWW(url, null, true);
@@ -77,7 +78,8 @@ namespace UnityEngine
 		public void AddBinaryData(string fieldName, byte[] contents, string fileName) => AddBinaryData(fieldName, contents, fileName, "application/octet-stream");
 		public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType) =>
 			Part($"Content-Disposition: form-data; name=\"{fieldName}\"; filename=\"{fileName}\"\r\nContent-Type: {mimeType}", contents);
-		public byte[] data { get { var d = new MemoryStream(); body.WriteTo(d); d.Write(Encoding.UTF8.GetBytes($"--{boundary}--\r\n")); return d.ToArray(); } }
+		internal string contentType => "multipart/form-data; boundary=" + boundary;
+		public byte[] data { get { if (body.Length == 0) return new byte[0]; var d = new MemoryStream(); body.WriteTo(d); d.Write(Encoding.UTF8.GetBytes($"--{boundary}--\r\n")); return d.ToArray(); } }
 	}
 }
 
@@ -96,7 +98,7 @@ namespace UnityEngine.StandIn
 				errors == System.Net.Security.SslPolicyErrors.None || req.RequestUri.IsLoopback,
 		}) { Timeout = TimeSpan.FromSeconds(60) };
 
-		internal static Task<(int, string, byte[])> Send(string url, byte[] post)
+		internal static Task<(int, string, byte[])> Send(string url, byte[] post, string contentType)
 		{
 			if (url.StartsWith("file://"))
 				return Task.Run(() => (200, "OK", File.ReadAllBytes(new Uri(url).LocalPath)));
@@ -106,7 +108,7 @@ namespace UnityEngine.StandIn
 				if (post != null)
 				{
 					req.Content = new ByteArrayContent(post);
-					req.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
+					req.Content.Headers.TryAddWithoutValidation("Content-Type", contentType);
 				}
 				using var res = await Client().SendAsync(req).ConfigureAwait(false);
 				return ((int)res.StatusCode, res.ReasonPhrase, await res.Content.ReadAsByteArrayAsync().ConfigureAwait(false));
