@@ -121,7 +121,7 @@ public class News : MonoBehaviour
                 //L_SHORT_NEWSにデータを追加
                 Singleton<MC_GameData>.getInstance.setParams<L_SHORT_NEWS>((Dictionary<string, object>)dicShortNews["L_SHORT_NEWS"]);
                 listL_ShortNews = Singleton<MC_GameData>.getInstance.listL_ShortNews;
-                goNewsText.GetComponent<Text>().text = listL_ShortNews[nNewsPointer].DESCRIPTION;
+                goNewsText.GetComponent<Text>().text = 0 < listL_ShortNews.Count ? listL_ShortNews[nNewsPointer].DESCRIPTION : string.Empty;
             }
             else
             {
