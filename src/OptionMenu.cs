@@ -142,14 +142,15 @@ public class OptionMenu : PageBase {
 
 	//ボタンを押した時用関数
 	public void onClick(GameObject go){
+		// Taps during the exit animation are ignored so the chosen page is kept.
+		if(ePhase == E_PHASE.ACT_OUT || ePhase == E_PHASE.HIDE){ return; }
 		//タップSE追加
 		MC_Sound.getInstance.loadPlaySE("ClickSound_OK",string.Empty);
 
 		//押されたボタンのタグを見て分岐
 		clickBtnName = go.name;
-		// Every tap overwrites clickBtnName, even for web-page buttons, and taps are not limited
-		// to the DRAW phase here, so a later tap during the exit animation changes which page
-		// opens.
+		// Every accepted tap overwrites clickBtnName, even for web-page buttons; taps during the
+		// exit animation are ignored above, so the page that opens cannot change.
 		switch(go.name){
 		case("FriendBtn"):
 			ePhase = E_PHASE.ACT_OUT;
