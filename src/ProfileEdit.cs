@@ -310,6 +310,15 @@ public class ProfileEdit : PageBase
     }
 
     /// <summary>
+    /// 文字数エラーウィンドウのクリックコールバック関数
+    /// </summary>
+    private void onLengthErrorWindowClick( GameObject go, MC_WindowMng.E_BTN_TYPE eBtnType )
+    {
+        Singleton<MC_Sound>.getInstance.loadPlaySE( "ClickSound_OK", string.Empty );
+        Singleton<MC_WindowMng>.getInstance.closeWindow( 0 );
+    }
+
+    /// <summary>
     /// API通信のコールバック
     /// </summary>
     /// <param name="bConnect"></param>
@@ -347,7 +356,7 @@ public class ProfileEdit : PageBase
 				dicPrm.Add(MC_WindowMng.KEY_MESSAGE,			dialogText);
 				dicPrm.Add(MC_WindowMng.KEY_C_BTN,				Singleton<MC_CommonText>.getInstance.Get("OK"));
 
-				Singleton<MC_WindowMng>.getInstance.addCommonPrefab (MC_WindowMng.E_ADD_MODE.CHANGE, "Win_Close", dicPrm, MC_WindowMng.E_BTN_TYPE.ONE, 0, null, null, this.onWindowClick);
+				Singleton<MC_WindowMng>.getInstance.addCommonPrefab (MC_WindowMng.E_ADD_MODE.CHANGE, "Win_Close", dicPrm, MC_WindowMng.E_BTN_TYPE.ONE, 0, null, null, this.onLengthErrorWindowClick);
             }
         }
     }
