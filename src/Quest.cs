@@ -2959,8 +2959,8 @@ public class Quest : SceneBase {
     /// </summary>
     public void useFriendSkill()
     {
-        // Unlike isUseFriendSkill, this uses the character id as an index into the friend table.
-        cLTempFriend[listFriendId[0]].IS_EXEC = 1;
+        // The character id is mapped to its row in the friend table before it is marked executed.
+        cLTempFriend[cChara.getDbIdx(listFriendId[0])].IS_EXEC = 1;
     }
 
 
