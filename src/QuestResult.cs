@@ -1150,7 +1150,7 @@ public class QuestResult : SceneBase
 
         // Every error dialog closes through _onWindowClick. An empty sDialogType falls to its
         // default case, which only closes the window.
-        Singleton<MC_WindowMng>.getInstance.addCommonPrefab(MC_WindowMng.E_ADD_MODE.CHANGE, sDialogType, dicMessageText, MC_WindowMng.E_BTN_TYPE.ONE, 0.0f, null, null, _onWindowClick, null);
+        Singleton<MC_WindowMng>.getInstance.addCommonPrefab(MC_WindowMng.E_ADD_MODE.CHANGE, sDialogType, dicMessageText, MC_WindowMng.E_BTN_TYPE.ONE, 0.0f, null, null, (go, eBtnType) => { _onWindowClick(go, eBtnType); if (action != null) { action(); } }, null);
 	}
 
 	//---------------------------------------------------------------------------
