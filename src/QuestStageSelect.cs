@@ -1477,9 +1477,8 @@ public class QuestStageSelect : PageBase {
 					statusObject = (GameObject)targetQuestObject.transform.FindChild(QuestStatusObjectName).gameObject;
 					if (statusObject != null) {
 						statusObject.SetActive(false);
-						// IsRaid alone does not enter this block, so a raid row without New, Clear
-						// or Special shows no status mark.
-						if (eventInfoData.IsNew || eventInfoData.IsClear || eventInfoData.IsSpecial) {
+						// A raid row enters this block too and shows its mark on the Special child.
+						if (eventInfoData.IsNew || eventInfoData.IsClear || eventInfoData.IsSpecial || eventInfoData.IsRaid) {
 
 							GameObject obj = (GameObject)statusObject.transform.FindChild(QuestStatusNewObjectName).gameObject;
 							if (obj != null) {
@@ -1526,7 +1525,7 @@ public class QuestStageSelect : PageBase {
 							// RAID
 							obj = (GameObject)statusObject.transform.FindChild(QuestStatusSpecialObjectName).gameObject;
 							if (obj != null) {
-								obj.SetActive(false);
+								obj.SetActive(eventInfoData.IsSpecial);
 								if (eventInfoData.IsRaid) {
 									// アニメーターをリセット
 									animetor = obj.GetComponent<Animator>();
