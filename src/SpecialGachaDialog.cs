@@ -458,8 +458,11 @@ public class SpecialGachaDialog : MonoBehaviour
 				completeObj.transform.localPosition = new Vector3(0, 0, 100);
 				
 				SpriteRenderer rendererComp = completeObj.gameObject.transform.Find("CompleteAnimation/Complete").GetComponent<SpriteRenderer>();
-				Sprite sprite = ab.LoadAsset<Sprite>(string.Format("{0}.png", ResourceName.CompleteFinished));
-				rendererComp.sprite = sprite;
+				if (sheetFinishFlag)
+				{
+					Sprite sprite = ab.LoadAsset<Sprite>(string.Format("{0}.png", ResourceName.CompleteFinished));
+					rendererComp.sprite = sprite;
+				}
 			}
 
 			// コンプリートSE
