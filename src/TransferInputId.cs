@@ -116,9 +116,10 @@ public class TransferInputId : PageBase {
 	}
 
 	public void InitializeScene() {
-		// Only the back flag is reset; isTransferMenu and isTransferConfirm keep their values on
-		// this component between showings.
+		// All three navigation flags are reset each time the page is drawn.
 		isBackButton = false;
+		isTransferMenu = false;
+		isTransferConfirm = false;
 
         AssetBundle bundle = null;
         Sprite sprite = null;
