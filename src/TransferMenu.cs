@@ -91,9 +91,10 @@ public class TransferMenu : PageBase {
 
     public void InitializeScene()
     {
-        // Only the back flag is reset; isPublishId and isTransfer stay set on this component
-        // between showings.
+        // All navigation flags are reset each time the page is shown.
         isBackButton = false;
+        isPublishId = false;
+        isTransfer = false;
 
         GameObject transferBox = transform.FindChild("TransferBox").gameObject;
         GameObject publishIdText = transferBox.transform.FindChild("TransferMessage").transform.FindChild("Text").gameObject.gameObject;
