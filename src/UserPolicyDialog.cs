@@ -49,7 +49,7 @@ public class UserPolicyDialog : MC_WinBase
         GameObject openingPrefab = (GameObject)GameObject.Instantiate( Resources.Load( "Graphics/Tutorial/Prefab/Opening" ) );
         openingPrefab.transform.localPosition = Vector3.zero;
         openingPrefab.transform.localScale = Vector3.one;
-        openingPrefab.transform.SetParent( dialogHolder.transform );
+        openingPrefab.transform.SetParent( dialogHolder.transform, false );
         GameObject dialogCanvas = GameObject.Find("Title/UI_Canvas").gameObject;
         if (dialogCanvas != null)
         {
