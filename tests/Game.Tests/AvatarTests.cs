@@ -55,6 +55,20 @@ public class AvatarTests
 		Assert.Equal( clothe, I( Active( user )["CLOTHE_ID"] ) );
 	}
 
+	// A1: the dress-up screen sorted by cost keeps that order when it is opened again (its own
+	// saved sort).
+	[Fact]
+	public void ChangeKeepsItsSortWhenOpenedAgain()
+	{
+		GameRun run = AtCostumeMenu( 1006 );
+		run.Run( "call AvatarMenu.OnAvatarChangeButtonClick", "wait 5", "call AvatarChange.TabChange02", "wait 3",
+			"call AvatarChange.OnOptionButtonClick", "wait 2", "call AvatarBoxSortMenu.SetCost", "call AvatarBoxSortMenu.SetButtonAssend", "call AvatarBoxSortMenu.SetOKButton", "wait 3",
+			"call AvatarChange.OnBackButtonClick", "wait 3", "call AvatarMenu.OnAvatarChangeButtonClick", "wait 5", "call AvatarChange.TabChange02", "wait 3" );
+		int[] shown = Regex.Matches( run.Run( "show " + Canvas + "AvatarChange/ItemList" ), "\\[(\\d+)_Icon\\]" ).Select( m => int.Parse( m.Groups[1].Value ) ).ToArray();
+		Assert.Equal( shown.OrderBy( Cost ).ToArray(), shown );
+		Assert.Equal( 1006, shown.Last() );
+	}
+
 	// A2: the second character becomes the active avatar.
 	[Fact]
 	public void ChangeCharacterActivatesTheChosenAvatar()
@@ -116,6 +130,21 @@ public class AvatarTests
 		Assert.Equal( Gained( 2 ), Materials( user, 2 ) );
 		Assert.Equal( gold + gp, I( user.Status["GOLD"] ) );
 		Assert.Contains( "Text \"Owned: " + user.T( "L_USER_AVATAR_ITEM" ).Count + "/", run.Run( "show " + Screen + "/Costume_Number_Background" ) );
+	}
+
+	// A4: a costume locked elsewhere after it was picked is refused by the server; the screen says
+	// why and shows the list again.
+	[Fact]
+	public void RecycleRefusedByTheServerSaysWhy()
+	{
+		GameRun run = AtCostumeMenu( 1007 );
+		const string Screen = Canvas + "AvatarRecycle";
+		run.Run( "call AvatarMenu.OnRecycleButtonClick", "wait 5" );
+		run.Run( "tap " + Tile( run, Screen, 1007 ) );
+		Item( Journey.NewestUser, 1007 )["FAVORITE"] = 1;
+		run.Run( "call AvatarRecycle.OnRecycleViewButton", "wait 2", "call AvatarRecycle.OnRecycleButton", "wait 5" );
+		Assert.Contains( "A locked costume cannot be used.", run.Run( "show " + Window ) );
+		Assert.Contains( "[1007_Icon]", run.Run( "show " + Screen + "/Contents/ItemListTable02" ) );
 	}
 
 	// A5: a costume is locked from its detail, and the box sorted by cost keeps that order when it
