@@ -563,10 +563,10 @@ public class Exchange : PageBase
 
 	private void _onGetAssetBundleMaterial( string sKey , AssetBundle assetBundle )
 	{
-		// When the bundle is null the sub-phase stays WAIT, so the page keeps waiting in
-		// CONNECTING.
+		// On failure the page still moves on without the material bundle.
 		if (null == assetBundle)
 		{
+			this.eSubPhaseDataDL = E_SUB_PHASE_DATADL.END;
 			return;
 		}
 
