@@ -282,6 +282,9 @@ public class CardMenu : PageBase
         objList.GetComponent<MC_CardList>().IsShowUsedDeckMark = true;
         objList.GetComponent<MC_CardList>().DenySelectFavoriteCards = false;
         objList.GetComponent<MC_CardList>().DenySelectUsedDeckCards = false;
+        objList.GetComponent<MC_CardList>().IsShowCardSellFooter = false;
+        objList.GetComponent<MC_CardList>().IsGrayOutCardToSelectLimit = false;
+        objList.GetComponent<MC_CardList>().IsShowCardBookHeader = false;
         objList.GetComponent<MC_CardList>().ClearSelectedCards();
         // Init does not clear the selection again.
         objList.GetComponent<MC_CardList>().IsClearSelectCards = false;
@@ -365,6 +368,7 @@ public class CardMenu : PageBase
         objList.GetComponent<MC_CardList>().IsShowStockCardNumHeader = true;
         objList.GetComponent<MC_CardList>().IsShowCardDetailFavoriteButton = true;
         objList.GetComponent<MC_CardList>().IsShowCardBookHeader = false;
+        objList.GetComponent<MC_CardList>().IsShowCardSellFooter = false;
         objList.GetComponent<MC_CardList>().ListType = "CardBox";
 		// Sets the sort name before the cards here, the reverse order of the other modes.
 		objList.GetComponent<MC_CardSort>().CardSortConditionName = "CardBox";
