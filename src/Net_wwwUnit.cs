@@ -176,9 +176,9 @@ public class Net_wwwUnit
         // 明示的に切られた
         if( true == bDisposed )
         {
+            eState = Net_wwwMng.E_WWW_STATE.DISPOSE;
             if( null != onDisposed )
             {
-                eState = Net_wwwMng.E_WWW_STATE.DISPOSE;
                 onDisposed();
             }
         }
@@ -186,10 +186,9 @@ public class Net_wwwUnit
         // エラー無しで通信が終わった場合
         else if( string.IsNullOrEmpty( www.error ) )
         {
+            eState = Net_wwwMng.E_WWW_STATE.DONE;
             if( null != onDone )
             {
-                eState = Net_wwwMng.E_WWW_STATE.DONE;
-
                 // Attached duplicate units are marked DONE too, so the manager removes them along
                 // with this one.
                 if( null != listUnitSame )
@@ -205,9 +204,9 @@ public class Net_wwwUnit
         // 通信エラー
         else
         {
+            eState = Net_wwwMng.E_WWW_STATE.FAIL;
             if( null != onFail )
             {
-                eState = Net_wwwMng.E_WWW_STATE.FAIL;
                 onFail( www );
             }
         }
