@@ -236,6 +236,7 @@ public class MC_ApiAssetMng : Singleton<MC_ApiAssetMng>
 			dicApi[key].wwwUnit		= null;
 		}
 		dicApi.Clear();
+		sConectKey					= string.Empty;
 	}
 	/// <summary>クライアントエラー時の処理</summary>
 	/// <param name="apiBase">API管理クラス</param>
