@@ -164,6 +164,15 @@ public class CardsTests
 		Assert.Contains( "[Sound] miku_voice_004 ", result );
 	}
 
+	// C2: a base card at its level limit takes the material once the max-level warning is accepted.
+	[Fact]
+	public void MixIntoAMaxLevelCardAfterItsWarning()
+	{
+		GameRun run = AtCardMenu( u => { JsonObject c = Owned( u, 101 ); c["LV"] = I( c["LV_MAX"] ); } );
+		Mix( run, 1 );
+		Assert.DoesNotContain( Journey.NewestUser.T( "L_CARD" ), c => I( c["CARD_ID"] ) == 104 );
+	}
+
 	// C3: a second copy of the card breaks its limit once and raises its level limit.
 	[Fact]
 	public void LimitBreakCard()
