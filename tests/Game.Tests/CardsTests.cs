@@ -124,6 +124,15 @@ public class CardsTests
 		Assert.DoesNotContain( "RemoveDeckButton", run.Run( "tap " + Deck + "1/Card1", "wait 3", "show " + List.TrimEnd( '/' ) ) );
 	}
 
+	// C1: a second tap on deck edit while the menu leaves opens no second editor.
+	[Fact]
+	public void DeckEditOpensOnceOnADoubleTap()
+	{
+		GameRun run = AtCardMenu();
+		string screen = run.Run( "call CardMenu.OnEditDeckButtonClick", "wait 0.1", "call CardMenu.OnEditDeckButtonClick", "wait 5", "show Home/UI_Canvas" );
+		Assert.Single( Regex.Matches( screen, @"^\s*DeckEdit \{", RegexOptions.Multiline ) );
+	}
+
 	/// <summary>Mixes the card-list's base card with its first material card and confirms; returns
 	/// what the result screen printed in its first five seconds.</summary>
 	static string Mix( GameRun run, int baseCard ) =>
