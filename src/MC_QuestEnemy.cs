@@ -1291,7 +1291,7 @@ public class MC_QuestEnemy
             {
                 cE.clistL_Skill.Add(clistTempSkill[i]);
                 ++nSkillOrderIdx;
-                i = 0;
+                i = -1;
             }
         }
 
