@@ -164,6 +164,27 @@ public class QuestTests
 		Assert.Equal( (saved["POINT_X"], saved["POINT_Y"]), (resumed["POINT_X"], resumed["POINT_Y"]) );
 	}
 
+	// Q7 tiles: a one-row map with a hidden passage, its text ending in a newline, loads and is
+	// walked through its enemy to the goal.
+	[Fact]
+	public void HiddenPassageMapWithTrailingNewlineIsCleared()
+	{
+		JsonObject sq = M.T( "S_QUEST" ).First( q => I( q["AREA_ID"] ) == 1 && I( q["QUEST_ID"] ) == 1 );
+		string map = Call.Text( sq["MAP_DATA"] );
+		sq["MAP_DATA"] = "S,HP,E1,F1,T1,N1,@\n";
+		try {
+			GameRun run = Journey.AtHome();
+			UserState u = Journey.NewestUser;
+			Journey.ToDeck( run );
+			run.Run( "call DeckSelect.OnClickQuestStart", "wait 15" );
+			CloseTips( run );
+			run.Run( "tap Quest/UI_Canvas/Battle_UI/PlayerArea/Upper/Auto_Btn", "wait 40" );
+			Assert.Equal( 1, I( Detail( u, 1 )["CLEAR_COUNT"] ) );
+		} finally {
+			sq["MAP_DATA"] = map;
+		}
+	}
+
 	// Q8, Q10, Q11: at the second quest's boss (the lower way at both forks) one card a turn is too
 	// little: the enemies use their skill and win; continuing costs a coin and refills HP, then the
 	// battle is retired from the pause button and the quest ends at Home without a clear.
