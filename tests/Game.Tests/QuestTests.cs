@@ -270,6 +270,24 @@ public class QuestTests
 		Assert.Equal( (points, points), (I( granted["EP"] ), I( u.T( "L_EVENT_POINT" ).Single()["TOTAL"] )) );
 	}
 
+	// Q1 for an extra event: its quest, played before, shows the Special mark.
+	[Fact]
+	public void ExtraEventQuestShowsTheSpecialMark()
+	{
+		JsonObject ev = M.T( "M_EVENT" )[0], eq = M.T( "M_EVENT_QUEST" )[0];
+		int type = I( ev["EVENT_TYPE"] );
+		ev["EVENT_TYPE"] = (int)QuestStageSelect.E_EVENT_QUEST_TYPE.ExtraQuest;
+		try {
+			GameRun run = Journey.AtHome( u => u.T( "U_EVENT_DETAIL" ).Add( new JsonObject { ["EVENT_ID"] = I( eq["EVENT_ID"] ), ["EVENT_QUEST_ID"] = I( eq["EVENT_QUEST_ID"] ),
+				["EVENT_QUEST_SUB_ID"] = I( eq["EVENT_QUEST_SUB_ID"] ), ["IS_RAID"] = 0, ["CHALLENGE_COUNT"] = 1, ["CLEAR_COUNT"] = 0 } ) );
+			run.Run( "call Footer.cbFooterButton Home/UI_Canvas/Footer/QuestIcon", "wait 5", "tap Home/UI_Canvas/QuestAreaSelect/NavigationBar/OptionButton", "wait 5" );
+			string stages = run.Run( $"tap Home/UI_Canvas/QuestAreaSelect/ScrollView/ScrollContent/Event_{eq["EVENT_ID"]}", "wait 5", "show Home/UI_Canvas/QuestStageSelect" );
+			Assert.Matches( "QuestStatus\n *Special ", stages );
+		} finally {
+			ev["EVENT_TYPE"] = type;
+		}
+	}
+
 	// H3, Q17: a new player's tutorial quest: its signboard, its battle, the result, then the name
 	// asked for; the server keeps the name and ends the tutorial, so Home opens on the quest areas.
 	[Fact]
