@@ -32,10 +32,11 @@ public class MC_WinRecovery : MC_WinBase {
 	--------*/
 	void Awake (){
 		// goObjectの取得
-		goTitle = GameObject.Find("DialogTitle");
-		// GameObject.Find searches the whole scene by name, so another active "DialogTitle" or
-		// "Message" object could be picked instead of this dialog's own.
-		goMessage = GameObject.Find("Message");
+		// Both are found by name under this window.
+		foreach (Transform t in GetComponentsInChildren<Transform>(true)) {
+			if (t.name == "DialogTitle") goTitle = t.gameObject;
+			if (t.name == "Message") goMessage = t.gameObject;
+		}
 	}
 
 	
