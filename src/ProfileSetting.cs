@@ -137,9 +137,10 @@ public class ProfileSetting : PageBase
 	// 初期表示
 	public void InitializeScene()
 	{
-		// Only isBackButton is reset here; isProfileEdit and isUserNameChange keep their values
-		// for as long as this object exists.
+		// All navigation flags are reset each time the page is shown.
 		isBackButton = false;
+		isProfileEdit = false;
+		isUserNameChange = false;
 
 		
 		// Reads the first local U_STATUS row; an empty result throws here.
