@@ -159,7 +159,7 @@ public class FriendMenu : PageBase
 		// friendDataType 7 selects the entries that are counted on Request_Button.
 		int friendDataType = 7;
 		List<L_FRIEND> l = m.GetLocalUserFriend(friendDataType);
-		if(l.Count > 0){
+		if(l != null && l.Count > 0){
 			GameObject go = GameObject.Find("Request_Button");
 			if(go != null)
 			{
