@@ -2045,7 +2045,7 @@ public class MC_Deck : MonoBehaviour {
 
                         int localUserId = 1;
                         List<L_FRIEND> friendList = MC_Friend.GetInstance().GetLocalUserFriend(localUserId);
-                        if (friendList.Count < limitValueInt)
+                        if (friendList == null || friendList.Count < limitValueInt)
                         {
                             limitbreakbool = false;
                             setGrayOutCard(deckIndex);
