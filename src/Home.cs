@@ -1007,7 +1007,7 @@ public class Home : SceneBase
 		GameObject goCountIcon = goHeader.transform.FindChild("MenuBtn").gameObject.transform.FindChild("CountIcon").gameObject;
 		// Pending friend applications above 99 show as "99+" in a smaller font, so the badge width
 		// stays fixed.
-		if (listL_FriendM.Count > 0)
+		if (listL_FriendM != null && listL_FriendM.Count > 0)
 		{
 			if (listL_FriendM.Count > 99)
 			{
