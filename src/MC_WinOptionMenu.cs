@@ -195,7 +195,7 @@ public class MC_WinOptionMenu : MC_WinBase {
 		// カウントのアイコン
 		GameObject iconCount = goCanvas.transform.FindChild("FriendBtn").gameObject.transform.FindChild("CountIcon").gameObject;
 		// With no matching rows the badge is hidden and no asset bundle is touched.
-		if(listFriend.Count > 0)
+		if(listFriend != null && listFriend.Count > 0)
 		{
 			int maxCount = 99;
 			// Counts from 1 to 99 show the number at size 24; 100 or more shows "99+" at the
