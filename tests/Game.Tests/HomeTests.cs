@@ -290,6 +290,19 @@ public class HomeTests
 		Assert.Contains( "Text \"Singing every day\"", run.Run( "show Home/UI_Canvas/Profile(Clone)/ProfileBox/CommentBox" ) );
 	}
 
+	// P4: a comment over the length limit is refused, and closing the notice leaves the edit page
+	// open with the comment to correct.
+	[Fact]
+	public void OverlongCommentStaysOnTheEditPage()
+	{
+		GameRun run = Journey.AtHome();
+		string comment = new string( 'a', 49 );
+		Menu( run, "ProfileBtn" );
+		Assert.Contains( "Text \"The comment is too long.\"", run.Run( "call ProfileSetting.OnProfileEditButtonClick", "wait 3",
+			"type Home/UI_Canvas/ProfileEditMessage(Clone)/EditBox/InputField " + comment, "call ProfileEdit.OnSubmitBtn", "wait 2", "show " + Window ) );
+		Assert.Contains( "\"" + comment + "\"", run.Run( "call MC_WinCommon.onCenterButtonClick", "wait 3", "show Home/UI_Canvas/ProfileEditMessage(Clone)/EditBox" ) );
+	}
+
 	// P6: an empty name cannot be sent; a new name is saved and shown on the profile.
 	[Fact]
 	public void UserNameChangeRefusesEmptyAndSavesNewName()
