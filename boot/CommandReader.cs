@@ -1,4 +1,4 @@
-// The start's command reader (rule 9: the player's input comes from here). One command a line:
+// The start's command reader (the player's input comes from here). One command a line:
 // wait SECONDS | tap PATH | hold PATH SECONDS | swipe PATH DX DY | type PATH TEXT|VALUE | key escape |
 // call CLASS.METHOD [ARGS] | show [PATH] | quit. Frames run between commands; each line is echoed.
 // A call argument is converted to the parameter's type; for a GameObject/Object/Component it is an object path.

@@ -1,4 +1,4 @@
-// Stand-in for Unity's assets (rule 5): Sprite, Texture, AudioClip, Font, Material, Shader,
+// Stand-in for Unity's assets: Sprite, Texture, AudioClip, Font, Material, Shader,
 // RuntimeAnimatorController and TextAsset are blank placeholders named after what was asked;
 // AssetBundle gives placeholders (or a template from Resources/prefabs.txt) for LoadAsset.
 using System;

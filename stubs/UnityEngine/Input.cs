@@ -1,4 +1,4 @@
-// Stand-in for Unity's Input and the EventSystem pointer interfaces (rule 9): the state comes from the
+// Stand-in for Unity's Input and the EventSystem pointer interfaces: the state comes from the
 // start's commands through StandIn.InputFeed, as on a desktop player (mouse, keys; no touches).
 using System.Collections.Generic;
 using UnityEngine.StandIn;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's MonoBehaviour and yield instructions (rule 2): coroutines (yield null,
+// Stand-in for Unity's MonoBehaviour and yield instructions: coroutines (yield null,
 // WaitForSeconds, WaitForEndOfFrame, WWW, AsyncOperation, nested enumerators, Coroutine) and
 // Invoke/InvokeRepeating, stepped by the frame loop in StandIn/Engine.cs.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's object model (rule 1): Object with Unity's null semantics for destroyed objects,
+// Stand-in for Unity's object model: Object with Unity's null semantics for destroyed objects,
 // GameObject/Transform tree in memory, Component lookups. Rule 4: a lookup (GameObject.Find,
 // Transform.Find/FindChild) of an object nobody made creates it, empty and active, at that path,
 // except a further number of slots the prefabs file lists (Scenes.IsUnlistedSlot); GetComponent<T>()

@@ -1,4 +1,4 @@
-// Stand-in for Unity's PlayerPrefs (rule 8): kept in PlayerPrefs.json under
+// Stand-in for Unity's PlayerPrefs: kept in PlayerPrefs.json under
 // Application.persistentDataPath (the folder named by the setting GAME_DATA_DIR); Save writes the file.
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's WWW (rule 7): real HTTP(S) through HttpClient (GET, or POST with the given body);
+// Stand-in for Unity's WWW: real HTTP(S) through HttpClient (GET, or POST with the given body);
 // a self-signed certificate is accepted only from a loopback host. To make runs repeat, a request
 // started in one frame is complete when the next frame begins (StandIn.Net waits for it).
 using System;

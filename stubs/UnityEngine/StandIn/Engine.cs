@@ -1,4 +1,4 @@
-// Stand-in for Unity's player loop (rules 1-3): one frame = WWW completion, scene load, Start,
+// Stand-in for Unity's player loop: one frame = WWW completion, scene load, Start,
 // Update, Invoke, coroutines, LateUpdate, Destroy, end-of-frame coroutines. Message methods
 // (Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy; any visibility) are found by
 // reflection and cached per type. Script exceptions are printed and the loop goes on.

@@ -2,7 +2,7 @@
 // setting GAME_RESOURCES_DIR) holds one line `path<TAB>Class[,Class]` per object; `#` starts a comment.
 // A scene is the entries under its name (root object named after the scene); a prefab is the entries
 // under its Resources path, built once as a template that is not in the scene; an asset bundle's
-// prefab is looked up as `<bundle name>/<asset name>`. Anything else is a placeholder (rule 5). A class
+// prefab is looked up as `<bundle name>/<asset name>`. Anything else is a placeholder. A class
 // name is looked up in the engine's load context: its assemblies and those they reference, loaded into it.
 // GameObject.Find creates a missing object only when the file never names it under that parent (a
 // first path segment: anywhere in the file or a load): a named object is made by its scene or prefab
