@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using StandInServer::GameServer;
 using Xunit;
 
-// Avatar and costume jobs (A1-A8), each from a new player at the costume menu.
+// Avatar and costume jobs, each from a new player at the costume menu.
 public class AvatarTests
 {
 	const string Window = "Common/Common_Canvas/Window";
@@ -31,7 +31,7 @@ public class AvatarTests
 	static string Tile( GameRun run, string list, int avatarItemId ) =>
 		list + "/Contents/ItemListTable02/" + Regex.Match( run.Run( "show " + list + "/Contents/ItemListTable02" ), "(ItemIcon\\d+) [^\\n]*\\[" + avatarItemId + "_Icon\\]" ).Groups[1].Value;
 
-	// A1: a new hair goes on and the outfit's cost follows; a gown that takes the cost over the
+	// A new hair goes on and the outfit's cost follows; a gown that takes the cost over the
 	// limit is refused by the screen and nothing changes.
 	[Fact]
 	public void ChangeCostumeWearsTheNewHairAndRefusesOverCost()
@@ -55,7 +55,7 @@ public class AvatarTests
 		Assert.Equal( clothe, I( Active( user )["CLOTHE_ID"] ) );
 	}
 
-	// A1: the dress-up screen sorted by cost keeps that order when it is opened again (its own
+	// The dress-up screen sorted by cost keeps that order when it is opened again (its own
 	// saved sort).
 	[Fact]
 	public void ChangeKeepsItsSortWhenOpenedAgain()
@@ -69,7 +69,7 @@ public class AvatarTests
 		Assert.Equal( 1006, shown.Last() );
 	}
 
-	// A2: the second character becomes the active avatar.
+	// The second character becomes the active avatar.
 	[Fact]
 	public void ChangeCharacterActivatesTheChosenAvatar()
 	{
@@ -82,7 +82,7 @@ public class AvatarTests
 		Assert.Single( Journey.NewestUser.T( "L_USER_AVATAR" ), a => I( a["IS_ACTIVE"] ) == 1 );
 	}
 
-	// A3: the worn dress goes up a rank for its gold and ribbons; the next rank needs more ribbons
+	// The worn dress goes up a rank for its gold and ribbons; the next rank needs more ribbons
 	// than are left, so the button stays off.
 	[Fact]
 	public void RankUpSpendsGoldAndMaterialsAndStopsWhenMaterialsAreShort()
@@ -104,7 +104,7 @@ public class AvatarTests
 		Assert.Contains( "ButtonExecRankUp (button, off)", detail );
 	}
 
-	// A4: two spare costumes become materials and GP; a worn one cannot be picked.
+	// Two spare costumes become materials and GP; a worn one cannot be picked.
 	[Fact]
 	public void RecycleTurnsSpareCostumesIntoMaterials()
 	{
@@ -132,7 +132,7 @@ public class AvatarTests
 		Assert.Contains( "Text \"Owned: " + user.T( "L_USER_AVATAR_ITEM" ).Count + "/", run.Run( "show " + Screen + "/Costume_Number_Background" ) );
 	}
 
-	// A4: a costume locked elsewhere after it was picked is refused by the server; the screen says
+	// A costume locked elsewhere after it was picked is refused by the server; the screen says
 	// why and shows the list again.
 	[Fact]
 	public void RecycleRefusedByTheServerSaysWhy()
@@ -147,7 +147,7 @@ public class AvatarTests
 		Assert.Contains( "[1007_Icon]", run.Run( "show " + Screen + "/Contents/ItemListTable02" ) );
 	}
 
-	// A5: a costume is locked from its detail, and the box sorted by cost keeps that order when it
+	// A costume is locked from its detail, and the box sorted by cost keeps that order when it
 	// is opened again (the sort is saved in PlayerPrefs).
 	[Fact]
 	public void BoxLocksACostumeAndKeepsItsSort()
@@ -167,7 +167,7 @@ public class AvatarTests
 		Assert.Equal( 1006, shown.Last() );
 	}
 
-	// A6: the book lists every costume with the owned count; opening an owned one clears its new mark.
+	// The book lists every costume with the owned count; opening an owned one clears its new mark.
 	[Fact]
 	public void BookCountsOwnedCostumesAndClearsTheNewMark()
 	{
@@ -182,7 +182,7 @@ public class AvatarTests
 		Assert.DoesNotContain( "New [", run.Run( "show " + Tile( run, Book, 1003 ) ) );
 	}
 
-	// A7: the material box shows the owned count on the material's button and its detail.
+	// The material box shows the owned count on the material's button and its detail.
 	[Fact]
 	public void MaterialBoxShowsOwnedMaterials()
 	{
@@ -193,7 +193,7 @@ public class AvatarTests
 			run.Run( "call AvatarMaterialBox.OnClickMaterialButton " + Button, "wait 2", "show MaterialDetailWindow" ) );
 	}
 
-	// A8: one coin expands the box up to its limit; a further expansion is refused.
+	// One coin expands the box up to its limit; a further expansion is refused.
 	[Fact]
 	public void ExpandRaisesTheCostumeLimitUntilItIsFull()
 	{

@@ -9,7 +9,7 @@ using StandInServer::GameServer;
 using UnityEngine;
 using Xunit;
 
-// C1–C9 (decks and cards), G1–G3 and G5 (gacha), then the deck, mix and sort rules they rest on.
+// Decks and cards, the gacha, then the deck, mix and sort rules they rest on.
 public class CardsTests
 {
 	const string List = "Home/UI_Canvas/CardList/CardList/Mask/CardListScroll View/CardTable/";
@@ -62,7 +62,7 @@ public class CardsTests
 		throw new Xunit.Sdk.XunitException( "the gacha result did not finish\n" + seen );
 	}
 
-	// C1: a card put into an empty slot (the list's first: highest level, then book number) and one
+	// A card put into an empty slot (the list's first: highest level, then book number) and one
 	// taken out; the deck is read back and its cost shown.
 	[Fact]
 	public void EditDeckPutsAndTakesOutCards()
@@ -79,7 +79,7 @@ public class CardsTests
 		Assert.Contains( CostText( u, 1 ), run.Run( "show " + Cost ) );
 	}
 
-	// C1: the multi-select keeps the deck's cards, adds the tapped one and drops the one tapped
+	// The multi-select keeps the deck's cards, adds the tapped one and drops the one tapped
 	// again; an empty deck cannot be the main deck until the automatic build fills it.
 	[Fact]
 	public void MultiSelectAutoBuildAndMainDeck()
@@ -124,7 +124,7 @@ public class CardsTests
 		Assert.DoesNotContain( "RemoveDeckButton", run.Run( "tap " + Deck + "1/Card1", "wait 3", "show " + List.TrimEnd( '/' ) ) );
 	}
 
-	// C1: a second tap on deck edit while the menu leaves opens no second editor.
+	// A second tap on deck edit while the menu leaves opens no second editor.
 	[Fact]
 	public void DeckEditOpensOnceOnADoubleTap()
 	{
@@ -139,7 +139,7 @@ public class CardsTests
 		run.Run( "call CardMenu.OnMixCardButtonClick", "wait 3", "tap " + List + "CardSprite(Clone)#" + baseCard, "wait 2", "tap Home/UI_Canvas/CardMix/MaterialCards/Cards/CardSprite1", "wait 2",
 			"tap " + List + "CardSprite(Clone)#1", "call MC_CardList.OnCardSelectOkButtonClick", "wait 2", "call CardMix.OnCardMixFooterOkButtonClick", "wait 1", "call MC_WinCommon.onRightButtonClick", "wait 1", "show Home/UI_Canvas", "wait 4" );
 
-	// C2: the base card gains the material's exp and the level it reaches; the material is used up
+	// The base card gains the material's exp and the level it reaches; the material is used up
 	// and the gold paid. No material earned a bonus: a plain success, with its voice.
 	[Fact]
 	public void StrengthenCard()
@@ -161,7 +161,7 @@ public class CardsTests
 		Assert.Contains( $"\"{gold.ToString( "N0", CultureInfo.InvariantCulture )}\"", screen );
 	}
 
-	// C2: a mix card of the base card's character earns the character bonus: a (small) great
+	// A mix card of the base card's character earns the character bonus: a (small) great
 	// success, with its effect and the great-success voice.
 	[Fact]
 	public void MixCardOfTheCharacterIsAGreatSuccess()
@@ -173,7 +173,7 @@ public class CardsTests
 		Assert.Contains( "[Sound] miku_voice_004 ", result );
 	}
 
-	// C2: a base card at its level limit takes the material once the max-level warning is accepted.
+	// A base card at its level limit takes the material once the max-level warning is accepted.
 	[Fact]
 	public void MixIntoAMaxLevelCardAfterItsWarning()
 	{
@@ -182,7 +182,7 @@ public class CardsTests
 		Assert.DoesNotContain( Journey.NewestUser.T( "L_CARD" ), c => I( c["CARD_ID"] ) == 104 );
 	}
 
-	// C3: a second copy of the card breaks its limit once and raises its level limit.
+	// A second copy of the card breaks its limit once and raises its level limit.
 	[Fact]
 	public void LimitBreakCard()
 	{
@@ -198,7 +198,7 @@ public class CardsTests
 		Assert.Contains( $"MaxLevelValue \"{I( card["LV_MAX"] )}\"", screen );
 	}
 
-	// C4: selling with nothing selected is refused; the two spare cards sold are gone and their
+	// Selling with nothing selected is refused; the two spare cards sold are gone and their
 	// price added to the gold.
 	[Fact]
 	public void SellCards()
@@ -216,7 +216,7 @@ public class CardsTests
 		Assert.Contains( $"Sold for {price} gold.", run.Run( "show " + Window ) );
 	}
 
-	// C5: the box sorted by cost, lowest first, without one character's cards (Icon3: type 3); the
+	// The box sorted by cost, lowest first, without one character's cards (Icon3: type 3); the
 	// choice is kept in PlayerPrefs and applies again after a restart.
 	[Fact]
 	public void BoxSortAndFilterAreKept()
@@ -236,7 +236,7 @@ public class CardsTests
 		Assert.Equal( expected, Shown( again ) );
 	}
 
-	// C6: the book lists every master card by book number, owned ones by their picture and the
+	// The book lists every master card by book number, owned ones by their picture and the
 	// others by the secret mark.
 	[Fact]
 	public void BookShowsOwnedCards()
@@ -248,7 +248,7 @@ public class CardsTests
 		Assert.Equal( M.T( "M_CARD" ).OrderBy( c => I( c["BOOK_ID"] ) ).Select( c => I( c["BOOK_ID"] ) + ":" + ( u.T( "L_CARD" ).Any( x => I( x["CARD_ID"] ) == I( c["CARD_ID"] ) ) ? I( c["CARD_ID"] ).ToString() : "Card_Card_Box_Secret" ) ), shown );
 	}
 
-	// C7: a long press shows the card's detail; the favourite button marks it on the server.
+	// A long press shows the card's detail; the favourite button marks it on the server.
 	[Fact]
 	public void CardDetailAndFavourite()
 	{
@@ -262,7 +262,7 @@ public class CardsTests
 		Assert.Contains( "\"Unfavourite\"", run.Run( "show Home/UI_Canvas/CardDetail/NavigationBar" ) );
 	}
 
-	// C8: one coin expands the card box by the server's step.
+	// One coin expands the card box by the server's step.
 	[Fact]
 	public void ExpandCardBox()
 	{
@@ -277,7 +277,7 @@ public class CardsTests
 		Assert.Contains( $"The card box holds {max}.", run.Run( "show Home/UI_Canvas/CardBoxExpand" ) );
 	}
 
-	// C9: with more cards than the box holds, the quest page warns first; the box button leads to
+	// With more cards than the box holds, the quest page warns first; the box button leads to
 	// the expansion page.
 	[Fact]
 	public void CardsOverLimitLeadToBoxExpansion()
@@ -293,7 +293,7 @@ public class CardsTests
 		Assert.Contains( "CardBoxExpand {CardBoxExpand}", run.Run( "show Home/UI_Canvas" ) );
 	}
 
-	// G1: yell points pay a normal gacha's draws in a row; the drawn cards come from the gacha and
+	// Yell points pay a normal gacha's draws in a row; the drawn cards come from the gacha and
 	// go to the box.
 	[Fact]
 	public void NormalGachaDrawsInARow()
@@ -312,7 +312,7 @@ public class CardsTests
 		for( int i = 0; i < times; i++ ) Assert.Contains( $"CardThumbnail{i} {{MC_Card}} [{I( drawn[i]["CARD_ID"] )}]", screen );
 	}
 
-	// G1: coins pay a rare gacha's eleven draws; a special gacha stamps its multi sheet and sends
+	// Coins pay a rare gacha's eleven draws; a special gacha stamps its multi sheet and sends
 	// the slot's reward to the present box.
 	[Fact]
 	public void RareGachaElevenDrawsStampTheSheet()
@@ -330,7 +330,7 @@ public class CardsTests
 		Assert.Matches( $@"Icon \[{slot["REWARD_ICON_NAME"]}\]\s+Get \[SpecialGacha_Get\]", seen );
 	}
 
-	// G2: the special gacha's tabs show its multi sheet, then its single sheet, as the server holds them.
+	// The special gacha's tabs show its multi sheet, then its single sheet, as the server holds them.
 	[Fact]
 	public void SpecialGachaSheetTabs()
 	{
@@ -341,7 +341,7 @@ public class CardsTests
 		Assert.Equal( Sheet( 1 ), Icons( run.Run( "tap " + Banner + "3/SpecialGachaSheet/01TimeChangeButton", "wait 2", "show " + Banner + "3/SpecialGachaSheet" ) ) );
 	}
 
-	// G3: the details button opens the gacha card list page of the web server.
+	// The details button opens the gacha card list page of the web server.
 	[Fact]
 	public void GachaDetailsPageOpens()
 	{
@@ -349,7 +349,7 @@ public class CardsTests
 		Assert.Matches( "Application.OpenURL: " + Regex.Escape( Server.Host.BaseUrl ) + "web/+gacha/index.php", run.Run( "tap " + Banner + "GachaDetailButton" ) );
 	}
 
-	// G5: too few coins for ten draws offers the coin shop instead; nothing is drawn.
+	// Too few coins for ten draws offers the coin shop instead; nothing is drawn.
 	[Fact]
 	public void CoinsShortLeadToShop()
 	{

@@ -9,9 +9,9 @@ using System.Text.RegularExpressions;
 using StandInServer::GameServer;
 using Xunit;
 
-// D1–D7: the debug scenes, started with the start's scene option. D2, D3 and D7 run on the data of
-// an install that reached Home (its master tables and PlayerPrefs); its server said M_SOUND is
-// version 1.4, the version the local data screen copies.
+// The debug scenes, started with the start's scene option. The sound, local data and reset
+// scenes run on the data of an install that reached Home (its master tables and PlayerPrefs);
+// its server said M_SOUND is version 1.4, the version the local data screen copies.
 public class DebugTests
 {
 	static readonly Lazy<string> installed = new Lazy<string>( () => {
@@ -35,7 +35,7 @@ public class DebugTests
 	}
 
 
-	// D1, D6: the menu has a button per scene; a pick opens it, Exit comes back, a scene with no class opens empty.
+	// The menu has a button per scene; a pick opens it, Exit comes back, a scene with no class opens empty.
 	[Fact]
 	public void MenuOpensThePickedSceneAndComesBack()
 	{
@@ -50,7 +50,7 @@ public class DebugTests
 		Assert.EndsWith( "\nDebugAvatar(Clone) {DebugAvatar}", run.Run( "show DebugAvatar(Clone)" ).Replace( "\r", "" ).TrimEnd() );
 	}
 
-	// D2: the volumes set on the sliders are those the BGM and the SE play at.
+	// The volumes set on the sliders are those the BGM and the SE play at.
 	[Fact]
 	public void SoundPlaysBgmAndSeAtTheVolumesSet()
 	{
@@ -64,7 +64,7 @@ public class DebugTests
 		Assert.Contains( "play \"Stop\"", run.Run( "show Button_bgm" ) );
 	}
 
-	// D3: Save copies the stored M_SOUND row of version 1.4, Load lists it, Empty and Remove clear the pending API table.
+	// Save copies the stored M_SOUND row of version 1.4, Load lists it, Empty and Remove clear the pending API table.
 	[Fact]
 	public void LocalDataListsTheCopiedRowAndRemovesTheTransactionTable()
 	{
@@ -83,7 +83,7 @@ public class DebugTests
 		}
 	}
 
-	// D5: the card screen downloads the bundle list and M_CARD, steps to the second card and loads its three bundles.
+	// The card screen downloads the bundle list and M_CARD, steps to the second card and loads its three bundles.
 	[Fact]
 	public void CardSceneLoadsTheBundlesOfThePickedCard()
 	{
@@ -105,7 +105,7 @@ public class DebugTests
 		}
 	}
 
-	// D7: ResetData is a first scene of its own; its button deletes every PlayerPrefs key.
+	// ResetData is a first scene of its own; its button deletes every PlayerPrefs key.
 	[Fact]
 	public void ResetDataDeletesThePlayerPrefs()
 	{

@@ -19,7 +19,7 @@ public class HomeTests
 
 	static string Prefs( GameRun run ) => File.ReadAllText( Path.Combine( run.DataDir, "PlayerPrefs.json" ) );
 
-	/// <summary>P7's way: publishes a transfer ID with the password and returns the ID shown.</summary>
+	/// <summary>Publishes a transfer ID with the password and returns the ID shown.</summary>
 	internal static string PublishTransfer( GameRun run, string password )
 	{
 		Menu( run, "TransferBtn" );
@@ -28,7 +28,7 @@ public class HomeTests
 		return Regex.Match( run.Run( "show Home/UI_Canvas/TransferPublishIdConfirm(Clone)/TransferPublishIdConfirmBox/Code" ), "Text \"(\\d{9})\"" ).Groups[1].Value;
 	}
 
-	// H2: a quest left by closing the app is offered again at the next Home visit: Yes goes back
+	// A quest left by closing the app is offered again at the next Home visit: Yes goes back
 	// into it, No drops its local data and Home opens.
 	[Fact]
 	public void InterruptedQuestCanBeResumedOrDropped()
@@ -51,7 +51,7 @@ public class HomeTests
 		Assert.Contains( "MyPage {MyPage}", third.Run( "show Home/UI_Canvas" ) );
 	}
 
-	// H4, H5: the first Home visit of the day stamps the login and beginner bonuses, whose rewards
+	// The first Home visit of the day stamps the login and beginner bonuses, whose rewards
 	// go to the present box; the next visit that day shows neither.
 	[Fact]
 	public void LoginAndBeginnerBonusesStampOncePerDay()
@@ -69,7 +69,7 @@ public class HomeTests
 		Assert.Contains( "lbonusTime", Prefs( run ) );
 		int presents = user.T( "L_PRESENT" ).Count;
 
-		// H6: the news window that follows loads the announcements page.
+		// The news window that follows loads the announcements page.
 		Assert.Contains( "[WebView] LoadURL " + Server.Host.BaseUrl + "web//announce/index.php", run.Run( "call LoginBonusDialog.CloseDialog", "wait 3" ) );
 		run.Run( "call WebViewDialog.CloseDialog", "wait 3" );
 		Menu( run, "TitleBtn" );
@@ -78,7 +78,7 @@ public class HomeTests
 		Assert.Equal( presents, user.T( "L_PRESENT" ).Count );
 	}
 
-	// H6: the news button opens the announcement window, which loads its page, over My Page and hides
+	// The news button opens the announcement window, which loads its page, over My Page and hides
 	// the avatar until it closes.
 	[Fact]
 	public void NewsWindowHidesTheAvatarWhileOpen()
@@ -94,7 +94,7 @@ public class HomeTests
 		Assert.Contains( "Character(Clone)", run.Run( "show 3D_Canvas" ) );
 	}
 
-	// H7: stamina below the maximum shows on the header with the time left to the next point,
+	// Stamina below the maximum shows on the header with the time left to the next point,
 	// counted from the server's last recovery.
 	const string MyRoomToggle = Window + "/Win_CharaMenu/Setting/Avatar_01/ToggleAvatar";
 
@@ -103,7 +103,7 @@ public class HomeTests
 		run.Run( "call Footer.cbFooterButton Home/UI_Canvas/Footer/AvatarBtn", "wait 2", "tap " + MyRoomToggle,
 			"call MC_WinCharaMenu.onCenterButtonClick " + MyRoomToggle, "call MC_WinCharaMenu.onCloseButtonClick", "wait 2", "show 3D_Canvas/3DWorld" );
 
-	// H11: the avatar menu's toggle shows the avatar in My Room and hides it again.
+	// The avatar menu's toggle shows the avatar in My Room and hides it again.
 	[Fact]
 	public void AvatarMenuShowsAndHidesMyRoomAvatar()
 	{
@@ -112,7 +112,7 @@ public class HomeTests
 		Assert.DoesNotContain( "Avatar_01 {MC_Avatar}", ToggleMyRoomAvatar( run ) );
 	}
 
-	// H12: a tap on the My Room avatar stops its animation, the next starts it again.
+	// A tap on the My Room avatar stops its animation, the next starts it again.
 	[Fact]
 	public void TapOnMyRoomAvatarPausesAndResumesIt()
 	{
@@ -139,7 +139,7 @@ public class HomeTests
 		Assert.InRange( seconds, step - 100 - 10, step - 100 );
 	}
 
-	// H8, H15: the footer (with the avatar menu of H11) and the My Page shortcuts open their pages.
+	// The footer (with the avatar menu) and the My Page shortcuts open their pages.
 	[Fact]
 	public void FooterAndShortcutsOpenTheirPages()
 	{
@@ -158,7 +158,7 @@ public class HomeTests
 		}
 	}
 
-	// H9, P11: the option menu's help, policy, inquiry and credit buttons open their web pages.
+	// The option menu's help, policy, inquiry and credit buttons open their web pages.
 	[Fact]
 	public void OptionMenuLinksOpenWebPages()
 	{
@@ -172,7 +172,7 @@ public class HomeTests
 		Assert.Contains( "Win_OptionMenu", run.Run( "show " + Window ) );
 	}
 
-	// H10: the menu's title button asks first; Yes fades back to the title with the same user.
+	// The menu's title button asks first; Yes fades back to the title with the same user.
 	[Fact]
 	public void BackToTitleAsksFirst()
 	{
@@ -186,7 +186,7 @@ public class HomeTests
 		Assert.DoesNotContain( "Home {Home}", title );
 	}
 
-	// H13, H14: the slide banner goes where its master row says (the present box); the board
+	// The slide banner goes where its master row says (the present box); the board
 	// button opens the community in the browser, as no community app is installed; the news ticker
 	// shows the server's news and goes where the news says.
 	[Fact]
@@ -203,7 +203,7 @@ public class HomeTests
 		Assert.Contains( "Event_1 [", run.Run( "call News.OnShortNews", "wait 5", "show Home/UI_Canvas/QuestAreaSelect" ) );
 	}
 
-	// P1: a chosen track is saved when the page closes and shown as playing the next time.
+	// A chosen track is saved when the page closes and shown as playing the next time.
 	[Fact]
 	public void ChosenMyRoomTrackIsKept()
 	{
@@ -218,7 +218,7 @@ public class HomeTests
 		Assert.Contains( "Text \"" + track + " LV.0\"", run.Run( "show Home/UI_Canvas/BgmSetting(Clone)/NowPlayingPanel/NowPlaying" ) );
 	}
 
-	// P2: volumes and the stamina push choice are saved; the next start's title plays at those volumes.
+	// Volumes and the stamina push choice are saved; the next start's title plays at those volumes.
 	[Fact]
 	public void VolumesAreSavedAndUsedAtTheNextTitle()
 	{
@@ -236,7 +236,7 @@ public class HomeTests
 		Assert.Contains( "[Sound] Ghost_Rule_Master1 at volume 0.4", title );
 	}
 
-	// P2, H7: with the stamina push set, a quest start asks the push service for a notice at the
+	// With the stamina push set, a quest start asks the push service for a notice at the
 	// time the spent stamina is regained.
 	[Fact]
 	public void StaminaPushIsScheduledWhenAQuestStarts()
@@ -256,7 +256,7 @@ public class HomeTests
 		Assert.True( minutes > 0 && Math.Abs( off.TotalMinutes ) < 1, push.Value );
 	}
 
-	// P3: the performance level chosen for Home (high at first) is saved and shown again.
+	// The performance level chosen for Home (high at first) is saved and shown again.
 	[Fact]
 	public void PerformanceLevelIsSaved()
 	{
@@ -268,7 +268,7 @@ public class HomeTests
 		Assert.Contains( "slider=0", run.Run( "show Home/UI_Canvas/PerformanceSetting(Clone)/HomePanel" ) );
 	}
 
-	// P4, P5: the profile shows the player's data; a comment with a banned word is refused, a good
+	// The profile shows the player's data; a comment with a banned word is refused, a good
 	// one is saved on the server and shown on the profile.
 	[Fact]
 	public void ProfileCommentIsCheckedSavedAndShown()
@@ -290,7 +290,7 @@ public class HomeTests
 		Assert.Contains( "Text \"Singing every day\"", run.Run( "show Home/UI_Canvas/Profile(Clone)/ProfileBox/CommentBox" ) );
 	}
 
-	// P4: a comment over the length limit is refused, and closing the notice leaves the edit page
+	// A comment over the length limit is refused, and closing the notice leaves the edit page
 	// open with the comment to correct.
 	[Fact]
 	public void OverlongCommentStaysOnTheEditPage()
@@ -303,7 +303,7 @@ public class HomeTests
 		Assert.Contains( "\"" + comment + "\"", run.Run( "call MC_WinCommon.onCenterButtonClick", "wait 3", "show Home/UI_Canvas/ProfileEditMessage(Clone)/EditBox" ) );
 	}
 
-	// P6: an empty name cannot be sent; a new name is saved and shown on the profile.
+	// An empty name cannot be sent; a new name is saved and shown on the profile.
 	[Fact]
 	public void UserNameChangeRefusesEmptyAndSavesNewName()
 	{
@@ -320,7 +320,7 @@ public class HomeTests
 		Assert.Contains( "Text \"Rin\"", run.Run( "call MC_WinCommon.onCenterButtonClick", "wait 3", "show Home/UI_Canvas/Profile(Clone)/ProfileBox/NameBox" ) );
 	}
 
-	// P7, P9: a password outside the rule is refused; a good one publishes the user's ID with it,
+	// A password outside the rule is refused; a good one publishes the user's ID with it,
 	// valid for the server's period. The help button opens the transfer help page.
 	[Fact]
 	public void TransferIdIsPublishedWithAGoodPassword()
@@ -343,7 +343,7 @@ public class HomeTests
 		Assert.Contains( "Text \"" + until, run.Run( "show Home/UI_Canvas/TransferPublishIdConfirm(Clone)/TransferPublishIdConfirmBox/CodeLimit" ) );
 	}
 
-	// P8: a player at Home enters another account's ID and password and takes that account over.
+	// A player at Home enters another account's ID and password and takes that account over.
 	[Fact]
 	public void TransferInsideHomeTakesTheAccount()
 	{
@@ -361,7 +361,7 @@ public class HomeTests
 		Assert.Contains( "UserID \"ID : " + code + "\"", new GameRun( Server.Host, other.DataDir ).Run( "wait 6", "show" ) );
 	}
 
-	// P10, H13: the campaign page lists the information banners of the master data; a banner opens
+	// The campaign page lists the information banners of the master data; a banner opens
 	// its page at a whole address under the server's web URL.
 	[Fact]
 	public void CampaignPageListsInformation()

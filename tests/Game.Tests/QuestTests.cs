@@ -8,7 +8,7 @@ using System.Text.RegularExpressions;
 using StandInServer::GameServer;
 using Xunit;
 
-// Q1–Q18, H2, H3: quests from the footer through the map and battles to the result, then the map
+// Quests from the footer through the map and battles to the result, then the map
 // and damage rules they rest on.
 public class QuestTests
 {
@@ -34,7 +34,7 @@ public class QuestTests
 		return lines.Skip( 1 ).Select( l => head.Zip( l.Split( '\t' ) ).ToDictionary( p => p.First, p => p.Second ) ).ToList();
 	}
 
-	/// <summary>Footer, area, quest and helper (Q1–Q3): the deck page of the quest.</summary>
+	/// <summary>Footer, area, quest and helper: the deck page of the quest.</summary>
 	/// <summary>Closes the tips the game shows (battle navigation) as they come.</summary>
 	static void CloseTips( GameRun run )
 	{
@@ -43,7 +43,7 @@ public class QuestTests
 		}
 	}
 
-	// Q1–Q4, Q6: the story area, its quest with its stamina, the helper, the deck with its totals and
+	// The story area, its quest with its stamina, the helper, the deck with its totals and
 	// the helper's card, then Go: the server spends the stamina and the stage opens with the deck's HP.
 	[Fact]
 	public void QuestIsChosenWithHelperAndDeckAndStarts()
@@ -63,7 +63,7 @@ public class QuestTests
 		Assert.Contains( $"ValueAttTotal \"{DeckCards( u ).Sum( c => I( c["ATT"] ) )}(+0)\"", deck );
 		Assert.Contains( $"ValueHPTotal \"{DeckCards( u ).Sum( c => I( c["HP"] ) )}(+0)\"", deck );
 		Assert.Contains( $"FriendCard {{MC_Card}} {{LongPress}} [{HelperCard["CARD_ID"]}]", deck );
-		// D8: the deck's debug limit view opens and closes.
+		// The deck's debug limit view opens and closes.
 		Assert.Contains( "DebugDialog", run.Run( "call MC_Deck.OpenDebugDeckView", "show Home/UI_Canvas/DeckSelect" ) );
 		Assert.DoesNotContain( "DebugDialog", run.Run( "call MC_Deck.CloseDebugDeckView", "show Home/UI_Canvas/DeckSelect" ) );
 
@@ -74,7 +74,7 @@ public class QuestTests
 		Assert.Equal( 1, I( Detail( u, 1 )["CHALLENGE_COUNT"] ) );
 	}
 
-	// Q7–Q9, Q12–Q16: the upper way at the fork leads onto the enemy; a card's and an enemy's detail;
+	// The upper way at the fork leads onto the enemy; a card's and an enemy's detail;
 	// three cards hit the enemies; the avatar's skill ends the battle; the result shows what the
 	// server granted; the helper's yell; the quest again from the result; the quest speed chosen
 	// stays saved.
@@ -131,7 +131,7 @@ public class QuestTests
 		}
 	}
 
-	// Q7 tiles, H2: on the second quest a tap at the first fork takes the lower way (the coin), two
+	// On the second quest a tap at the first fork takes the lower way (the coin), two
 	// upward swipes lead over the damage floor onto the recovery tile, where the next fork waits
 	// with the HP those tiles leave; the lower way there meets the boss. The game is left there and
 	// a new start offers the quest again, which resumes on that tile with that HP.
@@ -164,7 +164,7 @@ public class QuestTests
 		Assert.Equal( (saved["POINT_X"], saved["POINT_Y"]), (resumed["POINT_X"], resumed["POINT_Y"]) );
 	}
 
-	// Q7 tiles: a one-row map with a hidden passage, its text ending in a newline, loads and is
+	// A one-row map with a hidden passage, its text ending in a newline, loads and is
 	// walked through its enemy to the goal.
 	[Fact]
 	public void HiddenPassageMapWithTrailingNewlineIsCleared()
@@ -185,7 +185,7 @@ public class QuestTests
 		}
 	}
 
-	// Q8, Q10, Q11: at the second quest's boss (the lower way at both forks) one card a turn is too
+	// At the second quest's boss (the lower way at both forks) one card a turn is too
 	// little: the enemies use their skill and win; continuing costs a coin and refills HP, then the
 	// battle is retired from the pause button and the quest ends at Home without a clear.
 	[Fact]
@@ -217,7 +217,7 @@ public class QuestTests
 		Assert.Equal( 0, I( Detail( u, 2 )["CLEAR_COUNT"] ) );
 	}
 
-	// Q5, Q11: with too little stamina Go offers a recovery for a coin; taken, the server refills the
+	// With too little stamina Go offers a recovery for a coin; taken, the server refills the
 	// stamina and the quest starts. At the fork the quest is retired to Home without a clear.
 	[Fact]
 	public void StaminaRecoveredWithCoinThenQuestRetired()
@@ -240,7 +240,7 @@ public class QuestTests
 		Assert.Equal( 0, I( Detail( u, 1 )["CLEAR_COUNT"] ) );
 	}
 
-	// Q1–Q4 and Q12–Q14 for an event quest: the event list, its quest, helper and deck with the
+	// For an event quest: the event list, its quest, helper and deck with the
 	// event's special card marked; the battle fought on auto; the clear counts the event quest and
 	// adds the event points picked up.
 	[Fact]
@@ -270,7 +270,7 @@ public class QuestTests
 		Assert.Equal( (points, points), (I( granted["EP"] ), I( u.T( "L_EVENT_POINT" ).Single()["TOTAL"] )) );
 	}
 
-	// Q1 for an extra event: its quest, played before, shows the Special mark.
+	// An extra event's quest, played before, shows the Special mark.
 	[Fact]
 	public void ExtraEventQuestShowsTheSpecialMark()
 	{
@@ -288,7 +288,7 @@ public class QuestTests
 		}
 	}
 
-	// H3, Q17: a new player's tutorial quest: its signboard, its battle, the result, then the name
+	// A new player's tutorial quest: its signboard, its battle, the result, then the name
 	// asked for; the server keeps the name and ends the tutorial, so Home opens on the quest areas.
 	[Fact]
 	public void TutorialQuestEndsWithTheName()
@@ -314,7 +314,7 @@ public class QuestTests
 		Assert.Equal( 1, I( u.T( "U_QUEST_DETAIL" ).First( d => I( d["QUEST_ID"] ) == 0 )["CLEAR_COUNT"] ) );
 	}
 
-	// Q18: a build of version 0.0.60 opens the quest debug menu on a long press of pause; with its
+	// A build of version 0.0.60 opens the quest debug menu on a long press of pause; with its
 	// seventh cheat (enemies let the player pass) the upper way at the fork walks through the enemy
 	// to the goal, so the clear grants no enemy's EXP.
 	[Fact]
