@@ -1620,26 +1620,26 @@ public class MC_CardList : MonoBehaviour
     {
         var userCardList = new List<UserCard>();
 
-        var techginCardList = GetUserCardList();
-        if ((techginCardList != null) && (techginCardList.Count > 0))
+        var ownedCardList = GetUserCardList();
+        if ((ownedCardList != null) && (ownedCardList.Count > 0))
         {
-            for (int index = 0; index < techginCardList.Count; ++index)
+            for (int index = 0; index < ownedCardList.Count; ++index)
             {
                 // Only cards with a DeckIdBit of -1 are offered as limit-break targets.
-                if (techginCardList[index].DeckIdBit == -1)
+                if (ownedCardList[index].DeckIdBit == -1)
                 {
                     // Another Normal copy of the same CardId qualifies, but never the target card
                     // itself. A LimitBreak card of the given rarity also qualifies.
-                    if ((techginCardList[index].CardId == cardId)
-                        && (techginCardList[index].Category == MC_CardList.CardCategory.Normal)
-                        && (techginCardList[index].Id != iD))
+                    if ((ownedCardList[index].CardId == cardId)
+                        && (ownedCardList[index].Category == MC_CardList.CardCategory.Normal)
+                        && (ownedCardList[index].Id != iD))
                     {
-                        userCardList.Add(techginCardList[index]);
+                        userCardList.Add(ownedCardList[index]);
                     }
-                    else if ((techginCardList[index].Category == MC_CardList.CardCategory.LimitBreak)
-                        && (techginCardList[index].Rarity == rare))
+                    else if ((ownedCardList[index].Category == MC_CardList.CardCategory.LimitBreak)
+                        && (ownedCardList[index].Rarity == rare))
                     {
-                        userCardList.Add(techginCardList[index]);
+                        userCardList.Add(ownedCardList[index]);
                     }
                 }
             }

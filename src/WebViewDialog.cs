@@ -60,10 +60,10 @@ public class WebViewDialog : MC_WinBase
     {
         if (webViewObjInstance != null)
         {
-            MC_WebView hoge = new MC_WebView();
+            MC_WebView webView = new MC_WebView();
             // A new web view is created only when one is already assigned; the result replaces the
             // existing reference.
-            webViewObjInstance = hoge.createWebView(webViewUrl);
+            webViewObjInstance = webView.createWebView(webViewUrl);
         }
     }
 
