@@ -414,8 +414,8 @@ public class MC_Map
     {                
         // The first argument selects the row array and the second the column. The z value comes
         // from the depth layer parent, not the tile itself.
-        Vector3     vec = cTiles[x][(int)(y)].goTile.transform.localPosition;
-        vec.z   = cTiles[x][(int)(y)].goTile.transform.parent.transform.localPosition.z;
+        Vector3     vec = cTiles[x][y].goTile.transform.localPosition;
+        vec.z   = cTiles[x][y].goTile.transform.parent.transform.localPosition.z;
         return  vec;
     }
 
@@ -477,7 +477,7 @@ public class MC_Map
     public E_TYPE           getTileType( int x, int y )
     {
         // Arguments are (column, row), the reverse of getTileWorldPos.
-        return	cTiles[(int)y][(int)x].eTile;
+        return	cTiles[y][x].eTile;
     }
 
     //-------------------------------------------------------------------------
@@ -485,7 +485,7 @@ public class MC_Map
     {
         // Result bits: 1 means the upper-right neighbour is passable and 2 means the lower-right
         // one is. The value is cast to E_MOVE_DIR.
-        int     nNextX      = x + (int)1;
+        int     nNextX      = x + 1;
         int     nTileYNum   = y;
         int     nResult     = 0;
 
@@ -496,13 +496,13 @@ public class MC_Map
         // (down). An even column's are the previous row (up) and the same row (down).
         if( x % 2 == 1 )
         {
-            if( cTiles[(int)(nTileYNum   )][(int)(nNextX)] != null && TILE_INFO[(int)cTiles[(int)(nTileYNum   )][(int)(nNextX)].eTile].bPass == true ) { nResult = nResult | 1; }
-            if (nTileYNum < (cTiles.Length - 1) && nNextX < cTiles[(int)(nTileYNum + 1)].Length && cTiles[(int)(nTileYNum + 1)][(int)(nNextX)] != null && TILE_INFO[(int)cTiles[(int)(nTileYNum + 1)][(int)(nNextX)].eTile].bPass == true) { nResult = nResult | 2;}
+            if( cTiles[nTileYNum][nNextX] != null && TILE_INFO[(int)cTiles[nTileYNum][nNextX].eTile].bPass == true ) { nResult = nResult | 1; }
+            if (nTileYNum < (cTiles.Length - 1) && nNextX < cTiles[nTileYNum + 1].Length && cTiles[nTileYNum + 1][nNextX] != null && TILE_INFO[(int)cTiles[nTileYNum + 1][nNextX].eTile].bPass == true) { nResult = nResult | 2;}
         }
         else
         {
-            if (0 <= (nTileYNum - 1) && cTiles[(int)(nTileYNum - 1)][(int)(nNextX)] != null && TILE_INFO[(int)cTiles[(int)(nTileYNum - 1)][(int)(nNextX)].eTile].bPass == true) { nResult = nResult | 1;}
-            if( cTiles[(int)(nTileYNum   )][(int)(nNextX)] != null && TILE_INFO[(int)cTiles[(int)(nTileYNum   )][(int)(nNextX)].eTile].bPass == true ) { nResult = nResult | 2; }
+            if (0 <= (nTileYNum - 1) && cTiles[nTileYNum - 1][nNextX] != null && TILE_INFO[(int)cTiles[nTileYNum - 1][nNextX].eTile].bPass == true) { nResult = nResult | 1;}
+            if( cTiles[nTileYNum][nNextX] != null && TILE_INFO[(int)cTiles[nTileYNum][nNextX].eTile].bPass == true ) { nResult = nResult | 2; }
         }
 
         return      (MC_QuestDef.E_MOVE_DIR)nResult;
@@ -518,35 +518,35 @@ public class MC_Map
         int     nResult     = 0;
 
         /// 右上、右下の判定
-        nNextX      = x + (int)1;
+        nNextX      = x + 1;
         nTileYNum   = y;
         // When the right column is past the row end, the method returns at once and the left
         // neighbours are not examined.
         if( cTiles[nTileYNum].Length <= nNextX )    return  nResult;  ///配列範囲外
         if( x % 2 == 1 )
         {
-            if( cTiles[nTileYNum       ][nNextX] != null && TILE_INFO[(int)cTiles[(int)(nTileYNum   )][(int)(nNextX)].eTile].bPass == true ) { nResult |= 0x01; }
-            if( nTileYNum + 1 < cTiles.Length && nNextX < cTiles[nTileYNum + 1].Length && cTiles[nTileYNum + 1   ][nNextX] != null && TILE_INFO[(int)cTiles[(int)(nTileYNum+1)][(int)(nNextX)].eTile].bPass == true ) { nResult |= 0x02; }
+            if( cTiles[nTileYNum       ][nNextX] != null && TILE_INFO[(int)cTiles[nTileYNum][nNextX].eTile].bPass == true ) { nResult |= 0x01; }
+            if( nTileYNum + 1 < cTiles.Length && nNextX < cTiles[nTileYNum + 1].Length && cTiles[nTileYNum + 1   ][nNextX] != null && TILE_INFO[(int)cTiles[nTileYNum + 1][nNextX].eTile].bPass == true ) { nResult |= 0x02; }
         }
         else
         {
-            if( 0 <= nTileYNum - 1 && cTiles[nTileYNum - 1   ][nNextX] != null && TILE_INFO[(int)cTiles[(int)(nTileYNum-1)][(int)(nNextX)].eTile].bPass == true ) { nResult |= 0x01; }
-            if( cTiles[nTileYNum       ][nNextX] != null && TILE_INFO[(int)cTiles[(int)(nTileYNum   )][(int)(nNextX)].eTile].bPass == true ) { nResult |= 0x02; }
+            if( 0 <= nTileYNum - 1 && cTiles[nTileYNum - 1   ][nNextX] != null && TILE_INFO[(int)cTiles[nTileYNum - 1][nNextX].eTile].bPass == true ) { nResult |= 0x01; }
+            if( cTiles[nTileYNum       ][nNextX] != null && TILE_INFO[(int)cTiles[nTileYNum][nNextX].eTile].bPass == true ) { nResult |= 0x02; }
         }
 
         /// 左上、左下の判定
-        nNextX      = x - (int)1;
+        nNextX      = x - 1;
         nTileYNum   = y;
         if( nNextX < 0 )    return  nResult;  ///配列範囲外
         if( x % 2 == 1 )
         {
-            if( cTiles[nTileYNum       ][nNextX] != null && TILE_INFO[(int)cTiles[(int)(nTileYNum   )][(int)(nNextX)].eTile].bPass == true ) { nResult |= 0x04; }
-            if( nTileYNum + 1 < cTiles.Length && nNextX < cTiles[nTileYNum + 1].Length && cTiles[nTileYNum + 1   ][nNextX] != null && TILE_INFO[(int)cTiles[(int)(nTileYNum+1)][(int)(nNextX)].eTile].bPass == true ) { nResult |= 0x08; }
+            if( cTiles[nTileYNum       ][nNextX] != null && TILE_INFO[(int)cTiles[nTileYNum][nNextX].eTile].bPass == true ) { nResult |= 0x04; }
+            if( nTileYNum + 1 < cTiles.Length && nNextX < cTiles[nTileYNum + 1].Length && cTiles[nTileYNum + 1   ][nNextX] != null && TILE_INFO[(int)cTiles[nTileYNum + 1][nNextX].eTile].bPass == true ) { nResult |= 0x08; }
         }
         else
         {
-            if( 0 <= nTileYNum - 1 && cTiles[nTileYNum - 1][nNextX] != null && TILE_INFO[(int)cTiles[(int)(nTileYNum-1)][(int)(nNextX)].eTile].bPass == true ) { nResult |= 0x04; }
-            if( cTiles[nTileYNum       ][nNextX] != null && TILE_INFO[(int)cTiles[(int)(nTileYNum   )][(int)(nNextX)].eTile].bPass == true ) { nResult |= 0x08; }
+            if( 0 <= nTileYNum - 1 && cTiles[nTileYNum - 1][nNextX] != null && TILE_INFO[(int)cTiles[nTileYNum - 1][nNextX].eTile].bPass == true ) { nResult |= 0x04; }
+            if( cTiles[nTileYNum       ][nNextX] != null && TILE_INFO[(int)cTiles[nTileYNum][nNextX].eTile].bPass == true ) { nResult |= 0x08; }
         }
 
         return	nResult;

@@ -97,16 +97,16 @@ public class TransferMenu : PageBase {
         isTransfer = false;
 
         GameObject transferBox = transform.FindChild("TransferBox").gameObject;
-        GameObject publishIdText = transferBox.transform.FindChild("TransferMessage").transform.FindChild("Text").gameObject.gameObject;
+        GameObject publishIdText = transferBox.transform.FindChild("TransferMessage").transform.FindChild("Text").gameObject;
         publishIdText.GetComponent<Text>().text = Singleton<MC_CommonText>.getInstance.Get("Message_Transfer");
 
-        GameObject detailButton = transferBox.transform.FindChild("HelpBtn").transform.FindChild("Text").gameObject.gameObject;
+        GameObject detailButton = transferBox.transform.FindChild("HelpBtn").transform.FindChild("Text").gameObject;
         detailButton.GetComponent<Text>().text = Singleton<MC_CommonText>.getInstance.Get("Message_TransferDetailButton");
 
-        GameObject IDButton = transferBox.transform.FindChild("IDBtn").transform.FindChild("Text").gameObject.gameObject;
+        GameObject IDButton = transferBox.transform.FindChild("IDBtn").transform.FindChild("Text").gameObject;
         IDButton.GetComponent<Text>().text = Singleton<MC_CommonText>.getInstance.Get("TransferID");
 
-        GameObject transferButton = transferBox.transform.FindChild("TransferBtn").transform.FindChild("Text").gameObject.gameObject;
+        GameObject transferButton = transferBox.transform.FindChild("TransferBtn").transform.FindChild("Text").gameObject;
         transferButton.GetComponent<Text>().text = Singleton<MC_CommonText>.getInstance.Get("Transfer");
 
         AssetBundle bundle = null;
