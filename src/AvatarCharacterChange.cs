@@ -199,7 +199,7 @@ public class AvatarCharacterChange : MonoBehaviour
 	{
 		AssetBundle assetBundle = Singleton<AssetBundleMng>.getInstance.getAssetBundle("uiparts");
 		Sprite sp = null;
-		sp = (Sprite)assetBundle.LoadAsset<Sprite>("Costume_CharaChange_Background" + ".png");
+		sp = assetBundle.LoadAsset<Sprite>("Costume_CharaChange_Background" + ".png");
 		GameObject tempGameObj = this.gameObject.transform.FindChild("CharacterSelectionWindow").gameObject;
 		// Unlike Start, no null check here, so a missing sprite sets a null sprite on the image.
 		tempGameObj.GetComponent<Image>().sprite = sp;
@@ -208,38 +208,38 @@ public class AvatarCharacterChange : MonoBehaviour
 
 
 		//MIKUアイコン読み込み
-		sp = (Sprite)assetBundle.LoadAsset<Sprite>("Costume_CharaChange_Miku" + ".png");
+		sp = assetBundle.LoadAsset<Sprite>("Costume_CharaChange_Miku" + ".png");
 		this.CharacterSelectionWindowGrid.transform.FindChild("Button01MikuIcon").GetComponent<Image>().sprite = sp;
 		
 		//Rinアイコン読み込み
-		sp = (Sprite)assetBundle.LoadAsset<Sprite>("Costume_CharaChange_Rin" + ".png");
+		sp = assetBundle.LoadAsset<Sprite>("Costume_CharaChange_Rin" + ".png");
 		this.CharacterSelectionWindowGrid.transform.FindChild("Button02RinIcon").GetComponent<Image>().sprite = sp;
 
 		//Lenアイコン読み込み
-		sp = (Sprite)assetBundle.LoadAsset<Sprite>("Costume_CharaChange_Len" + ".png");
+		sp = assetBundle.LoadAsset<Sprite>("Costume_CharaChange_Len" + ".png");
 		this.CharacterSelectionWindowGrid.transform.FindChild("Button03LenIcon").GetComponent<Image>().sprite = sp;
 
 		//Lukaアイコン読み込み
-		sp = (Sprite)assetBundle.LoadAsset<Sprite>("Costume_CharaChange_Luka" + ".png");
+		sp = assetBundle.LoadAsset<Sprite>("Costume_CharaChange_Luka" + ".png");
 		this.CharacterSelectionWindowGrid.transform.FindChild("Button04LukaIcon").GetComponent<Image>().sprite = sp;
 		
 		//Kaitoアイコン読み込み
-		sp = (Sprite)assetBundle.LoadAsset<Sprite>("Costume_CharaChange_Kaito" + ".png");
+		sp = assetBundle.LoadAsset<Sprite>("Costume_CharaChange_Kaito" + ".png");
 		this.CharacterSelectionWindowGrid.transform.FindChild("Button05KaitoIcon").GetComponent<Image>().sprite = sp;
 
 		//Meikoアイコン読み込み
-		sp = (Sprite)assetBundle.LoadAsset<Sprite>("Costume_CharaChange_Meiko" + ".png");
+		sp = assetBundle.LoadAsset<Sprite>("Costume_CharaChange_Meiko" + ".png");
 		this.CharacterSelectionWindowGrid.transform.FindChild("Button06MeikoIcon").GetComponent<Image>().sprite = sp;
 
 		//IconCursor読み込み
-		sp = (Sprite)assetBundle.LoadAsset<Sprite>("Costume_CharaChange_IconFrame" + ".png");
+		sp = assetBundle.LoadAsset<Sprite>("Costume_CharaChange_IconFrame" + ".png");
 		this.CharacterSelectionWindowGrid.transform.FindChild("SelectedCursor").GetComponent<Image>().sprite = sp;
 		//IconCursor上の「set」読み込み
-		sp = (Sprite)assetBundle.LoadAsset<Sprite>("Costume_CharaChange_Icon_Set" + ".png");
+		sp = assetBundle.LoadAsset<Sprite>("Costume_CharaChange_Icon_Set" + ".png");
 		this.CharacterSelectionWindowGrid.transform.FindChild("SelectedCursor").transform.FindChild("SelectedCursorText").GetComponent<Image>().sprite = sp;
 
 		// 衣装変更決定ボタン
-		sp = (Sprite)assetBundle.LoadAsset<Sprite>("Button_Circle" + ".png");
+		sp = assetBundle.LoadAsset<Sprite>("Button_Circle" + ".png");
 		tempGameObj = this.gameObject.transform.FindChild("CommitAvatarButton").gameObject;
 		tempGameObj.GetComponent<Image>().sprite = sp;
 		tempGameObj = tempGameObj.transform.FindChild("ChangeCommitButtonText").gameObject;
@@ -249,7 +249,7 @@ public class AvatarCharacterChange : MonoBehaviour
 		this.cHome.ToggleStand(true);
 
 		// キャラクター領域（スタンド）画像の読み込み
-		sp = (Sprite)assetBundle.LoadAsset<Sprite>("Costume_ChangeOfClothes_Stand" + ".png");
+		sp = assetBundle.LoadAsset<Sprite>("Costume_ChangeOfClothes_Stand" + ".png");
 		GameObject standObj = GameObject.Find("Stand");
 		standObj.GetComponent<Image>().sprite = sp;
 

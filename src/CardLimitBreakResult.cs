@@ -197,7 +197,7 @@ public class CardLimitBreakResult : MonoBehaviour
                     tmpImage = tmpObject.GetComponent<Image>();
                     if (tmpImage != null)
                     {
-                        sprite = (Sprite)resUiAssetBundle.LoadAsset<Sprite>(string.Format("{0}.png", ResourceName.CardDataStatusBackground));
+                        sprite = resUiAssetBundle.LoadAsset<Sprite>(string.Format("{0}.png", ResourceName.CardDataStatusBackground));
                         tmpImage.sprite = sprite;
                     }
                 }
@@ -508,7 +508,7 @@ public class CardLimitBreakResult : MonoBehaviour
                 Image image = cardSkillTextsObj.GetComponent<Image>();
                 if (image != null)
                 {
-                    sprite = (Sprite)resUiAssetBundle.LoadAsset<Sprite>(string.Format("{0}.png", ResourceName.CardDataSkillBackground));
+                    sprite = resUiAssetBundle.LoadAsset<Sprite>(string.Format("{0}.png", ResourceName.CardDataSkillBackground));
                     image.sprite = sprite;
                 }
             }

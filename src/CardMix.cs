@@ -762,7 +762,7 @@ public class CardMix : PageBase
     public void onSelectCardTap(GameObject go)
     {
 		Home cHome = GetComponentInParent<Home>();
-		((Home)cHome.GetComponent<Home>()).playSe_Button(true);
+		cHome.GetComponent<Home>().playSe_Button(true);
         mCardList.eCardListType = MC_CardList.CardListType.CardStrengthenConfirm;
         CardSprite cardSprite = go.GetComponent<CardSprite>();
         UserCard cardData = cardSprite.CardData;
@@ -792,7 +792,7 @@ public class CardMix : PageBase
         }
 
 		Home cHome = GetComponentInParent<Home>();
-		((Home)cHome.GetComponent<Home>()).playSe_Button(true);
+		cHome.GetComponent<Home>().playSe_Button(true);
 
         mCardList.SelectCardTapEvent(cardSprite);
         // Reads mixCardData.MixGold with no null check, so a base card must be set before material
@@ -812,7 +812,7 @@ public class CardMix : PageBase
 
 
 		Home cHome = GetComponentInParent<Home>();
-		((Home)cHome.GetComponent<Home>()).playSe_Button(true);
+		cHome.GetComponent<Home>().playSe_Button(true);
 
         mCardList.ShowCardDetailTapEvent(cardSpriteObj.GetComponent<CardSprite>(), true);
     }
@@ -1231,7 +1231,7 @@ public class CardMix : PageBase
         // A long press on an empty slot does nothing, since there is no card data to show.
         if (obj.GetComponent<CardSprite>().CardData != null)
         {
-            ((Home)cHome.GetComponent<Home>()).playSe_Button(true);
+            cHome.GetComponent<Home>().playSe_Button(true);
             SetActive(false);
             if (CardDetailObj == null)
             {
@@ -1273,7 +1273,7 @@ public class CardMix : PageBase
     /// </summary>
     void onMaterialCardTap(GameObject obj)
     {
-        ((Home)cHome.GetComponent<Home>()).playSe_Button(true);
+        cHome.GetComponent<Home>().playSe_Button(true);
         mCardList.eCardListType = MC_CardList.CardListType.CardStrengthenSelect;
         // カードリストを「強化させるカードを選択」モードにする
         setEnableCardList();

@@ -576,14 +576,14 @@ public class MC_GameData : Singleton<MC_GameData> {
             {
                 // JSON numbers may arrive as text. This branch uses the runtime type of the value
                 // to choose between text parsing and unboxing.
-                if (typeof(string) == dicJson[((System.Reflection.MemberInfo) properties[i]).Name].GetType())
+                if (typeof(string) == dicJson[properties[i].Name].GetType())
                 {
                     // Every character that is not a digit is removed before parsing. For example,
                     // "1,200" becomes 1200 and "-5" becomes 5, so the sign is lost. A string with
                     // no digits becomes empty, and int.Parse then throws a FormatException. A
                     // value longer than int range throws an OverflowException.
                     properties[i].SetValue(cData, int.Parse(Regex.Replace(
-                        (string) dicJson[((System.Reflection.MemberInfo) properties[i]).Name], "[^0-9]", string.Empty)),
+                        (string) dicJson[properties[i].Name], "[^0-9]", string.Empty)),
                         null);
                 }
                 else
@@ -591,52 +591,52 @@ public class MC_GameData : Singleton<MC_GameData> {
                     // The value must be boxed as Int64, since unboxing straight to int would
                     // throw. The narrowing cast is unchecked, so 4294967297 becomes 1. A double
                     // value reaching this branch throws an InvalidCastException.
-                    properties[i].SetValue(cData, (int) (System.Int64) dicJson[((System.Reflection.MemberInfo) properties[i]).Name],
+                    properties[i].SetValue(cData, (int) (System.Int64) dicJson[properties[i].Name],
                         null);
                 }
             }
             else if (typeof(float) == properties[i].PropertyType)
             {
-                if (typeof(double) == dicJson[((System.Reflection.MemberInfo) properties[i]).Name].GetType())
+                if (typeof(double) == dicJson[properties[i].Name].GetType())
                 {
                     // Narrowing from double to float keeps about seven significant digits. For
                     // example, 0.1234567891 is stored as 0.1234568.
-                    properties[i].SetValue(cData, (float) (System.Double) dicJson[((System.Reflection.MemberInfo) properties[i]).Name],
+                    properties[i].SetValue(cData, (float) (System.Double) dicJson[properties[i].Name],
                         null);
                 }
-                else if (typeof(System.Int64) == dicJson[((System.Reflection.MemberInfo) properties[i]).Name].GetType())
+                else if (typeof(System.Int64) == dicJson[properties[i].Name].GetType())
                 {
                     // Integer JSON values such as 3 are accepted for float properties and stored
                     // as 3.0f. Large values lose precision above 2^24, so 16777217 is stored as
                     // 16777216.
-                    properties[i].SetValue(cData, (float) (System.Int64) dicJson[((System.Reflection.MemberInfo) properties[i]).Name],
+                    properties[i].SetValue(cData, (float) (System.Int64) dicJson[properties[i].Name],
                         null);
                 }
-                else if (typeof(string) == dicJson[((System.Reflection.MemberInfo) properties[i]).Name].GetType())
+                else if (typeof(string) == dicJson[properties[i].Name].GetType())
                 {
                     // The text is parsed with the current culture, so a device that uses a comma
                     // as the decimal separator reads "1.5" differently.
                     properties[i].SetValue(cData,
-                        (float) (double.Parse((string) dicJson[((System.Reflection.MemberInfo) properties[i]).Name])),
+                        (float) (double.Parse((string) dicJson[properties[i].Name])),
                         null);
                 }
-                else if (typeof(float) == dicJson[((System.Reflection.MemberInfo) properties[i]).Name].GetType())
+                else if (typeof(float) == dicJson[properties[i].Name].GetType())
                 {
                     properties[i].SetValue(cData,
-                        (float.Parse((string) dicJson[((System.Reflection.MemberInfo) properties[i]).Name])),
+                        (float.Parse((string) dicJson[properties[i].Name])),
                         null);
                 }
             }
-            else if (((System.Reflection.MemberInfo) properties[i]).Name == "CODE")
+            else if (properties[i].Name == "CODE")
             {
-                properties[i].SetValue(cData, (string) dicJson[((System.Reflection.MemberInfo) properties[i]).Name], null);
+                properties[i].SetValue(cData, (string) dicJson[properties[i].Name], null);
             }
             else
             {
                 // Every property that is neither int nor float is assigned by casting the value to
                 // string. A JSON null stays null, but a number or a nested object here throws an
                 // InvalidCastException.
-                properties[i].SetValue(cData, (string) dicJson[((System.Reflection.MemberInfo) properties[i]).Name], null);
+                properties[i].SetValue(cData, (string) dicJson[properties[i].Name], null);
             }
         }
     }
@@ -687,14 +687,14 @@ public class MC_GameData : Singleton<MC_GameData> {
 
                 if (typeof(int) == properties[i].PropertyType)
                 {
-                    if (typeof(string) == ((Dictionary<string, System.Object>) dicJson[key])[((System.Reflection.MemberInfo) properties[i]).Name].GetType())
+                    if (typeof(string) == ((Dictionary<string, System.Object>) dicJson[key])[properties[i].Name].GetType())
                     {
                         // This follows the same digit-stripping rule as setParam. For example,
                         // "Lv10" becomes 10, and a value with no digits throws.
                         properties[i].SetValue(data,
                             int.Parse(Regex.Replace(
                                 (string)
-                                    ((Dictionary<string, System.Object>) dicJson[key])[((System.Reflection.MemberInfo) properties[i]).Name],
+                                    ((Dictionary<string, System.Object>) dicJson[key])[properties[i].Name],
                                 "[^0-9]", string.Empty)),
                             null);
                     }
@@ -703,56 +703,56 @@ public class MC_GameData : Singleton<MC_GameData> {
                         // This follows the same Int64 unboxing rule as setParam. Values outside
                         // int range wrap instead of failing.
                         properties[i].SetValue(data,
-                            (int) (System.Int64) ((Dictionary<string, System.Object>) dicJson[key])[((System.Reflection.MemberInfo) properties[i]).Name],
+                            (int) (System.Int64) ((Dictionary<string, System.Object>) dicJson[key])[properties[i].Name],
                             null);
                     }
                 }
                 else if (typeof(float) == properties[i].PropertyType)
                 {
                     if (typeof(double) ==
-                        ((Dictionary<string, System.Object>) dicJson[key])[((System.Reflection.MemberInfo) properties[i]).Name].GetType())
+                        ((Dictionary<string, System.Object>) dicJson[key])[properties[i].Name].GetType())
                     {
                         properties[i].SetValue(data,
                             (float)
                                 (System.Double)
-                                    ((Dictionary<string, System.Object>) dicJson[key])[((System.Reflection.MemberInfo) properties[i]).Name],
+                                    ((Dictionary<string, System.Object>) dicJson[key])[properties[i].Name],
                             null);
                     }
                     else if (typeof(System.Int64) ==
-                             ((Dictionary<string, System.Object>) dicJson[key])[((System.Reflection.MemberInfo) properties[i]).Name].GetType())
+                             ((Dictionary<string, System.Object>) dicJson[key])[properties[i].Name].GetType())
                     {
                         properties[i].SetValue(data,
                             (float)
                                 (System.Int64)
-                                    ((Dictionary<string, System.Object>) dicJson[key])[((System.Reflection.MemberInfo) properties[i]).Name],
+                                    ((Dictionary<string, System.Object>) dicJson[key])[properties[i].Name],
                             null);
                     }
                     else if (typeof(string) ==
-                             ((Dictionary<string, System.Object>) dicJson[key])[((System.Reflection.MemberInfo) properties[i]).Name].GetType())
+                             ((Dictionary<string, System.Object>) dicJson[key])[properties[i].Name].GetType())
                     {
                         properties[i].SetValue(data,
                             (float)
                                 (double.Parse((string)
-                                    ((Dictionary<string, System.Object>) dicJson[key])[((System.Reflection.MemberInfo) properties[i]).Name])),
+                                    ((Dictionary<string, System.Object>) dicJson[key])[properties[i].Name])),
                             null);
                     }
                     else if (typeof(float) ==
-                             ((Dictionary<string, System.Object>) dicJson[key])[((System.Reflection.MemberInfo) properties[i]).Name].GetType())
+                             ((Dictionary<string, System.Object>) dicJson[key])[properties[i].Name].GetType())
                     {
                         properties[i].SetValue(data,
                             (float.Parse(
                                 (string)
-                                    ((Dictionary<string, System.Object>) dicJson[key])[((System.Reflection.MemberInfo) properties[i]).Name])),
+                                    ((Dictionary<string, System.Object>) dicJson[key])[properties[i].Name])),
                             null);
                     }
                 }
-                else if (((System.Reflection.MemberInfo) properties[i]).Name == "CODE")
+                else if (properties[i].Name == "CODE")
                 {
-                    properties[i].SetValue(data, (string) ((Dictionary<string, System.Object>) dicJson[key])[((System.Reflection.MemberInfo) properties[i]).Name], null);
+                    properties[i].SetValue(data, (string) ((Dictionary<string, System.Object>) dicJson[key])[properties[i].Name], null);
                 }
                 else
                 {
-                    properties[i].SetValue(data, (string) ((Dictionary<string, System.Object>) dicJson[key])[((System.Reflection.MemberInfo) properties[i]).Name], null);
+                    properties[i].SetValue(data, (string) ((Dictionary<string, System.Object>) dicJson[key])[properties[i].Name], null);
                 }
             }
 
@@ -786,7 +786,7 @@ public class MC_GameData : Singleton<MC_GameData> {
         // exact and case-sensitive.
         for (int i = 0; i < properties.Length; i++)
         {
-            if (((System.Reflection.MemberInfo) properties[i]).Name == sKeyParam)
+            if (properties[i].Name == sKeyParam)
             {
                 iKey = i;
                 break;
@@ -819,70 +819,70 @@ public class MC_GameData : Singleton<MC_GameData> {
 
                 if (typeof(int) == properties[i].PropertyType)
                 {
-                    if (typeof(string) == ((Dictionary<string, System.Object>) dicJson[key])[((System.Reflection.MemberInfo) properties[i]).Name].GetType())
+                    if (typeof(string) == ((Dictionary<string, System.Object>) dicJson[key])[properties[i].Name].GetType())
                     {
                         properties[i].SetValue(data,
                             int.Parse(Regex.Replace(
                                 (string)
-                                    ((Dictionary<string, System.Object>) dicJson[key])[((System.Reflection.MemberInfo) properties[i]).Name],
+                                    ((Dictionary<string, System.Object>) dicJson[key])[properties[i].Name],
                                 "[^0-9]", string.Empty)),
                             null);
                     }
                     else
                     {
                         properties[i].SetValue(data,
-                            (int) (System.Int64) ((Dictionary<string, System.Object>) dicJson[key])[((System.Reflection.MemberInfo) properties[i]).Name],
+                            (int) (System.Int64) ((Dictionary<string, System.Object>) dicJson[key])[properties[i].Name],
                             null);
                     }
                 }
                 else if (typeof(float) == properties[i].PropertyType)
                 {
                     if (typeof(double) ==
-                        ((Dictionary<string, System.Object>) dicJson[key])[((System.Reflection.MemberInfo) properties[i]).Name].GetType())
+                        ((Dictionary<string, System.Object>) dicJson[key])[properties[i].Name].GetType())
                     {
                         properties[i].SetValue(data,
                             (float)
                                 (System.Double)
-                                    ((Dictionary<string, System.Object>) dicJson[key])[((System.Reflection.MemberInfo) properties[i]).Name],
+                                    ((Dictionary<string, System.Object>) dicJson[key])[properties[i].Name],
                             null);
                     }
                     else if (typeof(System.Int64) ==
-                             ((Dictionary<string, System.Object>) dicJson[key])[((System.Reflection.MemberInfo) properties[i]).Name].GetType())
+                             ((Dictionary<string, System.Object>) dicJson[key])[properties[i].Name].GetType())
                     {
                         properties[i].SetValue(data,
                             (float)
                                 (System.Int64)
-                                    ((Dictionary<string, System.Object>) dicJson[key])[((System.Reflection.MemberInfo) properties[i]).Name],
+                                    ((Dictionary<string, System.Object>) dicJson[key])[properties[i].Name],
                             null);
                     }
                     else if (typeof(string) ==
-                             ((Dictionary<string, System.Object>) dicJson[key])[((System.Reflection.MemberInfo) properties[i]).Name].GetType())
+                             ((Dictionary<string, System.Object>) dicJson[key])[properties[i].Name].GetType())
                     {
                         properties[i].SetValue(data,
                             (float)
                                 (double.Parse((string)
-                                    ((Dictionary<string, System.Object>) dicJson[key])[((System.Reflection.MemberInfo) properties[i]).Name])),
+                                    ((Dictionary<string, System.Object>) dicJson[key])[properties[i].Name])),
                             null);
                     }
                     else if (typeof(float) ==
-                             ((Dictionary<string, System.Object>) dicJson[key])[((System.Reflection.MemberInfo) properties[i]).Name].GetType())
+                             ((Dictionary<string, System.Object>) dicJson[key])[properties[i].Name].GetType())
                     {
                         properties[i].SetValue(data,
                             (float.Parse(
                                 (string)
-                                    ((Dictionary<string, System.Object>) dicJson[key])[((System.Reflection.MemberInfo) properties[i]).Name])),
+                                    ((Dictionary<string, System.Object>) dicJson[key])[properties[i].Name])),
                             null);
                     }
                 }
-                else if (((System.Reflection.MemberInfo) properties[i]).Name == "CODE")
+                else if (properties[i].Name == "CODE")
                 {
                     properties[i].SetValue(data,
-                        (string) ((Dictionary<string, System.Object>) dicJson[key])[((System.Reflection.MemberInfo) properties[i]).Name], null);
+                        (string) ((Dictionary<string, System.Object>) dicJson[key])[properties[i].Name], null);
                 }
                 else
                 {
                     properties[i].SetValue(data,
-                        (string) ((Dictionary<string, System.Object>) dicJson[key])[((System.Reflection.MemberInfo) properties[i]).Name], null);
+                        (string) ((Dictionary<string, System.Object>) dicJson[key])[properties[i].Name], null);
                 }
             }
 

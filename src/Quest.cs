@@ -479,16 +479,16 @@ public class Quest : SceneBase {
                 cLTempAvatarSkill = Singleton<MC_GameData>.getInstance.listL_TempAvatarSkill;
                 if (cLTempAvatarSkill.Count == 0)
                 {
-                    cLTempAvatarSkill = (List<L_TEMP_AVATAR_SKILL>)Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_AVATAR_SKILL>(null , MC_LocalData.E_CONDITION.AND);
+                    cLTempAvatarSkill = Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_AVATAR_SKILL>(null , MC_LocalData.E_CONDITION.AND);
                 }
                 // バトルスキル情報
                 cLTempBattleSkill = Singleton<MC_GameData>.getInstance.listL_TempBattleSkill;
                 if (cLTempBattleSkill.Count == 0)
                 {
-                    cLTempBattleSkill = (List<L_TEMP_BATTLE_SKILL>)Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_BATTLE_SKILL>(null , MC_LocalData.E_CONDITION.AND);
+                    cLTempBattleSkill = Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_BATTLE_SKILL>(null , MC_LocalData.E_CONDITION.AND);
                 }
                 // アルケミー情報
-                cLTempBattleSymbol = (List<L_TEMP_BATTLE_SYMBOL>)Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_BATTLE_SYMBOL>(null , MC_LocalData.E_CONDITION.AND);
+                cLTempBattleSymbol = Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_BATTLE_SYMBOL>(null , MC_LocalData.E_CONDITION.AND);
                 // These tables are read only from local data, so a null result is replaced with an
                 // empty list to keep later loops and saves working.
                 if (cLTempBattleSymbol == null)
@@ -499,22 +499,22 @@ public class Quest : SceneBase {
                 cLTempBonusCharacter = Singleton<MC_GameData>.getInstance.listL_TempBonusCharacter;
                 if (cLTempBonusCharacter.Count == 0)
                 {
-                    cLTempBonusCharacter = (List<L_TEMP_BONUS_CHARACTER>)Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_BONUS_CHARACTER>(null , MC_LocalData.E_CONDITION.AND);
+                    cLTempBonusCharacter = Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_BONUS_CHARACTER>(null , MC_LocalData.E_CONDITION.AND);
                 }
                 // ボーナスシンボル
                 cLTempBonusSymbol = Singleton<MC_GameData>.getInstance.listL_TempBonusSymbol;
                 if (cLTempBonusSymbol.Count == 0)
                 {
-                    cLTempBonusSymbol = (List<L_TEMP_BONUS_SYMBOL>)Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_BONUS_SYMBOL>(null , MC_LocalData.E_CONDITION.AND);
+                    cLTempBonusSymbol = Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_BONUS_SYMBOL>(null , MC_LocalData.E_CONDITION.AND);
                 }
                 // ボーナストレジャー
                 cLTempBonusVolume = Singleton<MC_GameData>.getInstance.listL_TempBonusVolume;
                 if (cLTempBonusVolume.Count == 0)
                 {
-                    cLTempBonusVolume = (List<L_TEMP_BONUS_VOLUME>)Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_BONUS_VOLUME>(null , MC_LocalData.E_CONDITION.AND);
+                    cLTempBonusVolume = Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_BONUS_VOLUME>(null , MC_LocalData.E_CONDITION.AND);
                 }
                 // キャストステータス情報
-                cLTempCastStatus = (List<L_TEMP_CAST_STATUS>)Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_CAST_STATUS>(null , MC_LocalData.E_CONDITION.AND);
+                cLTempCastStatus = Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_CAST_STATUS>(null , MC_LocalData.E_CONDITION.AND);
                 if (cLTempCastStatus == null)
                 {
                     cLTempCastStatus = new List<L_TEMP_CAST_STATUS>();
@@ -523,37 +523,37 @@ public class Quest : SceneBase {
                 cLTempCoin = Singleton<MC_GameData>.getInstance.listL_TempCoin;
                 if (cLTempCoin.Count == 0)
                 {
-                    cLTempCoin = (List<L_TEMP_COIN>)Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_COIN>(null , MC_LocalData.E_CONDITION.AND);
+                    cLTempCoin = Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_COIN>(null , MC_LocalData.E_CONDITION.AND);
                 }
                 // カード情報
                 cLTempDeck = Singleton<MC_GameData>.getInstance.listL_TempDeck;
                 if (cLTempDeck.Count == 0)
                 {
-                    cLTempDeck = (List<L_TEMP_DECK>)Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_DECK>(null , MC_LocalData.E_CONDITION.AND);
+                    cLTempDeck = Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_DECK>(null , MC_LocalData.E_CONDITION.AND);
                 }
                 // 敵情報
                 cLTempEnemy = Singleton<MC_GameData>.getInstance.listL_TempEnemy;
                 if (cLTempEnemy.Count == 0)
                 {
-                    cLTempEnemy = (List<L_TEMP_ENEMY>)Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_ENEMY>(null , MC_LocalData.E_CONDITION.AND);
+                    cLTempEnemy = Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_ENEMY>(null , MC_LocalData.E_CONDITION.AND);
                 }
                 // 敵詳細情報
                 cLTempEnemyDetail = Singleton<MC_GameData>.getInstance.listL_TempEnemyDetail;
                 if (cLTempEnemyDetail.Count == 0)
                 {
-                    cLTempEnemyDetail = (List<L_TEMP_ENEMY_DETAIL>)Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_ENEMY_DETAIL>(null , MC_LocalData.E_CONDITION.AND);
+                    cLTempEnemyDetail = Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_ENEMY_DETAIL>(null , MC_LocalData.E_CONDITION.AND);
                 }
                 // 敵ドロップ情報
                 cLTempEnemyDrop = Singleton<MC_GameData>.getInstance.listL_TempEnemyDrop;
                 if (cLTempEnemyDrop.Count == 0)
                 {
-                    cLTempEnemyDrop = (List<L_TEMP_ENEMY_DROP>)Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_ENEMY_DROP>(null , MC_LocalData.E_CONDITION.AND);
+                    cLTempEnemyDrop = Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_ENEMY_DROP>(null , MC_LocalData.E_CONDITION.AND);
                 }
                 // イベントポイント情報
                 cLTempEventPoint = Singleton<MC_GameData>.getInstance.listL_TempEventPoint;
                 if (cLTempEventPoint.Count == 0)
                 {
-                    cLTempEventPoint = (List<L_TEMP_EVENT_POINT>)Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_EVENT_POINT>(null , MC_LocalData.E_CONDITION.AND);
+                    cLTempEventPoint = Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_EVENT_POINT>(null , MC_LocalData.E_CONDITION.AND);
                 }
                 // The game-data list may be empty and the local load may then return null; event
                 // points are optional, so null becomes an empty list.
@@ -566,10 +566,10 @@ public class Quest : SceneBase {
                 cLTempFriend = Singleton<MC_GameData>.getInstance.listL_TempFriend;
                 if (cLTempFriend.Count == 0)
                 {
-                    cLTempFriend = (List<L_TEMP_FRIEND>)Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_FRIEND>(null , MC_LocalData.E_CONDITION.AND);
+                    cLTempFriend = Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_FRIEND>(null , MC_LocalData.E_CONDITION.AND);
                 }
                 // 取得アイテム情報
-                cLTempGetItem = (List<L_TEMP_GET_ITEM>)Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_GET_ITEM>(null , MC_LocalData.E_CONDITION.AND);
+                cLTempGetItem = Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_GET_ITEM>(null , MC_LocalData.E_CONDITION.AND);
                 if (cLTempGetItem == null)
                 {
                     cLTempGetItem = new List<L_TEMP_GET_ITEM>();
@@ -578,32 +578,32 @@ public class Quest : SceneBase {
                 cLTempNote = Singleton<MC_GameData>.getInstance.listL_TempNote;
                 if (cLTempNote.Count == 0)
                 {
-                    cLTempNote = (List<L_TEMP_NOTE>)Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_NOTE>(null , MC_LocalData.E_CONDITION.AND);
+                    cLTempNote = Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_NOTE>(null , MC_LocalData.E_CONDITION.AND);
                 }
 
                 // 回復タイル
                 cLTempRecovery = Singleton<MC_GameData>.getInstance.listL_TempRecovery;
                 if (cLTempRecovery.Count == 0)
                 {
-                    cLTempRecovery = (List<L_TEMP_RECOVERY>)Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_RECOVERY>(null , MC_LocalData.E_CONDITION.AND);
+                    cLTempRecovery = Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_RECOVERY>(null , MC_LocalData.E_CONDITION.AND);
                 }
                 // クエスト看板情報
                 cLTempSignBoard = Singleton<MC_GameData>.getInstance.listL_TempSignboard;
                 if (cLTempSignBoard.Count == 0)
                 {
-                    cLTempSignBoard = (List<L_TEMP_SIGNBOARD>)Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_SIGNBOARD>(null , MC_LocalData.E_CONDITION.AND);
+                    cLTempSignBoard = Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_SIGNBOARD>(null , MC_LocalData.E_CONDITION.AND);
                 }
 
                 // スキル
                 cLTempSkill = Singleton<MC_GameData>.getInstance.listL_TempSkill;
                 if (cLTempSkill.Count == 0)
                 {
-                    cLTempSkill = (List<L_TEMP_SKILL>)Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_SKILL>(null , MC_LocalData.E_CONDITION.AND);
+                    cLTempSkill = Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_SKILL>(null , MC_LocalData.E_CONDITION.AND);
                 }
                 cLTempSkillUpper = Singleton<MC_GameData>.getInstance.listL_TempSkillUpper;
                 if (cLTempSkillUpper.Count == 0)
                 {
-                    cLTempSkillUpper =  (List<L_TEMP_SKILL_UPPER>)Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_SKILL_UPPER>(null , MC_LocalData.E_CONDITION.AND);
+                    cLTempSkillUpper =  Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_SKILL_UPPER>(null , MC_LocalData.E_CONDITION.AND);
                 }
                 // Each skill-upper row is matched to every skill row whose target set, skill type,
                 // parameter and amount type agree; a later matching upper row overwrites an
@@ -626,14 +626,14 @@ public class Quest : SceneBase {
                 }
 
                 // ステージ情報
-                List<L_TEMP_STAGE> cL_TempStagelist = (List<L_TEMP_STAGE>)Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_STAGE>(null , MC_LocalData.E_CONDITION.AND);
+                List<L_TEMP_STAGE> cL_TempStagelist = Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_STAGE>(null , MC_LocalData.E_CONDITION.AND);
                 // The stage and status tables are read as lists but only the first row is used; an
                 // empty list throws here and stops the setup.
                 cLTempStage = cL_TempStagelist[0];
                 Singleton<MC_GameMaster>.getInstance.sUserEventQuestStageName = cLTempStage.NAME;
                 Singleton<MC_Config>.getInstance.nEventFlag = cLTempStage.EVENT_FLAG;
                 // プレイヤーステータス
-                List<L_TEMP_STATUS> cL_TempStatuslist = (List<L_TEMP_STATUS>)Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_STATUS>(null , MC_LocalData.E_CONDITION.AND);
+                List<L_TEMP_STATUS> cL_TempStatuslist = Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_STATUS>(null , MC_LocalData.E_CONDITION.AND);
                 cL_TempStatus = cL_TempStatuslist[0];
                 // A saved position of (0,0) is taken as the first play, so the player is placed on
                 // the start tile instead of the saved tile.
@@ -643,22 +643,22 @@ public class Quest : SceneBase {
                 cLTempTreasure = Singleton<MC_GameData>.getInstance.listL_TempTreasure;
                 if (cLTempTreasure.Count == 0)
                 {
-                    cLTempTreasure = (List<L_TEMP_TREASURE>)Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_TREASURE>(null , MC_LocalData.E_CONDITION.AND);
+                    cLTempTreasure = Singleton<MC_LocalData>.getInstance.loadData<L_TEMP_TREASURE>(null , MC_LocalData.E_CONDITION.AND);
                 }
 
 
                 // チュートリアル
-                cUTutorial = (List<U_TUTORIAL>)Singleton<MC_LocalData>.getInstance.loadData<U_TUTORIAL>(null , MC_LocalData.E_CONDITION.AND);
+                cUTutorial = Singleton<MC_LocalData>.getInstance.loadData<U_TUTORIAL>(null , MC_LocalData.E_CONDITION.AND);
                 Singleton<MC_GameData>.getInstance.copyParams<U_TUTORIAL>(cUTutorial);
 
                 // 重複のないアバター情報
                 cUserAvatar = Singleton<MC_GameData>.getInstance.listL_UserAvatar;
                 if (cUserAvatar.Count == 0)
                 {
-                    cUserAvatar = (List<L_USER_AVATAR>)Singleton<MC_LocalData>.getInstance.loadData<L_USER_AVATAR>(null , MC_LocalData.E_CONDITION.AND);
+                    cUserAvatar = Singleton<MC_LocalData>.getInstance.loadData<L_USER_AVATAR>(null , MC_LocalData.E_CONDITION.AND);
                 }
-                cMBattleSound = (List<M_BATTLE_SOUND>)Singleton<MC_LocalData>.getInstance.loadData<M_BATTLE_SOUND>();
-                cMTargetSet = (List<M_TARGET_SET>)Singleton<MC_LocalData>.getInstance.loadData<M_TARGET_SET>();
+                cMBattleSound = Singleton<MC_LocalData>.getInstance.loadData<M_BATTLE_SOUND>();
+                cMTargetSet = Singleton<MC_LocalData>.getInstance.loadData<M_TARGET_SET>();
                 // Groups target rows by target set id, so isTargetSetId can check membership.
                 // Duplicate ids append to the same list.
                 dicTargetSetid = new Dictionary<int, List<int>>();
@@ -770,7 +770,7 @@ public class Quest : SceneBase {
                 {
                     Singleton<MC_Sound>.getInstance.loadAudioClip_notUnload(MC_QuestDef.SE_BATTLE_NAME[i]);
                 }
-                List<M_EFFECT> cMEffect = (List<M_EFFECT>)Singleton<MC_LocalData>.getInstance.loadData<M_EFFECT>();
+                List<M_EFFECT> cMEffect = Singleton<MC_LocalData>.getInstance.loadData<M_EFFECT>();
                 for ( int i = 0; i < cMEffect.Count; i++ )
                 {
                     Singleton<MC_Sound>.getInstance.loadAudioClip_notUnload(cMEffect[i].SE);
@@ -1643,7 +1643,7 @@ public class Quest : SceneBase {
 
 
             // 保有項目
-            List<U_TUTORIAL> cUTutorial = (List<U_TUTORIAL>)Singleton<MC_LocalData>.getInstance.loadData<U_TUTORIAL>(null , MC_LocalData.E_CONDITION.AND);
+            List<U_TUTORIAL> cUTutorial = Singleton<MC_LocalData>.getInstance.loadData<U_TUTORIAL>(null , MC_LocalData.E_CONDITION.AND);
 
             // 宝箱
             int nIsCheckConfirm = 0;
