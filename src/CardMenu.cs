@@ -372,6 +372,10 @@ public class CardMenu : PageBase
         objList.GetComponent<MC_CardList>().ListType = "CardBox";
 		// Sets the sort name before the cards here, the reverse order of the other modes.
 		objList.GetComponent<MC_CardSort>().CardSortConditionName = "CardBox";
+		// The book's first sort and sort buttons go back to the list's own.
+		objList.GetComponent<MC_CardSort>().FirstSortType = MC_CardSort.CardSortType.None;
+		objList.GetComponent<MC_CardSort>().FirstSortOrder = 0;
+		objList.GetComponent<MC_CardSort>().CardSortButtons = new MC_CardSort.CardSortType[] { MC_CardSort.CardSortType.Attack, MC_CardSort.CardSortType.Defense, MC_CardSort.CardSortType.HP, MC_CardSort.CardSortType.StrengthenCard, MC_CardSort.CardSortType.Cost, MC_CardSort.CardSortType.Rarity, MC_CardSort.CardSortType.Favorite, MC_CardSort.CardSortType.GotDate, MC_CardSort.CardSortType.Level };
 		objList.GetComponent<CardList>().ActiveUserCard = objList.GetComponent<MC_CardList>().GetUserCardList();
 
 		ePhase = E_PHASE.ACT_OUT;
@@ -391,8 +395,7 @@ public class CardMenu : PageBase
 		objList.transform.SetParent(GameObject.Find("UI_Canvas").transform);
 		objList.transform.localScale = Vector3.one;
 		
-		// eSceneId is not set, so the book keeps the value the last mode
-		// used.
+		objList.GetComponent<MC_CardList>().eSceneId = MC_CardList.E_CARD_SCENE.NONE;
 		objList.GetComponent<MC_CardList>().eCardListType = MC_CardList.CardListType.CardBook;
 		objList.GetComponent<MC_CardList>().SelectedDeckId = -1;
 		objList.GetComponent<MC_CardList>().DenySelectFavoriteCards = false;
@@ -406,8 +409,7 @@ public class CardMenu : PageBase
 		objList.GetComponent<MC_CardSort>().CardSortConditionName = "CardBook";
 		objList.GetComponent<MC_CardSort>().FirstSortType = MC_CardSort.CardSortType.BookId;
 		objList.GetComponent<MC_CardSort>().FirstSortOrder = MC_CardSort.SortOrder.Asc;
-        // Replaces the sort buttons for the book only; other modes do not reset this array, so a
-        // reused list keeps the book's buttons.
+        // Replaces the sort buttons for the book only; the box sets its own again.
         objList.GetComponent<MC_CardSort>().CardSortButtons =  new MC_CardSort.CardSortType[] { MC_CardSort.CardSortType.BookId, MC_CardSort.CardSortType.Attack, MC_CardSort.CardSortType.Defense, MC_CardSort.CardSortType.HP, MC_CardSort.CardSortType.Cost, MC_CardSort.CardSortType.Rarity };
 		ePhase = E_PHASE.ACT_OUT;
 		

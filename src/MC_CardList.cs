@@ -1751,7 +1751,7 @@ public class MC_CardList : MonoBehaviour
     /// <returns></returns>
     public void OnSortButtonClick()
     {
-        if (this.CardSortControllerInstance.gameObject.activeSelf)
+        if (this.gameObject.transform.FindChild("CardSortWindow").gameObject.activeSelf)
         {
             this.CardSortControllerInstance.HideCardSortWindow();
         }

@@ -408,14 +408,21 @@ public class MC_CardSort : MonoBehaviour {
 
 
     // PlayerPrefsに保存されていれば、そこからとってくる
+    // The config slot is shared by the book and the box, so one with nothing saved empties it.
     if (CardSortConditionName == "CardBook") {
       if (PlayerPrefs.GetString("cardBookSort", string.Empty)!=string.Empty) {
         Singleton<MC_Config>.getInstance.cardBoxSort = Singleton<MC_PlayerPrefs>.getInstance.Deserialize<CardSortCondition>(PlayerPrefs.GetString("cardBookSort"));
+      }
+      else {
+        Singleton<MC_Config>.getInstance.cardBoxSort = null;
       }
     }
     else {
       if (PlayerPrefs.GetString("cardBoxSort", string.Empty)!=string.Empty) {
         Singleton<MC_Config>.getInstance.cardBoxSort = Singleton<MC_PlayerPrefs>.getInstance.Deserialize<CardSortCondition>(PlayerPrefs.GetString("cardBoxSort"));
+      }
+      else {
+        Singleton<MC_Config>.getInstance.cardBoxSort = null;
       }
     }
 
@@ -448,8 +455,7 @@ public class MC_CardSort : MonoBehaviour {
       // PlayerPrefSortから取ってきた中身が図鑑と手持ちカードの中身じゃなかったら、
       // それぞれの所定の値に戻す
       if (CardSortConditionName == "CardBook") {
-        // The card book accepts only these sort types. Any other stored type, such as Level from
-        // the box, becomes BookId.
+        // The card book accepts only these sort types. Any other stored type becomes BookId.
         if (SelectedSortType == CardSortType.BookId ||
             SelectedSortType == CardSortType.Attack ||
             SelectedSortType == CardSortType.Defense ||

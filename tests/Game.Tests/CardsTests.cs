@@ -228,12 +228,27 @@ public class CardsTests
 			"call MC_CardSort.OnAscOrderButtonClick", "call MC_CardSort.OnCardTypeButtonClick " + sort + "CardTypeGroup/Icon3", "call MC_CardSort.OnOkButtonClick", "wait 3" );
 		int[] expected = u.T( "L_CARD" ).Where( c => I( c["TYPE"] ) != 3 ).OrderBy( c => I( c["COST"] ) ).ThenBy( c => I( c["BOOK_ID"] ) ).ThenBy( c => I( c["ID"] ) ).Select( c => I( c["CARD_ID"] ) ).ToArray();
 		Assert.Equal( expected, Shown( run ) );
+		// The book then keeps its own sort: every master card, the box's filter left out.
+		string book = run.Run( "call CardList.onClickBackButton", "wait 3", "call CardMenu.OnCardBookButtonClick", "wait 4", "show " + List.TrimEnd( '/' ) );
+		Assert.Equal( M.T( "M_CARD" ).Count, Regex.Matches( book, "Text \"No\\." ).Count );
 
 		GameRun again = new GameRun( Server.Host, run.DataDir );
 		again.Run( "wait 3", "call Title.cbTouchStart", "wait 30" );
 		Journey.CloseDialogs( again );
 		again.Run( "call Footer.cbFooterButton Home/UI_Canvas/Footer/CardCostumeIcon", "wait 1", "call Footer.cbFooterButton Home/UI_Canvas/PopUp(Clone)/CardIcon", "wait 3", "call CardMenu.OnCardBoxButtonClick", "wait 3" );
 		Assert.Equal( expected, Shown( again ) );
+	}
+
+	// The list's sort button opens and closes its sort window; a tap on the box right after one on
+	// the book gets the box's sort types on the reused list.
+	[Fact]
+	public void SortButtonShowsTheBoxSortTypesAfterTheBook()
+	{
+		GameRun run = AtCardMenu();
+		string window = run.Run( "call CardMenu.OnCardBookButtonClick", "call CardMenu.OnCardBoxButtonClick", "wait 3", "call MC_CardList.OnSortButtonClick", "wait 1", "show Home/UI_Canvas/CardList/CardSortWindow" );
+		Assert.Contains( "Text \"Materials\"", window );
+		Assert.DoesNotContain( "Text \"Card No.\"", window );
+		Assert.DoesNotContain( "CardSortWindow", run.Run( "call MC_CardList.OnSortButtonClick", "wait 1", "show Home/UI_Canvas/CardList" ) );
 	}
 
 	// The book lists every master card by book number, owned ones by their picture and the
