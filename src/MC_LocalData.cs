@@ -89,12 +89,11 @@ public class MC_LocalData : Singleton<MC_LocalData>
 
 		for( i=0 ; i<listData.Count ; i++ ) {
 
-			sb.Append('\n');
-			// A null entry still writes an empty line, so the row count on disk matches the list
-			// count.
+			// A null entry writes no line; an empty line would not load back.
 			if( null == listData[i] ) {
 				continue;
 			}
+			sb.Append('\n');
 
 			for( j=0 ; j<properties.Length ; j++ ) {
 				if( 0 < j ) {	sb.Append('\t');	}
@@ -158,10 +157,10 @@ public class MC_LocalData : Singleton<MC_LocalData>
 		// that sKeyParam names.
 		foreach( string key in dicData.Keys ) {
 
-			sb.Append('\n');
 			if( null == dicData[key] ) {
 				continue;
 			}
+			sb.Append('\n');
 
 			for( j=0 ; j<properties.Length ; j++ ) {
 				if( 0 < j ) {	sb.Append('\t');	}

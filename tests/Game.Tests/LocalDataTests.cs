@@ -10,11 +10,14 @@ public class LocalDataTests
 	{
 		TestData.Init();
 		MC_LocalData local = MC_LocalData.getInstance;
+		// A null entry in the list is left out, not written as a line that cannot be read.
 		List<U_DECK> decks = new List<U_DECK> {
 			new U_DECK { DECK_ID = 1, DECK_ORDER = 1, ID_CARD_ID = 11 },
+			null,
 			new U_DECK { DECK_ID = 2, DECK_ORDER = 3, ID_CARD_ID = 12 },
 		};
 		local.saveData<U_DECK>( decks );
+		Assert.Equal( 2, local.loadData<U_DECK>().Count );
 
 		List<U_DECK> back = local.loadData<U_DECK>( new Dictionary<string, object> { { "DECK_ID", 2 } } );
 		Assert.Single( back );
