@@ -21,12 +21,11 @@ public class MC_BattleMaster
     private static Dictionary<string, int> kf;
 
     /// <summary>
-    /// Reseeding from the tick count resets the shared UnityEngine.Random state that getRandom also
-    /// draws from. Random.value can be 0 or 1, so an fValue of 1 or more always returns true.
+    /// Draws from the shared UnityEngine.Random state that getRandom also uses. Random.value can be 0
+    /// or 1, so an fValue of 1 or more always returns true.
     /// </summary>
     public static bool checkprobability(float fValue)
     {
-        UnityEngine.Random.InitState(Environment.TickCount);
         return UnityEngine.Random.value <= fValue;
     }
 
@@ -80,7 +79,6 @@ public class MC_BattleMaster
         {
             return null;
         }
-        UnityEngine.Random.InitState(Environment.TickCount);
 
         int ran;
         List<int> listResultRand;

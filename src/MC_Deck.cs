@@ -359,13 +359,17 @@ public class MC_Deck : MonoBehaviour {
         // 登録する
         for (var i = 0; i < saveUDeckList.Count; i++)
         {
-            // Only an existing row with the same deck and order is overwritten. If none matches,
-            // nothing is added, but the list is still saved.
+            // An existing row with the same deck and order is overwritten; if none matches, the
+            // row is added below.
             if (saveUDeckList[i].DECK_ID == userDeck.DECK_ID &&
                 saveUDeckList[i].DECK_ORDER == userDeck.DECK_ORDER)
             {
                 saveUDeckList[i] = userDeck;
             }
+        }
+        if (!saveUDeckList.Contains(userDeck))
+        {
+            saveUDeckList.Add(userDeck);
         }
 
         // Local登録
@@ -1146,11 +1150,14 @@ public class MC_Deck : MonoBehaviour {
                     _sp = _asset.LoadAsset<Sprite>(string.Format("{0}.png",
                         ResourceName.PageDotDisable));
                     obj.transform.FindChild("Background").GetComponent<Image>().sprite = _sp;
+                    deckDotSprites[i] = obj.transform.FindChild("Background").GetComponent<Image>();
+                    selectDeckDotDisableSprite = _sp;
 
                     // 有効時の画像
                     _sp = _asset.LoadAsset<Sprite>(string.Format("{0}.png",
                         ResourceName.PageDotEnable));
                     obj.transform.FindChild("Background").transform.FindChild("Checkmark").GetComponent<Image>().sprite = _sp;
+                    selectDeckDotEnableSprite = _sp;
                 }
             }
         }
@@ -2003,10 +2010,10 @@ public class MC_Deck : MonoBehaviour {
                         L_USER_AVATAR_ITEM left = Singleton<MC_GameMaster>.getInstance.GetUserAvatarItem(userAvatar.LEFT_ID);
                         L_USER_AVATAR_ITEM right = Singleton<MC_GameMaster>.getInstance.GetUserAvatarItem(userAvatar.RIGHT_ID);
 
-                        // With several avatar item ids, a match only ends the loop. This branch
-                        // neither greys the deck nor clears limitbreakbool.
+                        // With several avatar item ids, one equipped is enough.
                         if (limitValue.Length > 1)
                         {
+                            bool isSame = false;
                             for (int k = 0; k < limitValue.Length; k++)
                             {
                                 // 複数ある場合
@@ -2016,10 +2023,17 @@ public class MC_Deck : MonoBehaviour {
                                     right.AVATAR_ITEM_ID == int.Parse(limitValue[k])
                                     )
                                 {
+                                    isSame = true;
                                     break;
                                 }   
                             }
 
+                            //条件満たしていないなら
+                            if (!isSame)
+                            {
+                                limitbreakbool = false;
+                                setGrayOutCard(deckIndex);
+                            }
                         }
                         else
                         {

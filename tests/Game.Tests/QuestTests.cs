@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using StandInServer::GameServer;
@@ -66,6 +67,17 @@ public class QuestTests
 		// The deck's debug limit view opens and closes.
 		Assert.Contains( "DebugDialog", run.Run( "call MC_Deck.OpenDebugDeckView", "show Home/UI_Canvas/DeckSelect" ) );
 		Assert.DoesNotContain( "DebugDialog", run.Run( "call MC_Deck.CloseDebugDeckView", "show Home/UI_Canvas/DeckSelect" ) );
+		// Its avatar condition of several costumes masks Go with none of them worn, and not with one worn.
+		MethodInfo set = run.Type( "UnityEngine.PlayerPrefs" ).GetMethod( "SetString", new[] { typeof( string ), typeof( string ) } );
+		JsonObject avatar = u.T( "L_USER_AVATAR" ).Single( a => I( a["IS_ACTIVE"] ) == 1 );
+		int hair = I( u.T( "L_USER_AVATAR_ITEM" ).First( i => I( i["ID"] ) == I( avatar["HAIR_ID"] ) )["AVATAR_ITEM_ID"] );
+		set.Invoke( null, new object[] { "eventLimitId", "18" } );
+		set.Invoke( null, new object[] { "eventLimitValue", "99998,99999" } );
+		Assert.Contains( "GotoQuestButton [Costume_ChangeOfClothes_Button] (button, off)", run.Run( "call MC_Deck.DebugDeckView", "show Home/UI_Canvas/DeckSelect" ) );
+		set.Invoke( null, new object[] { "eventLimitValue", hair + ",99999" } );
+		string passed = run.Run( "call MC_Deck.DebugDeckView", "show Home/UI_Canvas/DeckSelect" );
+		Assert.Contains( "GotoQuestButton [Costume_ChangeOfClothes_Button] (button)", passed );
+		Assert.DoesNotContain( "Mask [Costume_Change_Text_Background]", passed );
 
 		int hp = DeckCards( u ).Sum( c => I( c["HP"] ) ) + I( HelperCard["HP"] );
 		Assert.Contains( $"HP \"{hp} / {hp}\"", run.Run( "call DeckSelect.OnClickQuestStart", "wait 15", "show Quest/UI_Canvas/Quest_UI/Under/HP_Base" ) );
@@ -368,5 +380,14 @@ public class QuestTests
 		Assert.Equal( 0, MC_BattleMaster.getAttack( 50, Cast( MC_QuestDef.E_CAST_STATUS.DEB_ATK, 80 ) ) );
 		Assert.Equal( 35, MC_BattleMaster.getDefense( 40, Cast( MC_QuestDef.E_CAST_STATUS.DEB_DEF, 5 ) ) );
 		Assert.Equal( 40, MC_BattleMaster.getDefense( 40, Cast( MC_QuestDef.E_CAST_STATUS.BUF_ATK, 5 ) ) );
+	}
+
+	// Chance rule: checks made one after another draw anew, so even odds give both outcomes.
+	[Fact]
+	public void ChanceChecksInARowDrawAnew()
+	{
+		bool[] rolls = Enumerable.Range( 0, 20 ).Select( _ => MC_BattleMaster.checkprobability( 0.5f ) ).ToArray();
+		Assert.Contains( true, rolls );
+		Assert.Contains( false, rolls );
 	}
 }
