@@ -473,6 +473,7 @@ public class Avatar : MonoBehaviour
 	/// </summary>
 	public void ChangeAvatarChara(int avatarId , bool isRandom)
 	{
+		ChangingStatus = true;
 		StartCoroutine(NowChanging(true,() => {
 			
 			// The curtain has closed by now, so the avatar is rebuilt out of sight. This throws if
@@ -532,6 +533,8 @@ public class Avatar : MonoBehaviour
 			changeingItemIds.Remove(itemType);
 		}
 
+		// Set until the curtain has closed, so a request made meanwhile is dropped.
+		ChangingStatus = true;
 		StartCoroutine(NowChanging(true,() => {
 
 			ChangingStatus = false;
@@ -581,6 +584,7 @@ public class Avatar : MonoBehaviour
 			return;
 		}
 
+		ChangingStatus = true;
 		StartCoroutine(NowChanging(true,() => {
 			
 			ChangingStatus = false;

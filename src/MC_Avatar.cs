@@ -797,7 +797,7 @@ public class MC_Avatar : MonoBehaviour {
 	public bool isStand(){
 		return goChara.GetComponent<Animator> ().GetCurrentAnimatorStateInfo (0).IsName (ANIM_NAME [(int)E_ANIM.STAND]);
 	}
-	public bool isAnim(E_STATE eAnim){
+	public bool isAnim(E_ANIM eAnim){
 		return goChara.GetComponent<Animator> ().GetCurrentAnimatorStateInfo (0).IsName (ANIM_NAME [(int)eAnim]);
 	}
 	public bool isAnim(string sAnim){

@@ -28,8 +28,7 @@ public class MC_AvatarSort : MonoBehaviour {
         // 共通
         Sprite _checkerSprite = lAssetBung.LoadAsset<Sprite>(string.Format("{0}.png", "Sort_Checker"));
 
-        // Sets the root image to the background. Line 40 later overwrites this same root Image
-        // with the first character icon.
+        // Sets the root image to the background.
         lSprite = lAssetBung.LoadAsset<Sprite>(string.Format("{0}.png", "Sort_Costume_Background"));
         this.gameObject.GetComponent<UnityEngine.UI.Image>().sprite = lSprite;
 
@@ -50,16 +49,13 @@ public class MC_AvatarSort : MonoBehaviour {
 
         // キャラクタアイコン
         lSprite = lAssetBung.LoadAsset<Sprite>(string.Format("{0}.png", "Costume_Detail_Icon_Miku"));
-        // This reassigns the root Image that was given the background at line 24. It also runs
-        // before the icon table lookup, so the root ends up showing this icon.
-        this.gameObject.GetComponent<UnityEngine.UI.Image>().sprite = lSprite;
 
         GameObject lCharacterIconTable = lEquipCharacterTable.transform.FindChild("0202CharacterIconTable").gameObject;
 
         // ミクアイコン
         GameObject lMiku = lCharacterIconTable.transform.FindChild("01MikuIcon").gameObject;
-        // The first icon reuses the sprite loaded at line 39. Every later icon loads its own
-        // sprite before it is assigned.
+        // The first icon reuses the sprite loaded above. Every later icon loads its own sprite
+        // before it is assigned.
         lMiku.GetComponent<UnityEngine.UI.Image>().sprite = lSprite;
         // チェッカー
         lMiku.transform.FindChild("Checker").GetComponent<UnityEngine.UI.Image>().sprite = _checkerSprite;
