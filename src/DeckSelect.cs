@@ -305,9 +305,8 @@ public class DeckSelect : PageBase {
         userStage = UserSelectQuestInfo.SelectStageId;
         userQuest = UserSelectQuestInfo.SelectQuestId;
         friendId = UserSelectQuestInfo.SelectFriendId;
-        // firstUserId is always 0 on this page. It is still passed to the deck status request and
-        // saved in the prepare record.
-        firstUserId = 0;
+        // The same first user id as the start request sends.
+        firstUserId = UserSelectQuestInfo.FirstUserId;
         userRaidBossId = UserSelectQuestInfo.UserRaidBossId;
         isplay = 0;
         Dictionary<string, object> _sql = new Dictionary<string, object>();

@@ -295,33 +295,33 @@ public class GachaResult : PageBase
 		{
 			uiSprite = uiparts_asset.LoadAsset<Sprite>(string.Format("{0}.png", "Gacha_Result_Background_4x3"));
 			_cardDetailImageObj.GetComponent<Image>().sprite = uiSprite;
+
+			//説明箇所設定
+			uiSprite = uiparts_asset.LoadAsset<Sprite>(string.Format("{0}.png", "Card_Detail_Background"));
+			CardDetail_descriptionArea.GetComponent<Image>().sprite = uiSprite;
+
+			//ATK,DEF,HP,Cost箇所設定
+			uiSprite = uiparts_asset.LoadAsset<Sprite>(string.Format("{0}.png", "Card_Deck_Formation_Deckstatus"));
+			CardDetail_descriptionGrid.transform.FindChild("CardDetail_ATK").GetComponent<Image>().sprite = uiSprite;
+			CardDetail_descriptionGrid.transform.FindChild("CardDetail_DEF").GetComponent<Image>().sprite = uiSprite;
+			CardDetail_descriptionGrid.transform.FindChild("CardDetail_HP").GetComponent<Image>().sprite = uiSprite;
+			CardDetail_descriptionGrid.transform.FindChild("CardDetail_Cost").GetComponent<Image>().sprite = uiSprite;
+
+			//イラストレタ設定
+			uiSprite = uiparts_asset.LoadAsset<Sprite>(string.Format("{0}.png", "Card_Detail_Background_Illustrator"));
+			CardDetail_Author.GetComponent<Image>().sprite = uiSprite;
+
+			//スキル箇所設定
+			uiSprite = uiparts_asset.LoadAsset<Sprite>(string.Format("{0}.png", "Player_Detail_Comment_Background"));
+			CardDetail_SkillContainer.GetComponent<Image>().sprite = uiSprite;
+
+			uiSprite = uiparts_asset.LoadAsset<Sprite>(string.Format("{0}.png", "Card_Detail_Text_Skill"));
+			CardDetail_SkillContainer.transform.FindChild("CardDetail_Skill").GetComponent<Image>().sprite = uiSprite;
+
+			//タイトル箇所設定
+			uiSprite = uiparts_asset.LoadAsset<Sprite>(string.Format("{0}.png", "_Ui_Title_Background"));
+			CardDetail_cardNameArea.GetComponent<Image>().sprite = uiSprite;
 		}
-
-		//説明箇所設定
-		uiSprite = uiparts_asset.LoadAsset<Sprite>(string.Format("{0}.png", "Card_Detail_Background"));
-		CardDetail_descriptionArea.GetComponent<Image>().sprite = uiSprite;
-
-		//ATK,DEF,HP,Cost箇所設定
-		uiSprite = uiparts_asset.LoadAsset<Sprite>(string.Format("{0}.png", "Card_Deck_Formation_Deckstatus"));
-		CardDetail_descriptionGrid.transform.FindChild("CardDetail_ATK").GetComponent<Image>().sprite = uiSprite;
-		CardDetail_descriptionGrid.transform.FindChild("CardDetail_DEF").GetComponent<Image>().sprite = uiSprite;
-		CardDetail_descriptionGrid.transform.FindChild("CardDetail_HP").GetComponent<Image>().sprite = uiSprite;
-		CardDetail_descriptionGrid.transform.FindChild("CardDetail_Cost").GetComponent<Image>().sprite = uiSprite;
-
-		//イラストレタ設定
-		uiSprite = uiparts_asset.LoadAsset<Sprite>(string.Format("{0}.png", "Card_Detail_Background_Illustrator"));
-		CardDetail_Author.GetComponent<Image>().sprite = uiSprite;
-
-		//スキル箇所設定
-		uiSprite = uiparts_asset.LoadAsset<Sprite>(string.Format("{0}.png", "Player_Detail_Comment_Background"));
-		CardDetail_SkillContainer.GetComponent<Image>().sprite = uiSprite;
-
-		uiSprite = uiparts_asset.LoadAsset<Sprite>(string.Format("{0}.png", "Card_Detail_Text_Skill"));
-		CardDetail_SkillContainer.transform.FindChild("CardDetail_Skill").GetComponent<Image>().sprite = uiSprite;
-
-		//タイトル箇所設定
-		uiSprite = uiparts_asset.LoadAsset<Sprite>(string.Format("{0}.png", "_Ui_Title_Background"));
-		CardDetail_cardNameArea.GetComponent<Image>().sprite = uiSprite;
 
 		//文字の入れ替え
 		CardDetail_descriptionGrid.transform.FindChild("CardDetail_ATK").transform.FindChild("CardDetail_ATK_text").GetComponent<Text>().text = Singleton<MC_CommonText>.getInstance.Get("SongPower");

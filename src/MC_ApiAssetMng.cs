@@ -9,8 +9,8 @@ using UnityEngine;
 public class MC_ApiAssetMng : Singleton<MC_ApiAssetMng>
 {
 	/// <summary>
-	/// Key of the entry last moved to CONNECT; reConnect and getProgressValue act on it, and
-	/// COMPLETE resets it to empty.
+	/// Key of the entry last moved to CONNECT; getProgressValue acts on it, and COMPLETE resets it
+	/// to empty.
 	/// </summary>
 	private string sConectKey;
 	private Dictionary<string, MC_ApiBase>			dicApi;
@@ -196,16 +196,14 @@ public class MC_ApiAssetMng : Singleton<MC_ApiAssetMng>
 	/// <summary>リコネクト</summary>
 	public void reConnect()
 	{
-		// 通信リトライ動作
-		if ((false == string.IsNullOrEmpty(sConectKey)) && ((int)dicApi[sConectKey].eApiState < (int)MC_ApiMng.E_API_STATE.CONNECT))
+		// 通信リトライ動作: every download that failed goes back to ENTRY, not only the last one
+		// that connected.
+		foreach (MC_ApiBase api in dicApi.Values)
 		{
-			// リトライなしで通信完了している
-			return;
-		}
-
-		if (false == string.IsNullOrEmpty(sConectKey))
-		{
-			dicApi[sConectKey].eApiState = MC_ApiMng.E_API_STATE.ENTRY;
+			if (MC_ApiMng.E_API_STATE.ERROR == api.eApiState)
+			{
+				api.eApiState = MC_ApiMng.E_API_STATE.ENTRY;
+			}
 		}
 
 		// Clearing the window id lets the next client error open a new window.

@@ -883,7 +883,11 @@ public class PresentBox : PageBase
 		if( !bConnect )
 		{
 			// A failed connection shows the limit or failure dialog and then still reloads the
-			// list.
+			// list, so the old rows go first here too.
+			foreach(Transform child in this.gameObject.transform.FindChild("ScrollView/ScrollContent"))
+			{
+				Destroy(child.gameObject);
+			}
 			StartCoroutine(afterReceived(false));
 			return;
 		}
