@@ -375,7 +375,7 @@ public class CardMenu : PageBase
 		// The book's first sort and sort buttons go back to the list's own.
 		objList.GetComponent<MC_CardSort>().FirstSortType = MC_CardSort.CardSortType.None;
 		objList.GetComponent<MC_CardSort>().FirstSortOrder = 0;
-		objList.GetComponent<MC_CardSort>().CardSortButtons = new MC_CardSort.CardSortType[] { MC_CardSort.CardSortType.Attack, MC_CardSort.CardSortType.Defense, MC_CardSort.CardSortType.HP, MC_CardSort.CardSortType.StrengthenCard, MC_CardSort.CardSortType.Cost, MC_CardSort.CardSortType.Rarity, MC_CardSort.CardSortType.Favorite, MC_CardSort.CardSortType.GotDate, MC_CardSort.CardSortType.Level };
+		objList.GetComponent<MC_CardSort>().CardSortButtons = MC_CardSort.DefaultCardSortButtons;
 		objList.GetComponent<CardList>().ActiveUserCard = objList.GetComponent<MC_CardList>().GetUserCardList();
 
 		ePhase = E_PHASE.ACT_OUT;

@@ -26,7 +26,11 @@ public class MC_CardSort : MonoBehaviour {
   /// Element i is assigned to the on-screen button SortTypeButton(i+1) by setSortTypeButtons.
   /// Buttons beyond this array's length, or mapped to None, are hidden.
   /// </summary>
-  public CardSortType[] CardSortButtons = {
+  public CardSortType[] CardSortButtons = DefaultCardSortButtons;
+  /// <summary>
+  /// The sort buttons of every list but the card book; no one writes into it.
+  /// </summary>
+  public static readonly CardSortType[] DefaultCardSortButtons = {
     CardSortType.Attack,
     CardSortType.Defense,
     CardSortType.HP,
@@ -408,21 +412,16 @@ public class MC_CardSort : MonoBehaviour {
 
 
     // PlayerPrefsに保存されていれば、そこからとってくる
-    // The config slot is shared by the book and the box, so one with nothing saved empties it.
+    // The config slot is shared by the book and the box, so one with nothing saved starts empty.
+    Singleton<MC_Config>.getInstance.cardBoxSort = null;
     if (CardSortConditionName == "CardBook") {
       if (PlayerPrefs.GetString("cardBookSort", string.Empty)!=string.Empty) {
         Singleton<MC_Config>.getInstance.cardBoxSort = Singleton<MC_PlayerPrefs>.getInstance.Deserialize<CardSortCondition>(PlayerPrefs.GetString("cardBookSort"));
-      }
-      else {
-        Singleton<MC_Config>.getInstance.cardBoxSort = null;
       }
     }
     else {
       if (PlayerPrefs.GetString("cardBoxSort", string.Empty)!=string.Empty) {
         Singleton<MC_Config>.getInstance.cardBoxSort = Singleton<MC_PlayerPrefs>.getInstance.Deserialize<CardSortCondition>(PlayerPrefs.GetString("cardBoxSort"));
-      }
-      else {
-        Singleton<MC_Config>.getInstance.cardBoxSort = null;
       }
     }
 

@@ -880,24 +880,10 @@ public class PresentBox : PageBase
 
 	private void _onReceivePresentAPI( bool bConnect )
 	{
-		if( !bConnect )
-		{
-			// A failed connection shows the limit or failure dialog and then still reloads the
-			// list, so the old rows go first here too.
-			foreach(Transform child in this.gameObject.transform.FindChild("ScrollView/ScrollContent"))
-			{
-				Destroy(child.gameObject);
-			}
-			StartCoroutine(afterReceived(false));
-			return;
-		}
-
-		Home home = GetComponentInParent<Home>();
-		home.UpdateUserStatus();
-
 		GameObject presentScrollView = this.gameObject.transform.FindChild("ScrollView/ScrollContent").gameObject;
 		// Enumerating a Transform yields only its direct children, and Destroy takes effect at the
-		// end of the frame. The rows are therefore cleared before afterReceived rebuilds the list.
+		// end of the frame. The rows are therefore cleared before afterReceived rebuilds the list,
+		// after a failed claim too.
 		foreach(Transform child in presentScrollView.gameObject.transform)
 		{
 			if(child.gameObject == presentScrollView)
@@ -906,6 +892,17 @@ public class PresentBox : PageBase
 			}
 			Destroy(child.gameObject);
 		}
+
+		if( !bConnect )
+		{
+			// A failed connection shows the limit or failure dialog and then still reloads the
+			// list.
+			StartCoroutine(afterReceived(false));
+			return;
+		}
+
+		Home home = GetComponentInParent<Home>();
+		home.UpdateUserStatus();
 
 		// The dialog shown depends on the result flag stored by the receive API, not only on
 		// whether the connection succeeded.
